@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+	public class MusicPanel : wqWindowCustomClip
+	{
+		private void Start()
+		{
+			foreach (AudioClipEntity audioClipEntity in wqGlobalSingletonBehaviour<AudioManager>.Instance.extrasMusicAudioClipEntities)
+			{
+				ExtrasMusicButton componentInChildren = UnityEngine.Object.Instantiate<GameObject>(this.extrasMusicPrefab, this.container).GetComponentInChildren<ExtrasMusicButton>();
+				componentInChildren.id = audioClipEntity.Id;
+				componentInChildren.localizationItem.StringId = audioClipEntity.Id.ToString();
+			}
+		}
+
+		public void OnButtonClick_Ok()
+		{
+			wqLocalSingletonBehaviour<MetaMapManager>.Instance.windowManager.HideWnd(this, true, false);
+			wqGlobalSingletonBehaviour<AudioManager>.Instance.StopPlayExtrasMusic();
+		}
+
+		public void OnButtonClick_Ok_InMainMenu()
+		{
+			wqLocalSingletonBehaviour<MainMenuManager>.Instance.windowManager.HideWnd(this, true, false);
+			wqGlobalSingletonBehaviour<AudioManager>.Instance.StopPlayExtrasMusic();
+		}
+
+		public RectTransform container;
+
+		public GameObject extrasMusicPrefab;
+	}
+}

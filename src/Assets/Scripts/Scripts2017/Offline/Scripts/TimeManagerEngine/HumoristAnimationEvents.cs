@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+	public class HumoristAnimationEvents : MonoBehaviour
+	{
+		public Humorist target;
+
+		public void StunObject()
+		{
+		}
+
+		public void StunAnimFinished()
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace CodeStage.AdvancedFPSCounter.Labels
+{
+	public enum LabelAnchor : byte { UpperLeft, UpperRight, LowerLeft, LowerRight, UpperCenter, LowerCenter }
+}

@@ -1,0 +1,32 @@
+#region using
+
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+#endregion
+
+namespace TimeManagerEngine
+{
+	public class CopyrightText : MonoBehaviour
+	{
+		public tk2dTextMesh copyrightText;
+		public Text				 m_CopyrightText;
+		void Start ()
+		{
+			if (copyrightText != null)
+			{
+				copyrightText.text = ProjectSettings.I.copyright;
+				copyrightText.Commit ();
+			}
+			else
+			{
+				m_CopyrightText = GetComponent<Text>();
+				if (m_CopyrightText != null)
+				{
+					m_CopyrightText.text = ProjectSettings.I.copyright;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+using TimeManagerEngine;
+using UnityEngine.SocialPlatforms.Impl;
+
+/// <summary>
+/// ПАНЕЛЬ ССЫЛКИ НА ДРУГИЕ ИГРЫ
+/// </summary>
+public class OurGames : MonoBehaviour
+{
+    [SerializeField] private string _urlAndroid;
+    [SerializeField] private string _urlIOS;
+    [SerializeField] private string _urlMacStore;
+    [SerializeField] private string _urlAmazon;
+
+    private void Start()
+    {
+        gameObject.SetActive(false); 
+    }
+
+    public void OpenOurGames()
+    {
+
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections;
+using TimeManagerEngine;
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public class Castle : BaseBuilding
+    {
+        public GameObject m_Particles;
+
+        [HideInInspector]
+        public bool isRestore;
+
+        public override void Init(ObjectType objType)
+        {
+            base.Init(objType);
+            spriteObject.ForceCreateCollider();
+            spriteObject.GetComponent<Renderer>().enabled = false;
+        }
+
+        public void Restore()
+        {
+            spriteObject.GetComponent<Renderer>().enabled = true;
+            m_Particles.SetActive(true);
+            StartCoroutine(CastleAnimation());
+            isRestore = true;
+        }
+
+        private IEnumerator CastleAnimation()
+        {
+            Color startColor = spriteObject.color;
+
+            while (true)
+            {
+                spriteObject.color = new Color(startColor.r, startColor.g, startColor.b,
+                    Mathf.PingPong(Time.time, 1));
+
+                yield return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public class GardenTree : BaseMapObject
+    {
+        public State state;
+        public GameObject bed;
+        public int treeNum;
+
+        public override void Init(ObjectType objType) 
+        {
+            base.Init(objType);
+            SetState(State.bed);
+        }
+
+        public void SetState(State newState)
+        {
+            state = newState;
+            bed.gameObject.SetActive(state != State.bed);
+            if (state == State.bed)
+            {
+                spriteObject.SetSprite(objectsAtlas, "garden_bed_1");
+            }
+            else if (state == State.sprout)
+            {
+                spriteObject.SetSprite(objectsAtlas, "garden_sprout");
+            }
+            else if (state == State.tree)
+            {
+                spriteObject.SetSprite(objectsAtlas, "garden_tress_" + treeNum);
+            }
+            spriteObject.ForceCreateCollider();
+        }
+
+        public enum State
+        {
+            bed = 0,
+            sprout = 1,
+            tree = 2,
+        }
+    }
+}

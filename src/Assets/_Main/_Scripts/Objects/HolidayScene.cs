@@ -1,0 +1,31 @@
+using TimeManagerEngine;
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public class HolidayScene : BaseBuilding
+    {
+        [HideInInspector]
+        public bool isRestore;
+        [SerializeField] private GameObject[] lights;
+
+        public override void Init(ObjectType objType)
+        {
+            base.Init(objType);
+            spriteObject.ForceCreateCollider();
+        }
+
+        public void Restore()
+        {
+            spriteObject.SetSprite(objectsAtlas, "holiday_scene_on");
+            spriteObject.ForceCreateCollider();
+
+            isRestore = true;
+
+            foreach (GameObject go in lights)
+            {
+                go.SetActive(true);
+            }
+        }
+    }
+}

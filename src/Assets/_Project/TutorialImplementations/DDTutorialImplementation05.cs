@@ -1,0 +1,61 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public class DDTutorialImplementation05 : TutorialImplementation
+    {
+        #region variables
+
+        private bool cachedWorkerEventAssociated;
+        private Worker cachedWorker;
+        private int returnedToHomeCount;
+        private int resourcesPicked;
+
+        #endregion variables
+
+        #region mono
+
+        protected override void Awake()
+        {
+            base.Awake();
+            cachedWorkerEventAssociated = false;
+            resourcesPicked = 0;
+            returnedToHomeCount = 0;
+        }
+
+        private void OnResourceButton_Clicked(tk2dUIItem btn)
+        {
+            ObjButton_Clicked(btn);
+            resourcesPicked++;
+
+            if (resourcesPicked == 2)
+                Finish();
+
+            if (cachedWorkerEventAssociated == false)
+            {
+                cachedWorker.unitReturnedHome_event += HandleWorkerReturnedHome;
+                cachedWorkerEventAssociated = true;
+            }
+        }
+
+        private void HandleWorkerReturnedHome()
+        {
+            returnedToHomeCount++;
+            if (returnedToHomeCount == 1)
+                return;
+
+            cachedWorkerEventAssociated = false;
+            cachedWorker.unitReturnedHome_event -= HandleWorkerReturnedHome;
+
+            Next();
+        }
+
+        #endregion mono
+
+        private void OnTutorialButton_Clicked(tk2dUIItem btn)
+        {
+            ObjButton_Clicked(btn);
+            Next();
+        }
+    }
+}

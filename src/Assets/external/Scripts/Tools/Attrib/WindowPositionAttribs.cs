@@ -1,0 +1,13 @@
+public enum WindowPosition {
+	Default,
+	TL,
+	TC,
+	TR,
+	ML,
+	MC,
+	MR,
+	BL,
+	BC,
+	BR,
+	HeightPlus,
+}

@@ -1,0 +1,75 @@
+using System.Collections;
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+  public class DDTutorialImplementation34 : TutorialImplementation
+  {
+    private bool cachedWorkerEventAssociated;
+    private House cachedHouse;
+    private Worker cachedWorker;
+    private int returnedToHomeCount;
+    private int resourcesPicked;
+
+    protected override void Awake()
+    {
+      base.Awake();
+      cachedWorkerEventAssociated = false;
+      resourcesPicked = 0;
+      returnedToHomeCount = 0;
+      StartMessage.ClickToStartGame += new System.Action(this.DisableBlockingScreen);
+    }
+
+    private IEnumerator Start()
+    {
+      cachedHouse = null;
+      while (cachedHouse == null)
+      {
+        yield return null;
+        House[] houseArray = FindObjectsOfType<House>();
+        for (int index = 0; index < houseArray.Length; ++index)
+        {
+          if (houseArray[index].IsHouse)
+            cachedHouse = houseArray[index];
+        }
+      }
+      cachedWorker = cachedHouse.workers[0] as Worker;
+    }
+
+    private void DisableBlockingScreen() => this.Invoke("DeferredDisableBlocking", 1f);
+
+    private void DeferredDisableBlocking()
+    {
+      GameGUIManager.I.UIBlockerSetActive(false);
+      Debug.LogFormat("<color=green> Отключаем активность тутора</color>");
+    }
+
+    private void OnResourceButton_Clicked(tk2dUIItem btn)
+    {
+      this.ObjButton_Clicked(btn);
+      ++this.resourcesPicked;
+      if (this.resourcesPicked == 2)
+        this.Finish();
+      if (this.cachedWorkerEventAssociated)
+        return;
+      this.cachedWorker.unitReturnedHome_event += new System.Action(this.HandleWorkerReturnedHome);
+      this.cachedWorkerEventAssociated = true;
+    }
+
+    private void HandleWorkerReturnedHome()
+    {
+      ++this.returnedToHomeCount;
+      if (this.returnedToHomeCount == 1)
+        return;
+      this.cachedWorkerEventAssociated = false;
+      this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
+      this.Next();
+    }
+
+    private void OnTutorialButton_Clicked(tk2dUIItem btn)
+    {
+      this.ObjButton_Clicked(btn);
+      this.Next();
+    }
+  }
+}

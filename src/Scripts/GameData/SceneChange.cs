@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public enum SceneChange
+    {
+        None,
+        SecondaryMap
+    }
+}

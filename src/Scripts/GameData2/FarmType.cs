@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public enum FarmType
+    {
+        strawberry,
+        corn,
+        grapes,
+        pumpkin
+    }
+}

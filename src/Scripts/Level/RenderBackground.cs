@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+	public class RenderBackground : MonoBehaviour 
+	{
+		public tk2dCamera		mainCamera;
+		public Transform		quadTransform;
+		public GameObject		standaloneBackground;
+
+		void	OnEnable() { 
+			gameObject.SetActive(false);
+		}
+	}
+}
