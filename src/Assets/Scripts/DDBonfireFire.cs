@@ -74,7 +74,7 @@ namespace DDay
 		{
 			bonfire.GetComponent<DDBonfireFireGameMode>().IsAbilityToLight = true;
 			bonfire.GetComponent<CapsuleCollider>().enabled = true;
-			gameObject.GetComponent<AtlasPicker>().PlayAnimation("obst_bonfire_burn", looped: true);
+			gameObject.GetComponent<AtlasPicker>().PlayAnimation("obst_bonfire_burn", isPlayAutomatically: true);
 			StartCoroutine(bonfire.GetComponent<DDBonfireFireGameMode>().SelfDeactivation());
 		}
 

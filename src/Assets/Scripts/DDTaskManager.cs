@@ -22,7 +22,7 @@ namespace DDay
             return objectsToDestroy.Contains(curType);
         }
 
-        static ObjectType GetType(ObjectType objType, int additionalInfo)
+        public static ObjectType GetType(ObjectType objType, int additionalInfo)
         {
             if (GameConsts.IsObst_Swamp(objType))
                 return ObjectType.Obst_Swamp01;

@@ -3,18 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using TimeManagerEngine.Units;
-using TimeManagerEngine.ActionQueueItem;
-using TimeManagerEngine.Utils;
-using TimeManagerEngine.Administrative;
-using ExtendedServices;
 using DG.Tweening;
 using UnityEngine.UI;
 using TMPro;
 using System.Collections;
-using UnityEngine.Networking;
-using UI;
-using UI.Popups;
 
 
 namespace TimeManagerEngine
@@ -268,7 +260,7 @@ namespace TimeManagerEngine
 
                 {
                     TutorialWindowConfig windowConfig = Instance.Config.tutorElemens[index].windowsConfig;
-                    if (windowConfig != null && windowConfig.windowType != TutorWindow.WindowType.Empty)
+                    if (windowConfig != null && windowConfig.windowType != WindowType.None)
                     {
                         ShowWindow(windowConfig);
                     }

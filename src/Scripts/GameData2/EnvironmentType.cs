@@ -126,6 +126,8 @@ namespace TimeManagerEngine
         Env_green_crystal_small = 108,
         Env_rock3 = 109,
         Env_rock3_vulcan_small = 110,
+        kEnv_FlagStation_Main = 111,
+        kEnv_FlagStation_Station = 112,
 
         Env_Max,
     };

@@ -104,6 +104,8 @@ namespace TimeManagerEngine
         Obst_Factory = 89,
         Obst_Pool = 90,
         Obst_Enemybase03 = 91,
+        kObject_car_enter = 92,
+        kObject_car_start = 93,
         kObject_Enemy_Gremlin = 54,
 
         Obst_Repeater = 94,    //Quickload

@@ -26,7 +26,7 @@ public class BaseEnvObject : MonoBehaviour
 	{
 		objectType = objType;
 
-		if( objType == EnvironmentType.kEnv_None)
+		if( objType == EnvironmentType.Env_None)
 			GetComponent<Renderer>().enabled = false;
 		else
 		{

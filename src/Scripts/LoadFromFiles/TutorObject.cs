@@ -1,5 +1,4 @@
 using System;
-using BalanceEngine;
 using UnityEngine;
 
 namespace TimeManagerEngine

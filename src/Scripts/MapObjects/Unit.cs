@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using SimpleLib;
 using TimeManagerEngine;
 
 namespace TimeManagerEngine
@@ -129,7 +128,7 @@ namespace TimeManagerEngine
 
 				ActionsQueueManager.I.WorkerFinishedWork(this, currentAction, target);
 				
-				if (target != null && target is Obstacle && (target as Obstacle).creator != ObjectType.none)
+				if (target != null && target is Obstacle && (target as Obstacle).creator != ObjectType.Obj_None)
 				{
 					if ((target as Obstacle).creator == ObjectType.Obj_Altar)
 					{

@@ -1,9 +1,9 @@
+using System.Linq;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using SimpleLib;
 using TimeManagerEngine;
 
 namespace TimeManagerEngine

@@ -1,13 +1,7 @@
+using System.Linq;
 using System.Collections.Generic;
 using DDay;
-using dnx.IndieTools.Animations;
-using DOTweenAnim;
-using GB.Game;
-using GB.Helpers;
 using UnityEngine;
-using JalleNo.IndieTools;
-using JalleNo.TimeManagerEngine;
-using JalleNo.Singletons;
 
 namespace TimeManagerEngine
 {

@@ -1,8 +1,4 @@
 using UnityEngine;
-using JalleNo.IndieTools.Animations;
-using JalleNo.IndieTools;
-using JalleNo.Singletons;
-using JalleNo.TimeManagerEngine;
 
 namespace TimeManagerEngine
 {

@@ -161,7 +161,7 @@ namespace TimeManagerEngine
 			{
 				yield return new WaitForSecondsRealtime(0.1f);
 			}
-			EffectBase eff = wqLocalSingletonBehaviour<EffectManager>.I.CreateEffect(EffectType.kEffect_LevelFinish, forceCreateEffect: true);
+			EffectBase eff = wqLocalSingletonBehaviour<EffectManager>.I.CreateEffect(EffectType.kEffect_LevelFinish, isAutoPlay: true);
 			wqGlobalSingletonBehaviour<AudioManager>.I.PlaySound(AudioClipId.sound_firework);
 			while (eff.IsPlaying)
 			{

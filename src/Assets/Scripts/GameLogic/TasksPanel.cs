@@ -61,7 +61,7 @@ namespace TimeManagerEngine
 
 		private void UpdateTasks() {
 			for (i = 0; i < TaskManager.Instance.taskType.Length; i++) {
-				if (TaskManager.Instance.taskType [i] != TaskType.TASK_None) {
+				if (TaskManager.Instance.taskType [i] != TaskType.NONE) {
 					taskTotalAmount = Mathf.Max (0, TaskManager.Instance.taskAmount [i] - TaskManager.Instance.taskHaveAmount [i]);
 					//task not complete
 					if (taskTotalAmount > 0) {

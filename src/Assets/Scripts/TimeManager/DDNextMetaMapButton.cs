@@ -21,7 +21,7 @@ namespace TimeManagerEngine
 
         public void HandleOnMapButtonUpdate()
         {
-            if (BuildType.instance.type == BuildType.Type.Release && !isDebugVersion)
+            if (BuildType.instance.type == BuildTypes.StandartEdition && !isDebugVersion)
             {
                 gameObject.SetActive(false);
                 return;

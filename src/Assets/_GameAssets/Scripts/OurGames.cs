@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TimeManagerEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 /// <summary>
 /// ПАНЕЛЬ ССЫЛКИ НА ДРУГИЕ ИГРЫ

@@ -620,7 +620,7 @@ namespace TimeManagerEngine
             else if (obj.IsGardenTree)
             {
                 GardenTree gardenTree = obj as GardenTree;
-                if (gardenTree.state == GardenTree.State.inGround)
+                if (gardenTree.state == GardenTree.State.bed)
                 {
                     action = ActionType.Act_Obj_Build;
                 }

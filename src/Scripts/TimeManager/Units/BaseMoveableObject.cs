@@ -116,7 +116,7 @@ namespace TimeManagerEngine
 			return path;
 		}
 
-		public void StartRunToObject( Action callback, PathInfo path, BaseObject obj )
+		public void StartRunToObject( Action callback, PathInfo path, BaseObject obj = null )
 		{
 			if ( curRunCoroutine != null )
 				StopCoroutine( curRunCoroutine );

@@ -1,9 +1,7 @@
 using DDay;
 using UnityEngine;
 using TimeManagerEngine;
-using wq;
 using System;
-using DDay.Utils;
 using System.Collections.Generic;
 
 namespace TimeManagerEngine
@@ -456,7 +454,7 @@ namespace TimeManagerEngine
 
 		public void UpdateSprite()
 		{
-			if (objectType == TimeManagerEngine.ObjectType.None)
+			if (objectType == TimeManagerEngine.ObjectType.Obj_None)
 			{
 				GetComponent<Renderer>().enabled = false;
 				return;

@@ -1,4 +1,3 @@
-using OEvents.DayDreamEngine;
 using UnityEngine;
 using DG.Tweening;
 using System;

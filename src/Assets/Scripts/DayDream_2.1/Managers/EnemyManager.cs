@@ -1,11 +1,9 @@
 using DDay;
 using Newtonsoft.Json.Linq;
-using OEvents.DayDreamEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static GameObjectsList.DayDream.WorldLayer;
 
 namespace TimeManagerEngine
 {

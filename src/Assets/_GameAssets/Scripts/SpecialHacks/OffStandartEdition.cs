@@ -8,7 +8,7 @@ public class OffStandartEdition : MonoBehaviour
     {
         if (isDebug) return;
 
-        if (BuildType.instance.type == BuildStateType.Standart)
+        if (BuildType.instance.type == BuildTypes.StandartEdition)
         {
             gameObject.SetActive(false);
         }

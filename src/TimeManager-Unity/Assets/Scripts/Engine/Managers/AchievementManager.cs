@@ -100,7 +100,7 @@ namespace TimeManagerEngine
 
         private void EarnAchievement(AchievementType type)
         {
-            if (BuildType.instance.type == BuildType.Build.Paid && Player.I.collectedAchievements.Contains(type))
+            if (BuildType.instance.type == BuildTypes.StandartEdition && Player.I.collectedAchievements.Contains(type))
                 return;
 
             if (Player.I.achievements[(int)type] < 1)
@@ -117,7 +117,7 @@ namespace TimeManagerEngine
         private void CheckAllTrophieEarned()
         {
             int collectedAchievementsCount = 0;
-            if (BuildType.instance.type == BuildType.Build.Paid)
+            if (BuildType.instance.type == BuildTypes.StandartEdition)
             {
                 collectedAchievementsCount = Player.I.collectedAchievements.Length;
             }
@@ -198,7 +198,7 @@ namespace TimeManagerEngine
             {
                 if (TaskManager.I.taskAmount[i] <= TaskManager.I.taskHaveAmount[i])
                 {
-                    if (TaskManager.I.taskType[i] == TaskType.Completes)
+                    if (TaskManager.I.taskType[i] == TaskType.remove_repeater)
                     {
                         EarnAchievement(AchievementType.Repeater);
                     }

@@ -10,7 +10,7 @@ namespace TimeManagerEngine
         {
             base.Awake();
 
-            if (BuildType.instance.type == BuildType.Type.KG)
+            if (BuildType.instance.type == BuildTypes.StandartEdition)
             {
                 guideBtn.SetActive(false);
             }

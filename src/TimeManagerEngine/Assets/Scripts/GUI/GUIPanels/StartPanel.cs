@@ -87,7 +87,7 @@ namespace TimeManagerEngine
                 if (tasksTexts[i])
                 {
                     tasksTexts[i].gameObject.transform.parent.gameObject.SetActive(false);
-                    if (wqLocalSingletonBehaviour<TaskManager>.Instance.taskType[i] != ObjectType.None)
+                    if (wqLocalSingletonBehaviour<TaskManager>.Instance.taskType[i] != TaskType.NONE)
                     {
                         tasksTexts[i].text =
                             LocalizationManager.GetLocalizedString(

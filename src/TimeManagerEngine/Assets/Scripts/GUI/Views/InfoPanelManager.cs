@@ -568,7 +568,7 @@ namespace TimeManagerEngine
                     resGive.AddResources(
                         ObjectsDataManager.I.GetReward(obj.ObjectType, ActionType.Act_Obj_Work));
                 }
-                else if (obj as Obstacle != null && (obj as Obstacle).creator != ObjectType.None)
+                else if (obj as Obstacle != null && (obj as Obstacle).creator != ObjectType.Obj_None)
                 {
                     if ((obj as Obstacle).creator == ObjectType.Obj_Altar)
                     {

@@ -46,7 +46,7 @@ namespace TimeManagerEngine
 			}
 				
 			//don't show already acheived achievements in Editor Maps
-			if (BuildType.instance.type == BuildType.Type.Editor && Player.I.collectedAchievements.Contains (type)) {
+			if (BuildType.instance.type == BuildTypes.StandartEdition && Player.I.collectedAchievements.Contains (type)) {
 				gameObject.SetActive (false);
 				return;
 			}

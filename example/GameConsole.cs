@@ -1,0 +1,173 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+namespace Example
+{
+    // Reads the typed commands, runs the frames after each and prints what the player would see.
+    public class GameConsole
+    {
+        public const float CommandTime = 0.5f;
+
+        readonly TextWriter output;
+
+        public bool Finished { get; private set; }
+
+        public GameConsole(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public void Start()
+        {
+            Scenes.Register();
+            foreach (var name in new System.Collections.Generic.List<string>(Host.Scenes.Keys))
+            {
+                var build = Host.Scenes[name];
+                Host.Scenes[name] = () => { output.WriteLine("[scene " + name + "]"); build(); };
+            }
+            Host.LoadScene(Scenes.First);
+            Host.Run(CommandTime);
+        }
+
+        public void Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0)
+                return;
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (command)
+            {
+                case "click":
+                    Click(rest);
+                    Host.Run(CommandTime);
+                    break;
+                case "type":
+                    int split = rest.IndexOf(' ');
+                    Type(split < 0 ? rest : rest.Substring(0, split), split < 0 ? "" : rest.Substring(split + 1));
+                    Host.Run(CommandTime);
+                    break;
+                case "key":
+                    Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                    Host.Run(CommandTime);
+                    break;
+                case "wait":
+                    Host.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "show":
+                    Host.Frame();
+                    output.Write(Show(rest));
+                    break;
+                case "quit":
+                    Finished = true;
+                    break;
+                default:
+                    output.WriteLine("unknown command: " + command);
+                    break;
+            }
+            if (Host.QuitRequested)
+                Finished = true;
+        }
+
+        public static GameObject Find(string path)
+        {
+            string[] names = path.Trim('/').Split('/');
+            foreach (var root in Host.RootObjects)
+                if (root.name == names[0])
+                {
+                    if (names.Length == 1)
+                        return root;
+                    var child = root.transform.Find(string.Join("/", names, 1, names.Length - 1));
+                    if (child != null)
+                        return child.gameObject;
+                }
+            return null;
+        }
+
+        void Click(string path)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+            {
+                output.WriteLine("nothing to click at " + path);
+                return;
+            }
+            var item = target.GetComponent<tk2dUIItem>();
+            var button = target.GetComponent<UnityEngine.UI.Button>();
+            if (item != null && item.enabled)
+                item.SimulateClick();
+            else if (button != null && button.enabled && button.interactable)
+                button.onClick.Invoke();
+            else
+                output.WriteLine(path + " takes no click");
+        }
+
+        void Type(string path, string text)
+        {
+            var target = Find(path);
+            var input = target == null ? null : target.GetComponent<tk2dUITextInput>();
+            if (input == null || !target.activeInHierarchy)
+            {
+                output.WriteLine("no text input at " + path);
+                return;
+            }
+            input.SimulateTyping(text);
+        }
+
+        public static string Show(string path)
+        {
+            var text = new StringBuilder();
+            if (string.IsNullOrEmpty(path))
+            {
+                text.AppendLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                foreach (var root in Host.RootObjects)
+                    Describe(root.transform, root.name, text);
+            }
+            else
+            {
+                var target = Find(path);
+                if (target == null || !target.activeInHierarchy)
+                    text.AppendLine("nothing shown at " + path);
+                else
+                    Describe(target.transform, path.Trim('/'), text);
+            }
+            return text.ToString();
+        }
+
+        static void Describe(Transform transform, string path, StringBuilder text)
+        {
+            if (!transform.gameObject.activeSelf || transform.gameObject.hideFlags != HideFlags.None)
+                return;
+            text.Append(path);
+            var go = transform.gameObject;
+            var mesh = go.GetComponent<tk2dTextMesh>();
+            var label = go.GetComponent<UnityEngine.UI.Text>();
+            var tmp = go.GetComponent<TMPro.TextMeshProUGUI>();
+            var sprite = go.GetComponent<tk2dBaseSprite>();
+            var toggle = go.GetComponent<tk2dUIToggleButton>();
+            var slider = go.GetComponent<tk2dUIScrollbar>();
+            var input = go.GetComponent<tk2dUITextInput>();
+            if (mesh != null)
+                text.Append(" text=\"" + mesh.text + "\"");
+            if (label != null)
+                text.Append(" text=\"" + label.text + "\"");
+            if (tmp != null)
+                text.Append(" text=\"" + tmp.text + "\"");
+            if (sprite != null && sprite.CurrentSprite != null)
+                text.Append(" sprite=" + sprite.CurrentSprite.name);
+            if (toggle != null)
+                text.Append(" on=" + toggle.IsOn);
+            if (slider != null)
+                text.Append(" value=" + slider.Value.ToString("0.##", CultureInfo.InvariantCulture));
+            if (input != null)
+                text.Append(" input=\"" + input.Text + "\"");
+            text.AppendLine();
+            foreach (Transform child in transform)
+                Describe(child, path + "/" + child.name, text);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    /// <summary>
+    /// Texts of the game by string id, read from the English strings table
+    /// StreamingAssets/Localization/strings.tsv (one "key TAB text" a line).
+    /// </summary>
+    public static class LocalizationManager
+    {
+        private const string STRINGS_FILE = "strings.tsv";
+
+        private static Dictionary<string, string> strings;
+
+        public static string GetLocalizedString(string key)
+        {
+            if (strings == null)
+            {
+                Load();
+            }
+
+            string text;
+            if (strings.TryGetValue(key, out text))
+            {
+                return text;
+            }
+            return key;
+        }
+
+        private static void Load()
+        {
+            strings = new Dictionary<string, string>();
+
+            string path = Path.Combine(Path.Combine(Application.streamingAssetsPath, "Localization"), STRINGS_FILE);
+            foreach (string line in File.ReadAllLines(path))
+            {
+                int tab = line.IndexOf('\t');
+                if (tab <= 0)
+                {
+                    continue;
+                }
+                strings[line.Substring(0, tab)] = line.Substring(tab + 1);
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.IO;
+using TimeManagerEngine;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Every test starts from an empty engine and no saved profile, in a folder of its own.
+    public static class TestHost
+    {
+        static TestHost()
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId);
+            Directory.CreateDirectory(Application.persistentDataPath);
+        }
+
+        public static void Reset()
+        {
+            Host.Reset();
+            File.Delete(Path.Combine(Application.persistentDataPath, "player_config_v1.dat"));
+            PlayerProfile.I.Load();
+        }
+    }
+}
