@@ -46,6 +46,24 @@ namespace Example
                     Click(rest);
                     Host.Run(CommandTime);
                     break;
+                case "drag":
+                    int at = rest.LastIndexOf(' ');
+                    Item<tk2dUIScrollbar>(rest.Substring(0, at))?.SimulateDrag(float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
+                    Host.Run(CommandTime);
+                    break;
+                case "press":
+                    Item<tk2dUIItem>(rest)?.SimulatePress();
+                    Host.Run(CommandTime);
+                    break;
+                case "hover":
+                    int on = rest.LastIndexOf(' ');
+                    Item<tk2dUIItem>(rest.Substring(0, on))?.SimulateHover(rest.Substring(on + 1) == "on");
+                    Host.Run(CommandTime);
+                    break;
+                case "release":
+                    Item<tk2dUIItem>(rest)?.SimulateRelease();
+                    Host.Run(CommandTime);
+                    break;
                 case "type":
                     int split = rest.IndexOf(' ');
                     Type(split < 0 ? rest : rest.Substring(0, split), split < 0 ? "" : rest.Substring(split + 1));
@@ -108,14 +126,16 @@ namespace Example
 
         void Type(string path, string text)
         {
+            Item<tk2dUITextInput>(path)?.SimulateTyping(text);
+        }
+
+        T Item<T>(string path) where T : Component
+        {
             var target = Find(path);
-            var input = target == null ? null : target.GetComponent<tk2dUITextInput>();
-            if (input == null || !target.activeInHierarchy)
-            {
-                output.WriteLine("no text input at " + path);
-                return;
-            }
-            input.SimulateTyping(text);
+            var item = target == null ? null : target.GetComponent<T>();
+            if (item == null || !target.activeInHierarchy)
+                output.WriteLine("no " + typeof(T).Name + " at " + path);
+            return item == null || !target.activeInHierarchy ? null : item;
         }
 
         public static string Show(string path)
@@ -151,6 +171,7 @@ namespace Example
             var toggle = go.GetComponent<tk2dUIToggleButton>();
             var slider = go.GetComponent<tk2dUIScrollbar>();
             var input = go.GetComponent<tk2dUITextInput>();
+            var image = go.GetComponent<UnityEngine.UI.Image>();
             if (mesh != null)
                 text.Append(" text=\"" + mesh.text + "\"");
             if (label != null)
@@ -165,6 +186,11 @@ namespace Example
                 text.Append(" value=" + slider.Value.ToString("0.##", CultureInfo.InvariantCulture));
             if (input != null)
                 text.Append(" input=\"" + input.Text + "\"");
+            if (image != null && image.sprite != null)
+                text.Append(" image=" + image.sprite.name);
+            foreach (var source in go.GetComponentsInChildren<AudioSource>())
+                if (source.gameObject == go && source.isPlaying)
+                    text.Append(" playing=" + source.clip.name);
             text.AppendLine();
             foreach (Transform child in transform)
                 Describe(child, path + "/" + child.name, text);

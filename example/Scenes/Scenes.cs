@@ -16,6 +16,12 @@ namespace Example
         {
             Host.Scenes[First] = LogoScene.Build;
             Host.Scenes["Loader"] = LoaderScene.Build;
+            Host.Scenes["Game_temp"] = GameScene.Build;
+            Host.Scenes["MainMenu"] = MainMenuScene.Build;
+            Host.Scenes["MetaMap"] = MetaMapScene.BuildMetaMap;
+            Host.Scenes["SecondaryMetaMap"] = MetaMapScene.BuildSecondaryMetaMap;
+            foreach (var comic in ComicsScene.Names)
+                Host.Scenes[comic] = () => ComicsScene.Build(comic);
         }
 
         // Sets a serialized field the way the editor would, public or not.

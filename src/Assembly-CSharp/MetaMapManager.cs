@@ -144,6 +144,7 @@ namespace TimeManagerEngine
 		public void OnButtonBuy_Clicked()
 		{
 			base.StartCoroutine(this.ShowLoading());
+			Store.Buy(this.OnGameBought);
 		}
 
 		public void OnGameBought(bool _result)
@@ -172,6 +173,7 @@ namespace TimeManagerEngine
 		public void OnButtonRestore_Clicked()
 		{
 			base.StartCoroutine(this.ShowLoading());
+			Store.Restore(this.OnRestorePurchases);
 		}
 
 		public void OnRestorePurchases(bool _result, HashSet<string> _products)

@@ -59,6 +59,7 @@ namespace TimeManagerEngine
 			this.unlockLevelsLabel.gameObject.SetActive(true);
 			this.noAdvertisementLabel.gameObject.SetActive(false);
 			this.noInternetLabel.gameObject.SetActive(false);
+			Store.GetProducts(this.OnProductsDataResult);
 			base.OnStartShow();
 		}
 
@@ -101,11 +102,13 @@ namespace TimeManagerEngine
 		{
 			this.m_PlayButtonActive = false;
 			this.m_PlayButtonStatechanged = true;
+			Store.ShowRewardedVideo(this.onRewardedVideoFailedToLoad);
 		}
 
 		public void OnButtonBuy_Clicked()
 		{
 			base.StartCoroutine(this.ShowLoading());
+			Store.Buy(this.OnGameBought);
 		}
 
 		public void OnButtonClose_Clicked()

@@ -69,6 +69,18 @@ namespace UnityEngine
             return copy;
         }
 
+        // Unity's serializer leaves no serialized list or array null: a new component holds them empty.
+        internal static void InitCollections(Component c)
+        {
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(c) != null) continue;
+                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+            }
+        }
+
         static object CreateInstance(Type t)
         {
             try { return Activator.CreateInstance(t, true); }

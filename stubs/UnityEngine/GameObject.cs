@@ -82,6 +82,7 @@ namespace UnityEngine
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (r != null && GetComponent(r) == null) AddComponent(r);
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.InitCollections(c);
             Attach(c);
             return c;
         }

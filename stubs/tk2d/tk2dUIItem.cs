@@ -3,7 +3,8 @@ using System;
 using UnityEngine;
 
 // There is no touch input: the host calls SimulateClick / SimulateHover. An item whose behaviour is
-// disabled or whose GameObject is inactive in the hierarchy takes no input.
+// disabled or whose GameObject is inactive in the hierarchy takes no input; nor does one whose collider
+// is switched off (tk2d finds items by raycasting their colliders).
 public class tk2dUIItem : MonoBehaviour
 {
     public GameObject sendMessageTarget;
@@ -19,18 +20,32 @@ public class tk2dUIItem : MonoBehaviour
     public event Action OnHoverOver;
     public event Action OnHoverOut;
 
-    private bool isHoverOver;
+    private bool isHoverOver, isPressed;
 
     public bool AcceptsInput
     {
-        get { return this != null && enabled && gameObject.activeInHierarchy; }
+        get { return this != null && enabled && gameObject.activeInHierarchy && (GetComponent<Collider>() == null || GetComponent<Collider>().enabled); }
     }
 
     // Press and release over the item: OnDown, OnUp, OnClick, OnRelease, each with its message.
     public void SimulateClick()
     {
+        SimulatePress();
+        SimulateRelease();
+    }
+
+    // Press and hold: OnDown with its message; SimulateRelease lets go over the item.
+    public void SimulatePress()
+    {
         if (!AcceptsInput) return;
+        isPressed = true;
         Fire(OnDown, SendMessageOnDownMethodName);
+    }
+
+    public void SimulateRelease()
+    {
+        if (!isPressed) return;
+        isPressed = false;
         Fire(OnUp, SendMessageOnUpMethodName);
         Fire(OnClick, SendMessageOnClickMethodName);
         Fire(OnRelease, SendMessageOnReleaseMethodName);
@@ -48,6 +63,7 @@ public class tk2dUIItem : MonoBehaviour
     private void OnDisable()
     {
         isHoverOver = false;
+        isPressed = false;
     }
 
     private void Fire(Action handler, string methodName)

@@ -56,6 +56,8 @@ namespace TimeManagerEngine
 
 			Player.I.AddResources(level.startResources);
 
+			// the level waits for the player: StartMessage's OK starts the game time
+			wqGlobalSingletonBehaviour<AppTimer>.I.gameTimeScale = 0f;
 			wqLocalSingletonBehaviour<GameLogicManager>.I.OnLevelStart();
 		}
 

@@ -12,7 +12,7 @@ namespace TimeManagerEngine
         public bool showLocalizedGameName = true;
         public bool showVersion = true;
         public bool isIXVOTRA_build = false;
-        public string copyright = "";
+        public string copyright = "Copyright (c) the game's authors. All rights reserved.";
         public Texture2D cursorTexture;
     }
 }

@@ -141,6 +141,7 @@ namespace TimeManagerEngine
 			Player.Instance.SoundVolume = soundVolumeCachedValue;
 			Player.Instance.MusicVolume = musicVolumeCachedValue;
 			Player.Instance.Fullscreen = fullscreenCachedValue;
+			Player.Instance.SystemCursor = systemCursorCachedValue;
 			Player.Instance.HigthComplexity = higthComplexityCachedValue;
 
 			Player.Instance.Save ();

@@ -31,6 +31,7 @@ namespace TimeManagerEngine
 
         private Coroutine musicCoroutine;
         private Coroutine extrasMusicCoroutine;
+        private Coroutine gameMusicCoroutine;
 
         public void UpdateMusic()
         {
@@ -194,7 +195,7 @@ namespace TimeManagerEngine
         {
             if (gameMusicPlayingNow)
             {
-                StopCoroutine(PlayingGameMusic());
+                StopCoroutine(gameMusicCoroutine);
                 gameMusicPlayingNow = false;
             }
 
@@ -227,7 +228,7 @@ namespace TimeManagerEngine
 
         public void PlayGameMusic()
         {
-            StartCoroutine(PlayingGameMusic());
+            if (!gameMusicPlayingNow) gameMusicCoroutine = StartCoroutine(PlayingGameMusic());
         }
 
         private IEnumerator PlayingGameMusic()
