@@ -33,7 +33,12 @@ namespace Example
             {
                 wizard.ico_res = Art(Obj("IcoRes", wizard.gameObject), null);
                 Scenes.Set(wizard, "mesh", Add<SkinnedMeshRenderer>(wizard.gameObject, "Mesh"));
+                wizard.animator.runtimeAnimatorController = Controller(Clip("druidCast", 3.5f, ("SpawnCastEffect", 1.5f), ("CastEffectEnded", 3.5f)));
+                wizard.modelTransfrom.gameObject.AddComponent<WizardAnimationEvents>().target = wizard;
             });
+            ObjectKindsB.Objects(manager);
+            ObjectKindsA.Objects(manager);
+            BoostsAndEnemies.Objects(manager);
         }
 
         public static void Effects(EffectManager manager)
@@ -67,6 +72,21 @@ namespace Example
             return art;
         }
 
+        // An animator controller whose states play these clips.
+        public static RuntimeAnimatorController Controller(params AnimationClip[] clips)
+        {
+            return new RuntimeAnimatorController { name = "Controller", animationClips = clips };
+        }
+
+        // A clip of the given length that sends its events (method name, time) to the animated object.
+        public static AnimationClip Clip(string name, float length, params (string method, float time)[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            foreach (var e in events)
+                clip.AddEvent(new AnimationEvent { functionName = e.method, time = e.time });
+            return clip;
+        }
+
         // A resource or worker icon (GameIconView draws it from its atlas).
         public static GameIconView Icon(GameObject parent, string name)
         {
@@ -78,12 +98,12 @@ namespace Example
         }
 
         // Levels 01..count of a building, each drawn as its type name.
-        static List<GameObject> Levels<T>(string kind, int count, Action<T> setup = null) where T : BaseMapObject
+        public static List<GameObject> Levels<T>(string kind, int count, Action<T> setup = null) where T : BaseMapObject
         {
             return Enumerable.Range(1, count).Select(level => MapObject(kind + level.ToString("00"), "obj_" + kind.ToLowerInvariant() + level.ToString("00"), setup)).ToList();
         }
 
-        static GameObject MapObject<T>(string name, string sprite, Action<T> setup = null) where T : BaseMapObject
+        public static GameObject MapObject<T>(string name, string sprite, Action<T> setup = null) where T : BaseMapObject
         {
             return Prefab(name, go =>
             {
@@ -94,12 +114,12 @@ namespace Example
 
         // What a map object is made of: its class, its sprite and atlas, the collider its UI item is clicked on,
         // and the points its workers stand at.
-        static T Body<T>(GameObject go, string sprite) where T : BaseMapObject
+        public static T Body<T>(GameObject go, string sprite) where T : BaseMapObject
         {
             var obj = go.AddComponent<T>();
             obj.spriteObject = Art(go, sprite);
             obj.objectsAtlas = obj.spriteObject.Collection;
-            go.AddComponent<MeshCollider>();
+            go.AddComponent<MeshCollider>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100f, 100f, 1f)) };
             obj.uiItem = go.AddComponent<tk2dUIItem>();
             obj.workPointParent = Obj("WorkPoints", go).transform;
             obj.workPoints = new[] { new Vector3(-40f, -40f, 0f), new Vector3(40f, -40f, 0f), new Vector3(0f, -70f, 0f) }
@@ -113,21 +133,22 @@ namespace Example
         }
 
         // The product lies out at the building's spawn point; the icons show whether a humorist speeds it up.
-        static void Production(ProductionBuilding building, ResourceType product)
+        public static void Production(ProductionBuilding building, ResourceType product)
         {
             building.product_type = product;
             building.m_HumoristIcon = Art(Obj("HumoristIcon", building.gameObject), "ico_humorist").gameObject;
             building.m_ActiveHumoristIcon = Art(Obj("ActiveHumoristIcon", building.gameObject, false), "ico_humorist_active").gameObject;
         }
 
-        // A unit: its animator, the model it turns, and the trail of the movement speed boost.
-        static GameObject Unit<T>(string name, Action<T> setup = null) where T : Unit
+        // A unit: the model it turns with the animator on it (whose clip events go to the model's scripts), and the
+        // trail of the movement speed boost.
+        public static GameObject Unit<T>(string name, Action<T> setup = null) where T : Unit
         {
             return Prefab(name, go =>
             {
                 var unit = go.AddComponent<T>();
-                unit.animator = go.AddComponent<Animator>();
                 unit.modelTransfrom = Obj("Model", go).transform;
+                unit.animator = unit.modelTransfrom.gameObject.AddComponent<Animator>();
                 unit.effect_speedBoost = Obj("SpeedBoost", go, false);
                 unit.effect_speedBoost.AddComponent<TrailRenderer>();
                 setup?.Invoke(unit);

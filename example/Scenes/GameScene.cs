@@ -31,6 +31,7 @@ namespace Example
             Single<EnemyManager>();
             Single<ScheduleHelper>();
             Single<PathesUtility>();
+            Single<ObjectsHighlighter>();
             Single<EnvironmentManager>().baseEnvObjectPrefab = Prefab("EnvObject", go => go.AddComponent<BaseEnvObject>());
             Single<PathesHighlighter>().prefab_PathPoint = Prefab("PathPoint", go => GamePrefabs.Art(go, "path_point_green"));
             var queue = Single<ActionsQueueManager>();
@@ -62,6 +63,7 @@ namespace Example
             var timer = hud.transform.Find("Timer").gameObject.AddComponent<TimerPanel>();
             timer.stars = Enumerable.Range(1, 3).Select(i => Sprite(timer.gameObject, "Star" + i, "star").gameObject).ToArray();
             timer.starsAnims = timer.stars.Select(star => star.AddComponent<Animation>()).ToArray();
+            BoostsAndEnemies.Boosts(hud.transform.Find("Boosts").gameObject);
 
             var start = Window<StartPanel>(windows, "StartPanel");
             start.textTitleUI = Add<Text>(start.gameObject, "Title");
@@ -71,6 +73,7 @@ namespace Example
             Sprite(message.gameObject, "Message", "mission_message");
             Button(message, "OK", "OnButtonOk_Click");
             Scenes.Set(Obj("Mission").AddComponent<DDMissionImplamentation>(), "missionMessage", message);
+            GameFlow.Build(gui, windows, hud);
             List(windows);
             Placeholders(gui.gameObject);
         }

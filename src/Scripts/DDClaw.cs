@@ -50,6 +50,7 @@ namespace DDay
             newPos.z = BaseMoveableObject.WorkersLayer.z;
             SetPosition(newPos);
             temp();
+			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 			
 			fakeWorkPoint.visualPoint.parent = modelTransfrom;
@@ -72,6 +73,7 @@ namespace DDay
 			newPos.z = BaseMoveableObject.WorkersLayer.z;
 			SetPosition(newPos);
 			temp();
+			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 			
 			fakeWorkPoint.visualPoint.parent = modelTransfrom;

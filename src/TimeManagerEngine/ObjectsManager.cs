@@ -325,10 +325,13 @@ namespace TimeManagerEngine
                 if (GameConsts.IsAltar(objType)) return prefab_altar;
                 if (GameConsts.IsObst_Bees(objType)) return prefab_bees;
                 if (GameConsts.IsBeeHives(objType)) return prefab_beehives;
-                if (GameConsts.IsObst_Castle(objType)) return prefab_castle;
+                if (GameConsts.IsCastle(objType)) return prefab_castle;
+                if (GameConsts.IsStatue(objType)) return prefab_statue;
                 if (GameConsts.IsObst_Ship(objType)) return prefab_ship;
                 if (GameConsts.IsObst_Colossus(objType)) return prefab_colossus;
                 if (GameConsts.IsGate(objType) && Player.Instance.CurrentLevel == 50) return prefab_enemy_time_machine;
+                if (GameConsts.IsObst_Sleepyhead(objType)) return prefab_sleepyhead;
+                if (GameConsts.IsObst_Troll(objType)) return prefab_troll;
 
                 if (GameConsts.IsObstacle(objType) && (GameConsts.IsObst_Bridge01(objType) || GameConsts.IsLiana(objType) || GameConsts.IsFire(objType) || GameConsts.IsObst_Signalfire(objType) || GameConsts.IsPaint(objType)))
                 {
@@ -357,8 +360,6 @@ namespace TimeManagerEngine
                 {
                     return prefab_obstacle;
                 }
-                if (GameConsts.IsObst_Sleepyhead(objType)) return prefab_sleepyhead;
-                if (GameConsts.IsObst_Troll(objType)) return prefab_troll;
                 if (GameConsts.IsDeadTree(objType)) return prefab_deadTree;
                 if (GameConsts.IsGardenTree(objType)) return prefab_gardenTree;
                 if (GameConsts.IsStoneheadge(objType)) return prefab_stoneHeadge;
@@ -434,8 +435,8 @@ namespace TimeManagerEngine
             ResourcesAmount reward = GameLogicManager.I.GetReward(action, obj);
             if (obj.IsHall && action == ActionType.Act_Res_Take)
             {
-                Player.I.DecreaseResources(GameLogicManager.I.GetResourcesAmountForAction(action, obj).ResetWorkers(), obj);
                 Player.I.AddResources(GameLogicManager.I.GetResourcesAmountForAction(action, obj).ResetWorkers(), null);
+                Player.I.DecreaseResources(GameLogicManager.I.GetResourcesAmountForAction(action, obj).ResetWorkers(), obj);
                 reward = null;
             } else
             {
@@ -596,6 +597,46 @@ namespace TimeManagerEngine
                 else if (obj.IsCastle)
                 {
                     (obj as Castle).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsDeadTree)
+                {
+                    (obj as DeadTree).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsGardenTree)
+                {
+                    (obj as GardenTree).SetState(GardenTree.State.sprout);
+                    newObject = obj;
+                }
+                else if (obj.IsStoneheadge)
+                {
+                    (obj as Stoneheadge).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsMagicTree)
+                {
+                    (obj as MagicTree).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsFishNet)
+                {
+                    (obj as FishNet).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsTower)
+                {
+                    (obj as Tower).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsWharf)
+                {
+                    (obj as Wharf).Restore();
+                    newObject = obj;
+                }
+                else if (obj.IsCableway)
+                {
+                    (obj as Cableway).Restore();
                     newObject = obj;
                 }
                 else

@@ -48,13 +48,13 @@ namespace UnityEngine
         public static void Quit() { Host.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
-        public static void LoadLevel(string name) { Host.LoadScene(name); }
+        public static void LoadLevel(string name) { Host.RequestScene(name); }
 
         public static void LoadLevel(int index)
         {
             string name = Host.SceneName(index);
             if (name == null) Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings.");
-            else Host.LoadScene(name);
+            else Host.RequestScene(name);
         }
 
         public static string loadedLevelName { get { return Host.ActiveSceneName; } }

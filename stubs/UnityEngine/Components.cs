@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering and physics components and assets: renderers, meshes, materials, textures, sprites, colliders, Physics, Camera, Canvas (Unity is not to be had here).
+// Stand-in for Unity's rendering and physics components and assets: renderers, meshes, materials, textures, sprites, colliders, Physics, trigger contacts, Camera, Canvas (Unity is not to be had here).
 using System;
 using System.Collections.Generic;
 
@@ -291,6 +291,53 @@ namespace UnityEngine
         internal override Bounds LocalBounds() { return new Bounds(offset, m_Size); }
     }
 
+    // Trigger contacts, stepped by the host after FixedUpdate: two enabled colliders of a kind (2D or 3D) on active
+    // objects, one of them a trigger, whose boxes come to overlap (2D ones in x and y) send OnTriggerEnter2D(other) /
+    // OnTriggerEnter(other) to both objects, and OnTriggerExit2D / OnTriggerExit when they part.
+    internal static class Triggers
+    {
+        static List<(Component, Component)> s_Touching = new List<(Component, Component)>();
+
+        internal static void Step()
+        {
+            var touching = new List<(Component, Component)>();
+            Touching<Collider2D>(touching, c => c.isActiveAndEnabled, c => c.isTrigger, c => c.bounds, true);
+            Touching<Collider>(touching, c => c.enabled, c => c.isTrigger, c => c.bounds, false);
+            List<(Component, Component)> before = s_Touching;
+            s_Touching = touching;
+            foreach (var pair in touching)
+                if (!before.Contains(pair)) Send(pair, "OnTriggerEnter");
+            foreach (var pair in before)
+                if (!touching.Contains(pair)) Send(pair, "OnTriggerExit");
+        }
+
+        internal static void Reset() { s_Touching.Clear(); }
+
+        static void Touching<T>(List<(Component, Component)> into, Func<T, bool> on, Func<T, bool> trigger, Func<T, Bounds> box, bool flat) where T : Component
+        {
+            var live = new List<(T collider, Bounds bounds)>();
+            foreach (T c in Host.LiveObjects<T>())
+                if (on(c)) live.Add((c, box(c)));
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                    if ((trigger(live[i].collider) || trigger(live[j].collider)) && live[i].collider.gameObject != live[j].collider.gameObject && Overlap(live[i].bounds, live[j].bounds, flat))
+                        into.Add((live[i].collider, live[j].collider));
+        }
+
+        static bool Overlap(Bounds a, Bounds b, bool flat)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && (flat || (a.min.z <= b.max.z && b.min.z <= a.max.z));
+        }
+
+        static void Send((Component, Component) pair, string message)
+        {
+            if (pair.Item1.m_Destroyed || pair.Item2.m_Destroyed) return;
+            if (pair.Item1 is Collider2D) message += "2D";
+            pair.Item1.gameObject.SendMessage(message, pair.Item2, SendMessageOptions.DontRequireReceiver);
+            if (!pair.Item2.m_Destroyed) pair.Item2.gameObject.SendMessage(message, pair.Item1, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
     public struct RaycastHit
     {
         internal Collider m_Collider;
@@ -355,6 +402,15 @@ namespace UnityEngine
             var near = new Vector3(nx * half * aspect, ny * half, m_Near);
             Vector3 dir = m_Orthographic ? Vector3.forward : near;
             return new Ray(transform.position + transform.rotation * near, transform.rotation * dir);
+        }
+
+        // World point to screen point, the inverse of ScreenPointToRay (z: the depth along the view).
+        internal Vector3 WorldToScreen(Vector3 point)
+        {
+            Vector3 q = Quaternion.Inverse(transform.rotation) * (point - transform.position);
+            float aspect = (float)Screen.width / Screen.height;
+            float half = m_Orthographic ? m_OrthographicSize : (float)Math.Tan(m_FieldOfView * Mathf.Deg2Rad / 2f) * q.z;
+            return new Vector3((q.x / (half * aspect) + 1f) / 2f * Screen.width, (q.y / half + 1f) / 2f * Screen.height, q.z);
         }
     }
 

@@ -45,6 +45,10 @@ namespace UnityEngine
             else DoLoadScene(name);
         }
 
+        // A load the game asks for (Application.LoadLevel, SceneManager.LoadScene): as in Unity, once the frame is over
+        // (the next one, when asked between frames); asked for twice, it loads once.
+        internal static void RequestScene(string name) { s_PendingScene = name; }
+
         // Runs build() with Awake/OnEnable deferred until it returns (fields set first, as a scene or prefab would have them).
         public static void Build(Action build)
         {
@@ -76,10 +80,12 @@ namespace UnityEngine
                 Input.NextFrame();
                 RunStarts();
                 RunUpdates(m => m.FixedUpdate);
+                Triggers.Step();
                 Resume(Wait.FixedUpdate);
                 RunUpdates(m => m.Update);
                 Resume(Wait.NextFrame);
                 RunInvokes();
+                Animator.FireEvents();
                 RunUpdates(m => m.LateUpdate);
                 Resume(Wait.EndOfFrame);
                 RunDestroys();
@@ -105,8 +111,10 @@ namespace UnityEngine
             s_PendingScene = null;
             s_Defer = 0;
             s_PendingAwake.Clear();
-            foreach (GameObject go in s_Objects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyGameObject(go);
+            // the scene's objects first, then the kept ones (DontDestroyOnLoad), as a player that quits unloads them
+            foreach (bool kept in new[] { false, true })
+                foreach (GameObject go in s_Objects.ToArray())
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Persistent == kept) DestroyGameObject(go);
             s_Objects.Clear();
             s_Updaters.Clear();
             s_StartQueue.Clear();
@@ -116,6 +124,8 @@ namespace UnityEngine
             s_Scene = "";
             QuitRequested = false;
             Time.Reset();
+            Animator.ClearEvents();
+            Triggers.Reset();
             Input.Reset();
             Resources.Clear();
             Screen.Reset();

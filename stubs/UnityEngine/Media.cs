@@ -1,4 +1,5 @@
-// Stand-in for Unity's Animation, Animator, ParticleSystem and audio: each plays for its clip's length on game time, then stops (Unity is not to be had here).
+// Stand-in for Unity's Animation, Animator, ParticleSystem and audio: each plays for its clip's length on game time, then stops; an Animator's clip events are sent as it passes them (Unity is not to be had here).
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -10,10 +11,38 @@ namespace UnityEngine
     {
         [SerializeField] float m_Length = Animation.DefaultLength;
         [SerializeField] WrapMode m_WrapMode;
+        [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         // Host-facing: Unity derives the length from the clip's curves.
         public float length { get { return m_Length; } set { m_Length = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events = new List<AnimationEvent>(value); } }
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+
+        // The events whose time lies in (from, to] of clip time, laps of a looping clip counted.
+        internal void Fire(GameObject target, double from, double to)
+        {
+            bool loop = m_WrapMode == WrapMode.Loop || m_WrapMode == WrapMode.PingPong;
+            if (!loop) to = Math.Min(to, m_Length);
+            if (m_Events.Count == 0 || to <= from || (loop && m_Length <= 0f)) return;
+            long first = loop ? (long)Math.Floor(Math.Max(from, 0) / m_Length) : 0, last = loop ? (long)Math.Floor(to / m_Length) : 0;
+            for (long lap = first; lap <= last; lap++)
+                foreach (AnimationEvent e in m_Events.ToArray())
+                {
+                    double at = e.time + lap * (double)m_Length;
+                    if (at > from && at <= to && target != null && target.activeInHierarchy)
+                        target.SendMessage(e.functionName, string.IsNullOrEmpty(e.stringParameter) ? null : e.stringParameter, e.messageOptions);
+                }
+        }
+    }
+
+    // A call by name, sent to the animated object when its clip passes time.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
     }
 
     public sealed class Animation : Behaviour
@@ -68,7 +97,37 @@ namespace UnityEngine
         public bool IsPlaying(string name) { return isPlaying && m_Playing == name; }
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        [SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
+        [SerializeField] List<string> m_ExitFrom = new List<string>(), m_ExitTo = new List<string>();
+
+        // Set by the host: the clips of the controller's states, one per state name.
+        public AnimationClip[] animationClips { get { return m_Clips; } set { m_Clips = value ?? new AnimationClip[0]; } }
+
+        // Set by the host: the state a state goes on to once its clip (not looping) has played, a transition on exit time.
+        public void AddExit(string state, string next) { m_ExitFrom.Add(state); m_ExitTo.Add(next); }
+
+        internal string ExitOf(int shortNameHash)
+        {
+            int i = m_ExitFrom.FindIndex(state => Animator.StringToHash(state) == shortNameHash);
+            return i >= 0 ? m_ExitTo[i] : null;
+        }
+
+        internal string NameOf(int hash)
+        {
+            foreach (AnimationClip clip in m_Clips)
+                if (clip != null && (Animator.StringToHash(clip.name) == hash || Animator.StringToHash("Base Layer." + clip.name) == hash)) return clip.name;
+            return null;
+        }
+
+        internal AnimationClip ClipOf(int shortNameHash)
+        {
+            foreach (AnimationClip clip in m_Clips)
+                if (clip != null && Animator.StringToHash(clip.name) == shortNameHash) return clip;
+            return null;
+        }
+    }
 
     public struct AnimatorStateInfo
     {
@@ -81,16 +140,21 @@ namespace UnityEngine
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_ShortName; }
     }
 
-    // States have no graph here: Play sets the current state, which runs for StateLength seconds per loop.
+    // States have no graph here: Play sets the current state, which runs for the length of the controller's clip
+    // named as the state (StateLength seconds without one) per loop; each frame the clip's events passed are sent,
+    // and a state with an exit goes on to it when its clip has played.
     public class Animator : Behaviour
     {
         internal const float StateLength = 1f;
+        static readonly List<Animator> s_Ticking = new List<Animator>();
         [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         int m_FullPath, m_ShortName;
-        double m_Start;
+        double m_Start, m_EventsAt;
         float m_StartNormalized;
+        AnimationClip m_Clip;
+        string m_Exit;
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 
@@ -100,7 +164,26 @@ namespace UnityEngine
             set { m_StartNormalized = Normalized(); m_Start = Time.s_Time; m_Speed = value; }
         }
 
-        float Normalized() { return m_StartNormalized + (float)(Time.s_Time - m_Start) * m_Speed / StateLength; }
+        float Length { get { return m_Clip != null && m_Clip.length > 0f ? m_Clip.length : StateLength; } }
+
+        float Normalized() { return m_StartNormalized + (float)(Time.s_Time - m_Start) * m_Speed / Length; }
+
+        // Called by the host each frame after Update: the events of the playing clips up to now, then the exits.
+        internal static void FireEvents()
+        {
+            s_Ticking.RemoveAll(a => a.m_Destroyed || (a.m_Clip == null && a.m_Exit == null));
+            foreach (Animator a in s_Ticking.ToArray())
+            {
+                if (a.m_Destroyed || !a.isActiveAndEnabled) continue;
+                double now = (double)a.Normalized() * a.Length, from = a.m_EventsAt;
+                a.m_EventsAt = now;
+                if (a.m_Clip != null) a.m_Clip.Fire(a.gameObject, from, now);
+                bool loop = a.m_Clip != null && (a.m_Clip.wrapMode == WrapMode.Loop || a.m_Clip.wrapMode == WrapMode.PingPong);
+                if (a.m_Exit != null && !loop && now >= a.Length && !a.m_Destroyed) a.Play(a.m_Exit);
+            }
+        }
+
+        internal static void ClearEvents() { s_Ticking.Clear(); }
 
         public static int StringToHash(string name)
         {
@@ -119,9 +202,12 @@ namespace UnityEngine
 
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
 
+        // As in Unity, the hash is a state's full path hash or its name hash: a state of the controller is found by either.
         public void Play(int stateNameHash, int layer, float normalizedTime = float.NegativeInfinity)
         {
-            SetState(stateNameHash, stateNameHash, normalizedTime);
+            string name = m_Controller != null ? m_Controller.NameOf(stateNameHash) : null;
+            if (name != null) Play(name, layer, normalizedTime);
+            else SetState(stateNameHash, stateNameHash, normalizedTime);
         }
 
         void SetState(int full, int shortName, float normalizedTime)
@@ -129,13 +215,19 @@ namespace UnityEngine
             bool same = full == m_FullPath;
             m_FullPath = full;
             m_ShortName = shortName;
+            bool restart = !float.IsNegativeInfinity(normalizedTime) || !same;
             if (!float.IsNegativeInfinity(normalizedTime)) { m_StartNormalized = normalizedTime; m_Start = Time.s_Time; }
             else if (!same) { m_StartNormalized = 0f; m_Start = Time.s_Time; }
+            if (!restart) return;
+            m_Clip = m_Controller != null ? m_Controller.ClipOf(shortName) : null;
+            m_Exit = m_Controller != null ? m_Controller.ExitOf(shortName) : null;
+            m_EventsAt = m_StartNormalized * Length - 1e-6;
+            if (((m_Clip != null && m_Clip.events.Length > 0) || m_Exit != null) && !s_Ticking.Contains(this)) s_Ticking.Add(this);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_FullPath = m_FullPath, m_ShortName = m_ShortName, m_NormalizedTime = Normalized(), m_Length = StateLength };
+            return new AnimatorStateInfo { m_FullPath = m_FullPath, m_ShortName = m_ShortName, m_NormalizedTime = Normalized(), m_Length = Length };
         }
 
         public void StopPlayback() { }

@@ -34,10 +34,12 @@ public class tk2dUIItem : MonoBehaviour
         SimulateRelease();
     }
 
-    // Press and hold: OnDown with its message; SimulateRelease lets go over the item.
+    // Press and hold: OnDown with its message; SimulateRelease lets go over the item. The pointer is over the item
+    // (Input.mousePosition: where the main camera shows it).
     public void SimulatePress()
     {
         if (!AcceptsInput) return;
+        if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreen(transform.position);
         isPressed = true;
         Fire(OnDown, SendMessageOnDownMethodName);
     }

@@ -48,6 +48,7 @@ namespace Game.Tests
         void Level()
         {
             Player.I.AddPlayer("Ann");
+            Player.I.TutorialEnabled = false;
             Host.LoadScene("Game_temp");
             game.Execute("wait 2");
         }
@@ -81,7 +82,7 @@ namespace Game.Tests
         {
             Level();
             Assert.Contains("Windows/StartPanel/Title text=\"Level 1: goals\"", Shown("Windows/StartPanel"));
-            Assert.Contains("Goal1/Text text=\"Gather food (15)\"", Shown("Windows/StartPanel"));
+            Assert.Contains("Goal1/Text text=\"Gather food (6)\"", Shown("Windows/StartPanel"));
             Assert.Contains("Goal2/Text text=\"Build mills (1)\"", Shown("Windows/StartPanel"));
             Assert.Equal(new[] { 2, 5, 0, 0 }, Have);
             Assert.Contains("ObjectsManager/House01 sprite=obj_house01", Shown("ObjectsManager"));

@@ -41,7 +41,7 @@ namespace TimeManagerEngine
             get { return config; }
             set
             {
-                Debug.LogError("config " + value);
+                Debug.Log("config " + value);
                 config = value;
             }
         }
@@ -88,7 +88,7 @@ namespace TimeManagerEngine
 
         private void OnEnable()
         {
-            Debug.LogError("enable");
+            Debug.Log("enable");
             Subscribe();
             index = 0;
             isOn = false;
@@ -119,24 +119,24 @@ namespace TimeManagerEngine
         {
             Instance = null;
             UnSubscribe();
-            Player.Instance.event_tutorial_enabled_changed += () => SwitchTutorial();
+            Player.Instance.event_tutorial_enabled_changed -= SwitchTutorial;
         }
 
         private void Subscribe()
         {
-            Debug.LogError("Subscribe");
+            Debug.Log("Subscribe");
             StartMessage.ClickToStartGame += StartTutorial;
             GameLogicManager.OnClickRightObject += OnTargetObjectClicked;
             ActionsQueueManager.OnWorkerFinishedWork += RemoveObjectFromList;
             TutorWindow.OnWindowClose += OnTutorialWindowClose;
             MachinePortal.OnTeleportingFinished += RemoveObjectFromList;
             BaseMoveableObject.OnPetCatched += PetCatched;
-            Player.Instance.event_tutorial_enabled_changed += () => SwitchTutorial();
+            Player.Instance.event_tutorial_enabled_changed += SwitchTutorial;
         }
 
         private void UnSubscribe()
         {
-            Debug.LogError("UnSubscribe");
+            Debug.Log("UnSubscribe");
             StartMessage.ClickToStartGame -= StartTutorial;
             GameLogicManager.OnClickRightObject -= OnTargetObjectClicked;
             ActionsQueueManager.OnWorkerFinishedWork -= RemoveObjectFromList;

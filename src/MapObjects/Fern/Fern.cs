@@ -12,7 +12,7 @@ namespace TimeManagerEngine
 
         [HideInInspector]
         public ObjectType creator;
-        private Animator fernAnimator;
+        [SerializeField] private Animator fernAnimator;
         public bool IsOpened
         {
             get

@@ -14,7 +14,7 @@ namespace TimeManagerEngine
             public GameObject targePrefabWithTopBanner;
         }
 
-        private DD2TutorialImplementation implementation;
+        private TutorialImplementation implementation;
 
         [SerializeField]
         private ImplementationPrefabDescription[] implementationsPrefabsDescriptions;
@@ -45,6 +45,8 @@ namespace TimeManagerEngine
 
         void OnEnable()
         {
+            wqLocalSingletonBehaviour<GameLogicManager>.I.event_levelStarted += this.LevelStarted_handler;
+            Player.I.event_tutorial_enabled_changed += TutorialEnabledChanged_handler;
         }
 
         private void LevelStarted_handler(int targetLevel)
@@ -64,7 +66,7 @@ namespace TimeManagerEngine
                     return;
                 }
 
-                this.implementation = Instantiate(descr.targetPrefab).GetComponent<DD2TutorialImplementation>();
+                this.implementation = Instantiate(descr.targetPrefab).GetComponent<TutorialImplementation>();
                 implementation.transform.parent = transform;
                 implementation.transform.localPosition = new Vector3(0f, 0f, tutorialZ);
 
@@ -92,6 +94,7 @@ namespace TimeManagerEngine
 
         void OnDisable()
         {
+            Player.I.event_tutorial_enabled_changed -= TutorialEnabledChanged_handler;
             if (this.gameTimeEventAssociated)
             {
                 this.gameTimeEventAssociated = false;

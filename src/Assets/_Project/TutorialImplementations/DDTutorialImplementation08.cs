@@ -24,6 +24,11 @@ namespace TimeManagerEngine
             returnedToHomeCount = 0;
         }
 
+        private void Start()
+        {
+            cachedWorker = LinqExtensions.FirstOrDefault(FindObjectsOfType<House>(), x => x.IsHouse).workers[0] as Worker;
+        }
+
         private void OnResourceButton_Clicked(tk2dUIItem btn)
         {
             ObjButton_Clicked(btn);

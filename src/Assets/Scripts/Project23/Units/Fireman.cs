@@ -432,7 +432,7 @@ namespace TimeManagerEngine
             bucket.SetActive(false);
 
             SetWeapon(false);
-            if (action == ActionType.Act_Obst_Remove)
+            if (action == ActionType.Act_Obst_Remove && !target.IsWaterlily && !target.IsFern)
             {
                 if (target.IsFire)
                 {

@@ -46,6 +46,7 @@ namespace TimeManagerEngine
 
             temp();
 
+            AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
             AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
             fakeWorkPoint.visualPoint.parent = modelTransfrom;
@@ -81,6 +82,7 @@ namespace TimeManagerEngine
 
             temp();
 
+            AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
             AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
             fakeWorkPoint.visualPoint.parent = modelTransfrom;

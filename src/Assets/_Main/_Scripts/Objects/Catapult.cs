@@ -96,7 +96,7 @@ namespace TimeManagerEngine
         public void OnWorkEnd()
         {
             AudioManager.I.PlaySound(AudioClipId.sound_catapult02);
-            Downgrade(target.additionalInfo_1 - 1);
+            Downgrade(target.additionalInfo_1);
         }
 
         public void DowngradeHP()

@@ -33,7 +33,7 @@ namespace TimeManagerEngine
             GetComponentInChildren<Animator>().SetTrigger("Idle");
             GetComponent<MeshCollider>().enabled = false;
             count--;
-            onDevastatorDestroy.Invoke(count);
+            onDevastatorDestroy?.Invoke(count);
         }
     }
 

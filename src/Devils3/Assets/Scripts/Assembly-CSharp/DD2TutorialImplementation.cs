@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace TimeManagerEngine
 {
-  public class DD2TutorialImplementation : MonoBehaviour
+  public class DD2TutorialImplementation : TutorialImplementation
   {
     protected int curTutorialIndex;
     private List<GameObject> tutorials;
@@ -124,7 +124,7 @@ namespace TimeManagerEngine
     {
     }
 
-    public virtual void Launch()
+    public override void Launch()
     {
       this.curTutorialIndex = -1;
       this.Next();

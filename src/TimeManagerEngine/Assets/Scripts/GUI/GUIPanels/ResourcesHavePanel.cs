@@ -19,7 +19,7 @@ namespace TimeManagerEngine
             Handleevent_resourcesAmountChanged(Player.Instance.ResourcesHave);
         }
 
-        private void OnDestory()
+        private void OnDestroy()
         {
             Player.Instance.event_resourcesAmountChanged -= Handleevent_resourcesAmountChanged;
         }

@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DDay;
+using priritor_Kit;
+using TimeManagerEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using static Example.SceneBuilder;
+using static Example.Windows;
+
+namespace Example
+{
+    // The level's tutorials (Game_temp): the tutorial controller with the steps of levels 1 and 10 (arrows over the
+    // marked objects, TutorWindow bubbles), the tutorials manager with the step prefabs of levels 5
+    // (DD2TutorialImplementation05) and 8 (DDTutorialImplementation08), whose last steps hold the button tutorials
+    // pointing at the pause button, the window manager's relay that hides the bubbles while a window is open, and the
+    // camera the steps click through.
+    public static class Tutorials
+    {
+        public static void Build(wqWindowManager windows, GameObject hud)
+        {
+            // the main camera as tk2d sets it up: orthographic over the level, in front of it; the studio's zoom on it
+            var camera = Camera.main;
+            camera.orthographic = true;
+            camera.orthographicSize = 540f;
+            camera.transform.position = new Vector3(0f, 0f, -1000f);
+            camera.gameObject.AddComponent<PinchToZoomCamera2DTK>();
+            Obj("TutorialEventManager").AddComponent<DDTutorialEventManager>();
+            windows.gameObject.AddComponent<HideTutorial>();
+
+            // the button the button tutorials point at: its arrow (first child), the older ArrowTutorial image, the
+            // tutorialMode animation its DDAnimator plays
+            var pause = hud.transform.Find("LeftButtons/Pause").gameObject;
+            Arrow(pause);
+            Add<Image>(pause, "ArrowTutorial").enabled = false;
+            var animation = pause.AddComponent<Animation>();
+            animation.AddClip(new AnimationClip { name = "tutorialMode", length = 1f, wrapMode = WrapMode.Loop }, "tutorialMode");
+            pause.AddComponent<DDAnimator>().buttonAnimation = animation;
+
+            Controller(hud);
+            Scenes.Set(Obj("TutorialsManager").AddComponent<TutorialsManager>(), "implementationsPrefabsDescriptions", new[]
+            {
+                Implementation<DD2TutorialImplementation05>(5, step => step.AddComponent<DD2ButtonTutorial>().findObjName = "Pause"),
+                Implementation<DDTutorialImplementation08>(8, step => step.AddComponent<DDBttonTutorial>()),
+            });
+        }
+
+        // The arrows over the boosts (levels 10, 17, 33, 39, 49), the booster level 10 hides until its last step, the
+        // in-level tutorial button (shown on the levels with a config), and the configs.
+        static void Controller(GameObject hud)
+        {
+            var controller = Obj("TutorialController").AddComponent<TutorialController>();
+            Scenes.Set(controller, "arrowPrefab", Prefab("Arrow", go => GamePrefabs.Art(go, "tutorial_arrow")));
+            foreach (var (field, boost) in new[] { ("arrowOnBooster", "MovementSpeed"), ("arrow17lvl", "WorkSpeed"), ("arrow33lvl", "FreezeTime"), ("arrow39lvl", "FreeResources"), ("arrow49lvl", "FreeUpgrade") })
+                Scenes.Set(controller, field, Arrow(hud.transform.Find("Boosts/" + boost).gameObject));
+            Scenes.Set(controller, "booster", hud.transform.Find("Boosts/MovementSpeed").gameObject);
+            Scenes.Set(controller, "tutorialButton", hud.transform.Find("LeftButtons/Tutorial").gameObject);
+            var bubbles = Bubbles();
+            Scenes.Set(controller, "allConfigs", new List<TutorConfig>
+            {
+                // level 1: the stone, the mill (click its place, then wait for it), the food (any object may be
+                // clicked meanwhile), the bridge; step 8 shows in expert mode only
+                Config(1, bubbles,
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l1_hello"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l1_stone", false, At(6, ObjectType.Obst_Stone01, -240, -60)),
+                    Step(WindowType.Pet, WindowPosition.BR, "tut_l1_stone_done"),
+                    Step(WindowType.ArrowWindow, WindowPosition.TL, "tut_l1_build", true, At(12, ObjectType.Obj_BuildingPlace, -400, -380)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l1_building", false, At(12, ObjectType.Obj_BuildingPlace, -400, -380)),
+                    Step(WindowType.BigWindow, WindowPosition.Default, "tut_l1_mill"),
+                    Step(WindowType.None, WindowPosition.Default, null, false, At(5, ObjectType.Res_Food, -400, 100, true)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l1_bridge", false, At(8, ObjectType.Obst_Bridge02, -240, -220)),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l1_expert"),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l1_goals")),
+                // level 10: the wood, the gift for the mill (granted as step 3 starts), the mill, the speed boost
+                Config(10, bubbles,
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l10_hello"),
+                    Step(WindowType.ArrowWindow, WindowPosition.TL, "tut_l10_wood", false, At(2, ObjectType.Res_Wood, -400, -200)),
+                    Step(WindowType.Pet, WindowPosition.BR, "tut_l10_gift"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l10_mill", false, At(3, ObjectType.Obj_BuildingPlace, -400, 100)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l10_boost")),
+            });
+        }
+
+        static TutorConfig Config(int level, GameObject bubbles, params TutorElement[] steps)
+        {
+            return new TutorConfig { levelNumber = level, windowPrefab = bubbles, tutorElemens = steps.ToList() };
+        }
+
+        static TutorElement Step(WindowType window, WindowPosition at, string message, bool justClick = false, params TutorSavedObject[] marked)
+        {
+            return new TutorElement
+            {
+                tutorObjects = marked.ToList(),
+                windowsConfig = new TutorialWindowConfig { windowType = window, windowMsg = message, windowPosition = at },
+                isJustClick = justClick,
+            };
+        }
+
+        // A level object (its id and place in game.json); a trigger only marks it, without an arrow or a window.
+        static TutorSavedObject At(int id, ObjectType type, float x, float y, bool trigger = false)
+        {
+            return new TutorSavedObject { id = id, objectType = type, Pos = new Vector3(x, y, 0f), isTrigger = trigger };
+        }
+
+        // The step bubbles: Brian, the pet and the big window (OK closes them), the arrow and the info hints (closed
+        // by clicking the marked object), the info with OK; the canvas the window manager's relay hides.
+        static GameObject Bubbles()
+        {
+            return Prefab("TutorWindow", go =>
+            {
+                var window = go.AddComponent<TutorWindow>();
+                go.AddComponent<Canvas>();
+                foreach (var (name, ok) in new[] { ("brian", true), ("pet", true), ("big", true), ("arrow", false), ("info", false), ("infoButton", true) })
+                {
+                    var bubble = Sprite(go, char.ToUpper(name[0]) + name.Substring(1), "tutor_" + name.ToLowerInvariant()).gameObject;
+                    bubble.SetActive(false);
+                    if (name == "arrow")
+                        bubble.AddComponent<ArrowWindow>();
+                    else
+                        bubble.AddComponent<PositionedWindow>();
+                    Scenes.Set(window, name + "Window", bubble);
+                    Scenes.Set(window, name + "Text", Add<Text>(bubble, "Text"));
+                    if (ok)
+                        Button(window, "OK", "CloseWindow", bubble);
+                }
+            });
+        }
+
+        // A TutorialsManager prefab for the level: the implementation, a step per child. The steps: a greeting (OK goes
+        // on), buttons over the level's wood and food that pass the click on to them (the step ends with the second,
+        // and the next shows once the worker is home from both), a last word holding the button tutorial.
+        static TutorialsManager.ImplementationPrefabDescription Implementation<T>(int level, Action<GameObject> buttonTutorial) where T : TutorialImplementation
+        {
+            var prefab = Prefab("Tutorial" + level.ToString("00"), go =>
+            {
+                var implementation = go.AddComponent<T>();
+                if (implementation is DD2TutorialImplementation)
+                    Scenes.Set(implementation, "useCachedHouse", true);
+                Message(implementation, "Hello", "Here is how to gather resources.", "OnTutorialButton_Clicked");
+                var gather = Message(implementation, "Gather", "Click the wood, then the food: the worker brings both home.", null);
+                foreach (var (name, x) in new[] { ("Wood", -400f), ("Food", -80f) })
+                    Item(Sprite(gather, name, "tutorial_hand"), implementation, "OnResourceButton_Clicked").transform.localPosition = new Vector3(x, -200f, 0f);
+                buttonTutorial(Message(implementation, "Pause", "Well done! The pause button holds the level's guide.", "OnTutorialButton_Clicked"));
+            });
+            return new TutorialsManager.ImplementationPrefabDescription { targetLevel = level, targetPrefab = prefab };
+        }
+
+        // A step: its message, and an OK button sending method (if any) to the implementation.
+        static GameObject Message(TutorialImplementation implementation, string name, string text, string method)
+        {
+            var step = Obj(name, implementation.gameObject);
+            Label(step, "Message", text).transform.localPosition = new Vector3(0f, 300f, 0f);
+            if (method != null)
+                Button(implementation, "OK", method, step).transform.localPosition = new Vector3(600f, 300f, 0f);
+            return step;
+        }
+
+        // A hidden arrow, the first child of what it points at.
+        static GameObject Arrow(GameObject over)
+        {
+            var arrow = Sprite(over, "Arrow", "tutorial_arrow").gameObject;
+            arrow.transform.localPosition = new Vector3(0f, 100f, 0f);
+            arrow.SetActive(false);
+            return arrow;
+        }
+    }
+}
