@@ -73,7 +73,6 @@ namespace UnityEngine
         internal static double s_Time, s_Unscaled;
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -125,17 +124,14 @@ namespace UnityEngine
     // Keys and the mouse position are set by the host; a key set down is down for the next frame only.
     public static class Input
     {
-        static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static void SetKeyDown(KeyCode key) { s_Pending.Add(key); }
 
         internal static void NextFrame()
         {
-            s_Up = s_Down;
             s_Down = s_Pending;
             s_Pending = new HashSet<KeyCode>();
         }
@@ -144,7 +140,6 @@ namespace UnityEngine
         {
             s_Pending.Clear();
             s_Down.Clear();
-            s_Up.Clear();
             mousePosition = Vector3.zero;
         }
     }

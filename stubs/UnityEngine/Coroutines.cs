@@ -81,7 +81,6 @@ namespace UnityEngine
 
         public string url { get { return m_Url; } }
         public string error { get { return m_Error; } }
-        public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
         public override bool keepWaiting { get { return false; } }
         public byte[] bytes { get { return m_Bytes; } }

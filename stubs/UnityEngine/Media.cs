@@ -235,7 +235,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
         public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
         public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-        public void SetFloat(string name, float value) { m_Parameters[name] = value; }
     }
 
     // Plays for duration seconds (default 1) and stops unless looping; Play/Stop/Clear take the child systems along.
@@ -249,7 +248,6 @@ namespace UnityEngine
         public float duration { get { return m_Duration; } set { m_Duration = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool isPlaying { get { return m_Playing && gameObject.IsLive && (m_Loop || Time.s_Time - m_Start < m_Duration); } }
-        public bool isStopped { get { return !isPlaying; } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) { ps.m_Playing = true; ps.m_Start = Time.s_Time; } }

@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name { get { return m_Name; } }
-        public GameObject[] GetRootGameObjects() { return Host.Roots(false); }
     }
 
     public static class SceneManager

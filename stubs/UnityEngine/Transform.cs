@@ -139,7 +139,6 @@ namespace UnityEngine
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
         public Rect rect
         {

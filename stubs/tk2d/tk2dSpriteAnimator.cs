@@ -81,19 +81,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
         get { return library != null ? library.GetClipById(defaultClipId) : null; }
     }
 
-    public tk2dSpriteAnimationClip CurrentClip
-    {
-        get { return currentClip; }
-    }
-
     public bool Playing
     {
         get { return playing && !paused; }
-    }
-
-    public float ClipFps
-    {
-        get { return clipFps; }
     }
 
     private void Start()

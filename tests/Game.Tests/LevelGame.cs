@@ -36,7 +36,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= Logged;
-            if (errors.ToString() != "") System.IO.File.AppendAllText("/tmp/be/errs.txt", GetType().Name + "\n" + errors + "\n=====\n");
             Assert.Equal("", errors.ToString());
         }
 

@@ -3,7 +3,7 @@ using TimeManagerEngine;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, DisableTestParallelization = true)]
 
 namespace Game.Tests
 {
@@ -19,6 +19,7 @@ namespace Game.Tests
         public static void Reset()
         {
             Host.Reset();
+            Random.InitState(1);
             File.Delete(Path.Combine(Application.persistentDataPath, "player_config_v1.dat"));
             PlayerProfile.I.Load();
         }
