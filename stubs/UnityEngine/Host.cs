@@ -111,10 +111,12 @@ namespace UnityEngine
             s_PendingScene = null;
             s_Defer = 0;
             s_PendingAwake.Clear();
-            // the scene's objects first, then the kept ones (DontDestroyOnLoad), as a player that quits unloads them
-            foreach (bool kept in new[] { false, true })
-                foreach (GameObject go in s_Objects.ToArray())
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Persistent == kept) DestroyGameObject(go);
+            // the scene's objects first, then the kept ones (DontDestroyOnLoad), as a player that quits unloads them;
+            // again while OnDestroy/OnDisable handlers create new ones
+            while (s_Objects.Exists(go => !go.m_Destroyed && go.m_Transform.m_Parent == null))
+                foreach (bool kept in new[] { false, true })
+                    foreach (GameObject go in s_Objects.ToArray())
+                        if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Persistent == kept) DestroyGameObject(go);
             s_Objects.Clear();
             s_Updaters.Clear();
             s_StartQueue.Clear();
