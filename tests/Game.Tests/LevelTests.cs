@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Level 1 (game.json) played through the start: the scene's own objects clicked by path, frames run.
-    public class LevelTests : System.IDisposable
+    public class LevelTests : LevelGame
     {
         const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
         const string Bridge = "ObjectsManager/Obstacle (Obst_Bridge02)";
@@ -19,38 +19,12 @@ namespace Game.Tests
         const string Sawmill = "ObjectsManager/Sawmill01";
         const string Product = Sawmill + "/Obstacle(Clone)";
 
-        readonly StringWriter output = new StringWriter();
-        readonly StringWriter errors = new StringWriter();
-        readonly GameConsole game;
-
-        public LevelTests()
-        {
-            TestHost.Reset();
-            game = new GameConsole(output);
-            game.Start();
-            Application.logMessageReceived += Logged;
-        }
-
-        // No job may log an error or throw on the way.
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Logged;
-            Assert.Equal("", errors.ToString());
-        }
-
-        void Logged(string message, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error)
-                errors.WriteLine(message + "\n" + stackTrace);
-        }
-
         // Ann's profile, then the level as the map's Play loads it: the start panel is up.
         void Level()
         {
             Player.I.AddPlayer("Ann");
-            Player.I.TutorialEnabled = false;
             Host.LoadScene("Game_temp");
-            game.Execute("wait 2");
+            Do("wait 2");
         }
 
         // Through the start panel and the mission message: the game runs.
@@ -58,23 +32,6 @@ namespace Game.Tests
         {
             Level();
             Do("click Windows/StartPanel/OK", "click Windows/StartMessage/OK");
-        }
-
-        void Do(params string[] commands)
-        {
-            foreach (var command in commands)
-                game.Execute(command);
-        }
-
-        static string Shown(string path)
-        {
-            return GameConsole.Show(path);
-        }
-
-        // The resources panel: food, wood, stone, gem.
-        static int[] Have
-        {
-            get { return new[] { "Food", "Wood", "Stone", "Gem" }.Select(r => int.Parse(GameConsole.Find("GameGUI/HUD/Resources/" + r).GetComponent<tk2dTextMesh>().text)).ToArray(); }
         }
 
         [Fact]

@@ -10,20 +10,6 @@ namespace Game.Tests
     // each on its level of game.json, played through the start: the scene's own objects clicked by path, frames run.
     public class ObjectKindsBTests : LevelGame
     {
-        // Ann's profile on the level, loaded as the map's Play loads it, through the start panel and the mission message.
-        void Play(int level)
-        {
-            Player.I.AddPlayer("Ann");
-            Player.I.CurrentLevel = level;
-            Host.LoadScene("Game_temp");
-            Do("wait 2", "click Windows/StartPanel/OK", "click Windows/StartMessage/OK");
-        }
-
-        static T Get<T>(string path) where T : Component
-        {
-            return GameConsole.Find(path).GetComponent<T>();
-        }
-
         // Runs frames until the condition holds (at most max seconds of game time); the time it took.
         float Until(System.Func<bool> condition, float max)
         {
