@@ -11,8 +11,6 @@ namespace Game.Tests
     public class BoostsAndEnemiesTests : LevelGame
     {
         const string Boosts = "GameGUI/HUD/Boosts/";
-        const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
-        const string Wood = "ObjectsManager/Obstacle (Res_Wood)";
         const string Warrior = "ObjectsManager/Obstacle (Obst_HumanWarrior)";
         const string Gremlin = "Gremlin(Clone)";
         const string Claw = "Claw(Clone)";

@@ -12,11 +12,7 @@ namespace Game.Tests
     // finish, pause, resources, achievements, the tutorial setting and the screenshot key.
     public class LevelFlowTests : LevelGame
     {
-        const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
-        const string Bridge = "ObjectsManager/Obstacle (Obst_Bridge02)";
-        const string Food = "ObjectsManager/Obstacle (Res_Food)";
         const string Gem = "ObjectsManager/Obstacle (Res_Gem)";
-        const string MillPlace = "ObjectsManager/BuildingPlace (Obj_Mill01)";
         const string Product = "ObjectsManager/Mill01(Clone)/Obstacle(Clone)";
         const string Tasks = "GameGUI/HUD/Bottom/Tasks";
         const string Stars = "GameGUI/HUD/Timer";

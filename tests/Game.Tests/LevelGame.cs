@@ -12,6 +12,13 @@ namespace Game.Tests
     // that no job logs an error or throws on the way.
     public abstract class LevelGame : IDisposable
     {
+        // The objects of level 1 most tests click.
+        protected const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
+        protected const string Bridge = "ObjectsManager/Obstacle (Obst_Bridge02)";
+        protected const string Food = "ObjectsManager/Obstacle (Res_Food)";
+        protected const string Wood = "ObjectsManager/Obstacle (Res_Wood)";
+        protected const string MillPlace = "ObjectsManager/BuildingPlace (Obj_Mill01)";
+
         protected readonly StringWriter output = new StringWriter();
         readonly StringWriter errors = new StringWriter();
         readonly GameConsole game;

@@ -10,12 +10,7 @@ namespace Game.Tests
     // Level 1 (game.json) played through the start: the scene's own objects clicked by path, frames run.
     public class LevelTests : LevelGame
     {
-        const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
-        const string Bridge = "ObjectsManager/Obstacle (Obst_Bridge02)";
-        const string Food = "ObjectsManager/Obstacle (Res_Food)";
-        const string Wood = "ObjectsManager/Obstacle (Res_Wood)";
         const string HousePlace = "ObjectsManager/BuildingPlace (Obj_House01)";
-        const string MillPlace = "ObjectsManager/BuildingPlace (Obj_Mill01)";
         const string Sawmill = "ObjectsManager/Sawmill01";
         const string Product = Sawmill + "/Obstacle(Clone)";
 

@@ -77,8 +77,7 @@ namespace Game.Tests
         [Fact]
         public void RestoringABeehiveSendsItsBeesAwayAndOpensTheirPath()
         {
-            const string Food = "ObjectsManager/Obstacle (Res_Food)";
-            Play(15);
+                Play(15);
             Assert.Contains("Bees/Swarm1 sprite=bees", Shown("ObjectsManager/Bees"));
             Do("click " + Food);
             Assert.Contains("ActionPanels/Panels/NoWay", Shown("ActionPanels"));
@@ -97,8 +96,7 @@ namespace Game.Tests
         [Fact]
         public void ARestoredPairOfPortalsTakesTheWorkersAcross()
         {
-            const string Food = "ObjectsManager/Obstacle (Res_Food)";
-            Play(16);
+                Play(16);
             Do("click " + Food);
             Assert.Contains("ActionPanels/Panels/NoWay", Shown("ActionPanels"));
 
@@ -117,8 +115,7 @@ namespace Game.Tests
         [Fact]
         public void TheTimeMachinePortMovesTheBaseAndTheWizardBesideIt()
         {
-            const string Food = "ObjectsManager/Obstacle (Res_Food)";
-            Play(17);
+                Play(17);
             Do("click " + Food);
             Assert.Contains("ActionPanels/Panels/NoWay", Shown("ActionPanels"));
 

@@ -137,8 +137,7 @@ namespace Game.Tests
         public void ARepairedCablewayCarriesWorkersAcross()
         {
             Play(28);
-            const string Food = "ObjectsManager/Obstacle (Res_Food)";
-            Do("click " + Food);
+                Do("click " + Food);
             Assert.True(IsShown("ActionPanels/Panels/NoWay"));
             Do("wait 2", "click ObjectsManager/Cableway", "wait 4");
             Assert.Equal(new[] { 1, 0, 0, 0 }, Have);

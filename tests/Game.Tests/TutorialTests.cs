@@ -15,12 +15,7 @@ namespace Game.Tests
     {
         const string Bubbles = "TutorWindow(Clone)";
         const string Arrow = "Arrow(Clone)";
-        const string Stone = "ObjectsManager/Obstacle (Obst_Stone01)";
-        const string Wood = "ObjectsManager/Obstacle (Res_Wood)";
-        const string Food = "ObjectsManager/Obstacle (Res_Food)";
         const string Gem = "ObjectsManager/Obstacle (Res_Gem)";
-        const string Bridge = "ObjectsManager/Obstacle (Obst_Bridge02)";
-        const string MillPlace = "ObjectsManager/BuildingPlace (Obj_Mill01)";
         const string Speed = "GameGUI/HUD/Boosts/MovementSpeed";
         const string Pause = "GameGUI/HUD/LeftButtons/Pause";
         const string Blocker = "GameGUI/UIBlocker";
