@@ -17,16 +17,21 @@ namespace Example
             manager.prefab_baseObject = Prefab("BaseObject", go => go.AddComponent<BaseObject>());
             manager.prefab_obstacle = MapObject<Obstacle>("Obstacle", null);
             manager.prefab_buildingArea = MapObject<BuildingArea>("BuildingPlace", null, place => place.icon = Art(Obj("Icon", place.gameObject), null));
-            manager.prefabs_houses = Levels<House>("House", 2);
+            manager.prefabs_houses = Levels<House>("House", 3, Upgradeable);
             manager.prefabs_wizardHouses = Levels<House>("WizardHouse", 1);
             manager.prefabs_humoristHouses = Levels<House>("HumoristHouse", 1);
-            manager.prefabs_mills = Levels<ProductionBuilding>("Mill", 1, mill => Production(mill, ResourceType.Res_Food));
-            manager.prefabs_sawmills = Levels<ProductionBuilding>("Sawmill", 1, mill => Production(mill, ResourceType.Res_Wood));
+            manager.prefabs_mills = Levels<ProductionBuilding>("Mill", 3, mill => Production(mill, ResourceType.Res_Food));
+            manager.prefabs_sawmills = Levels<ProductionBuilding>("Sawmill", 3, mill => Production(mill, ResourceType.Res_Wood));
+            manager.prefabs_quarries = Levels<ProductionBuilding>("Quarry", 3, quarry => Production(quarry, ResourceType.Res_Stone));
+            manager.prefabs_mines = Levels<ProductionBuilding>("Mine", 3, mine => Production(mine, ResourceType.Res_Gem));
 
             manager.prefab_worker = Unit<Worker>("Worker", worker =>
             {
                 worker.ico_res = Art(Obj("IcoRes", worker.gameObject), null);
                 worker._collider = Obj("Collider", worker.gameObject);
+                worker.animator.runtimeAnimatorController = Controller(Clip("Pet_Pick", 1f, ("Spawn_PickEffect", 0.5f)),
+                    Clip("Pet_Build", 1f, ("Spawn_AxeEffect", 0.5f)), Clip("Pet_Build2", 1f, ("Spawn_HummerEffect", 0.5f)));
+                worker.modelTransfrom.gameObject.AddComponent<WorkerAnimationEvents>().target = worker;
             });
             manager.prefab_humorist = Unit<Humorist>("Humorist");
             manager.prefab_wizard = Unit<Wizard>("Wizard", wizard =>
@@ -138,6 +143,13 @@ namespace Example
             building.product_type = product;
             building.m_HumoristIcon = Art(Obj("HumoristIcon", building.gameObject), "ico_humorist").gameObject;
             building.m_ActiveHumoristIcon = Art(Obj("ActiveHumoristIcon", building.gameObject, false), "ico_humorist_active").gameObject;
+            Upgradeable(building);
+        }
+
+        // The cue over a building whose next level the level allows: whether its cost is on hand, or the free upgrade.
+        public static void Upgradeable(BaseBuilding building)
+        {
+            Scenes.Set(building.gameObject.AddComponent<UpgradeableBuilding>(), "upgradeableIcon", Art(Obj("UpgradeableIcon", building.gameObject), null));
         }
 
         // A unit: the model it turns with the animator on it (whose clip events go to the model's scripts), and the

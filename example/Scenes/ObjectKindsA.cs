@@ -30,7 +30,7 @@ namespace Example
                 altar.workAnimator = Add<BuildingAnimationAnimator>(altar.gameObject, "WorkAnimation");
             });
             manager.prefab_waterColumn = Kind<WaterColumn>("Well", null, well => well.bucket = Art(Obj("Bucket", well.gameObject, false), "well_bucket").gameObject);
-            manager.prefabs_firemanHouses = Levels<House>("FiremanHouse", 1, FiremanHouse);
+            manager.prefabs_firemanHouses = Levels<House>("FiremanHouse", 3, FiremanHouse);
             manager.prefab_fireman = Unit<Fireman>("Fireman", Fireman);
         }
 
@@ -79,6 +79,7 @@ namespace Example
             for (int i = 1; i <= level; i++)
                 Art(Obj("IconUnitDis0" + i, house.gameObject, false), "ico_fireman_dis");
             house.iconUnit = Enumerable.Range(1, level).Select(i => Art(Obj("IconUnit0" + i, house.gameObject), "ico_fireman")).ToArray();
+            GamePrefabs.Upgradeable(house);
         }
 
         // A fireman puts out fires, fetching water first; a caged one waits for a wizard. His model's clips end his

@@ -166,8 +166,10 @@ namespace UnityEngine
             s_Loading = true;
             try
             {
-                foreach (GameObject go in s_Objects.ToArray())
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_Persistent) DestroyGameObject(go);
+                // again while OnDestroy/OnDisable handlers create new ones: as in Unity, they go with the closing scene
+                while (s_Objects.Exists(go => !go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_Persistent))
+                    foreach (GameObject go in s_Objects.ToArray())
+                        if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_Persistent) DestroyGameObject(go);
                 Compact();
                 s_Scene = name;
                 Action build;

@@ -64,6 +64,29 @@ namespace Game.Tests
             return string.Concat(text.Select(c => "\u0336" + c)) + "\u0336";
         }
 
+        // Every level of both maps, chosen on its map and played from it, starts with no error: its objects, its goals,
+        // and no task slot shown empty.
+        [Fact]
+        public void EveryLevelOfBothMapsStartsFromItsMap()
+        {
+            Player.I.AddPlayer("Ann");
+            Player.I.CurrentLevel = 60;
+            for (int i = 0; i < Player.I.comicsShowed.Length; i++)
+                Player.I.comicsShowed[i] = 1;
+            for (int level = 1; level <= 60; level++)
+            {
+                Player.I.NextScene = level <= 50 ? "MetaMap" : "SecondaryMetaMap";
+                Host.LoadScene("Loader");
+                Do("wait 1", "click Map/Level" + level.ToString("00"), "click BottomPanel/Play", "wait 3",
+                    "click Windows/StartPanel/OK", "click Windows/StartMessage/OK", "wait 1");
+                Assert.Equal((level, "Game_temp"), (Player.I.CurrentLevel, Application.loadedLevelName));
+                Assert.NotEmpty(ObjectsManager.I.housesList);
+                var tasks = Shown(Tasks).Replace("\r", "").Split('\n');
+                Assert.Contains(tasks, line => line.EndsWith("Task1/Icon sprite=task_icon"));
+                Assert.DoesNotContain(tasks, line => line.EndsWith("/Text text=\"\""));
+            }
+        }
+
         [Fact]
         public void TheTasksPanelCountsWhatIsBuiltRemovedAndGatheredOnceAndMarksADoneTaskSolved()
         {

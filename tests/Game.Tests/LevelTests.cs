@@ -206,6 +206,38 @@ namespace Game.Tests
             Assert.Equal(new[] { 2, 11, 0, 0 }, Have);
         }
 
+        // The worker's work clip sends its effect and its sound (the pick at a stone); a house that the level lets grow
+        // shows its upgrade cue, here with its cost on hand.
+        [Fact]
+        public void AWorkersClipPlaysItsWorkSoundAndAHouseShowsItsUpgradeCue()
+        {
+            Play();
+            Assert.Contains("ObjectsManager/House01/UpgradeableIcon sprite=building_enough_resources_to_upgrade", Shown("ObjectsManager/House01"));
+            Assert.DoesNotContain("playing=sound_worker_mine", Shown("AudioManager"));
+            Do("click " + Stone, "wait 1.5");
+            Assert.Contains("playing=sound_worker_mine", Shown("AudioManager"));
+        }
+
+        // Level 13: a mill built, then upgraded to its second and third level, each for its own cost; the product made
+        // before is kept, and the third level makes more food.
+        [Fact]
+        public void AMillUpgradesTwiceForEachLevelsCostAndTheThirdProduces()
+        {
+            Play(13);
+            Do("click ObjectsManager/BuildingPlace (Obj_Mill01)", "wait 8");
+            Assert.Equal(new[] { 6, 17, 8, 4 }, Have);
+            Do("click ObjectsManager/Mill01(Clone)");
+            Assert.Equal(new[] { 6, 13, 6, 4 }, Have);
+            Do("wait 7", "click ObjectsManager/Mill02(Clone)");
+            Assert.Equal(new[] { 6, 8, 3, 3 }, Have);
+            Do("wait 8");
+            Assert.Contains("ObjectsManager/Mill03(Clone) sprite=obj_mill03", Shown("ObjectsManager"));
+            Do("click ObjectsManager/Mill03(Clone)/Obstacle(Clone)", "wait 3");
+            Assert.Equal(new[] { 9, 8, 3, 3 }, Have);
+            Do("wait 7", "click ObjectsManager/Mill03(Clone)/Obstacle(Clone)", "wait 3");
+            Assert.Equal(new[] { 13, 8, 3, 3 }, Have);
+        }
+
         [Fact]
         public void HoveringAnObjectShowsWhatItNeedsAndWhatItGives()
         {
@@ -288,7 +320,7 @@ namespace Game.Tests
             Assert.Equal(2, config.GetReward(ObjectType.Obj_Sawmill01, ActionType.Act_Res_Product).wood);
             Assert.Equal(8, config.GetProductionTime(ObjectType.Obj_Sawmill01));
             Assert.Equal(1, config.GetSpeedUpProductionCost().humorist);
-            Assert.False(config.GetBuildingCost(ObjectType.Obj_FiremanHouse01).haveResources);
+            Assert.False(config.GetBuildingCost(ObjectType.Obj_WizardHouse01).haveResources);
             Assert.Equal(1, config.GetReward(ObjectType.Obst_Trouvaille, ActionType.Act_Obst_Remove).trouvaille);
         }
     }

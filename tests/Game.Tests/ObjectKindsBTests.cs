@@ -67,22 +67,28 @@ namespace Game.Tests
             Assert.Equal(new[] { 3, 3, 0, 3 }, Have);
         }
 
-        // Level 50's gate is the enemy time machine: the catapult's shots wear it down as any gate.
-        [Fact]
-        public void OnLevel50TheCatapultWearsDownTheEnemyTimeMachine()
+        // Levels 42 and 50: the catapult is built first, then its shots wear the gate down (level 50's is the enemy
+        // time machine), and level 50 ends with it.
+        [Theory]
+        [InlineData(42, "ObjectsManager/Obstacle (Obst_Gate)")]
+        [InlineData(50, "ObjectsManager/EnemyTimeMachine (Obst_Gate)")]
+        public void TheCatapultIsBuiltFirstThenWearsDownTheGate(int level, string gate)
         {
-            Play(50);
-            const string Gate = "ObjectsManager/EnemyTimeMachine (Obst_Gate)";
-            Assert.Contains(Gate + " sprite=obst_gate_3", Shown(Gate));
+            Play(level);
+            Assert.Contains(gate + " sprite=obst_gate_3", Shown(gate));
+            Assert.DoesNotContain("Arrow", Shown(Catapult));
+            Do("click " + Catapult, "wait 5");
+            Assert.Contains(Catapult + "/Arrow sprite=arrow", Shown(Catapult));
             foreach (var left in new[] { "_2", "_1", "" })
             {
-                Do("click " + Gate, "wait 4.5");
-                Assert.Contains(Gate + " sprite=obst_gate" + left, Lines(Gate));
+                Do("click " + gate, "wait 4.5");
+                Assert.Contains(gate + " sprite=obst_gate" + left, Lines(gate));
             }
-            Assert.False(Get<tk2dUIItem>(Gate).AcceptsInput);
-            Assert.NotNull(Get<EnemyTimeMachine>(Gate));
+            Assert.False(Get<tk2dUIItem>(gate).AcceptsInput);
+            Assert.DoesNotContain("Arrow", Shown(Catapult));
+            Assert.Equal(level == 50, Get<EnemyTimeMachine>(gate) != null);
             Do("wait 3");
-            Assert.True(IsShown("Windows/FinishPanel"));
+            Assert.Equal(level == 50, IsShown("Windows/FinishPanel"));
         }
 
         const string Restorables = "Statue Castle DeadTree Stoneheadge MagicTree FishNet Tower Wharf";

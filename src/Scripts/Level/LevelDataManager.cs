@@ -27,6 +27,8 @@ namespace TimeManagerEngine
 			string dataPath = Path.Combine(Application.streamingAssetsPath, levelsPath);
 			List<LDLevel> levels = JsonConvert.DeserializeObject<List<LDLevel>>(File.ReadAllText(dataPath));
 			level = levels.First(a => a.level == levelNumber);
+			// the tasks panel has four slots; a level that lists fewer leaves the rest empty
+			while (level.tasks.Count < 4) level.tasks.Add(new LDTask { type = TaskType.NONE });
 
 			wqLocalSingletonBehaviour<ObjectsManager>.I.ClearAll();
 			wqLocalSingletonBehaviour<EnvironmentManager>.I.ClearAll();
