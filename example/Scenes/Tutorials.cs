@@ -72,6 +72,14 @@ namespace Example
                     Step(WindowType.Info, WindowPosition.BC, "tut_l1_bridge", false, At(8, ObjectType.Obst_Bridge02, -240, -220)),
                     Step(WindowType.Brian, WindowPosition.MC, "tut_l1_expert"),
                     Step(WindowType.Brian, WindowPosition.MC, "tut_l1_goals")),
+                // level 3: the gem; the next step waits for four gems at home
+                Config(3, bubbles,
+                    Step(WindowType.ArrowWindow, WindowPosition.TL, "tut_l3_gem", false, At(5, ObjectType.Res_Gem, -240, -60)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l3_food", false, At(6, ObjectType.Res_Food, -400, 100))),
+                // level 4: the car's wood and stone (granted as step 0 starts) build the mill
+                Config(4, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l4_mill", false, At(5, ObjectType.Obj_BuildingPlace, -240, -60)),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l4_done")),
                 // level 10: the wood, the gift for the mill (granted as step 3 starts), the mill, the speed boost
                 Config(10, bubbles,
                     Step(WindowType.Brian, WindowPosition.MC, "tut_l10_hello"),
@@ -79,6 +87,48 @@ namespace Example
                     Step(WindowType.Pet, WindowPosition.BR, "tut_l10_gift"),
                     Step(WindowType.Info, WindowPosition.BC, "tut_l10_mill", false, At(3, ObjectType.Obj_BuildingPlace, -400, 100)),
                     Step(WindowType.Info, WindowPosition.BC, "tut_l10_boost")),
+                // levels 17, 33, 39, 49: a step waits for the boost to charge, the next points at it (the boost's arrow)
+                // until it is used
+                Config(17, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l17_wait"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l17_boost"),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
+                // level 24: the wood, the food, the stone, the gift for the castle (granted as step 5 starts), the castle
+                Config(24, bubbles,
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l24_hello"),
+                    Step(WindowType.ArrowWindow, WindowPosition.TL, "tut_l10_wood", false, At(5, ObjectType.Res_Wood, -400, 100)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l24_food", false, At(6, ObjectType.Res_Food, -240, -220)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l24_stone", false, At(7, ObjectType.Obst_Stone01, -240, -60)),
+                    Step(WindowType.Pet, WindowPosition.BR, "tut_l24_gift"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l24_castle", false, At(8, ObjectType.Obj_Castle, -80, -60))),
+                // levels 26, 37, 50: step 0 waits for the devastator to catch a worker, whose rescue takes the next
+                // step's object (a stand-in until then), then the devastator
+                Config(26, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(5, ObjectType.Obj_Devastator, -240, -60))),
+                // level 33 (its boost is offered in expert mode only)
+                Config(33, bubbles,
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_l33_hello"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l33_wait"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l33_boost"),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
+                Config(37, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(5, ObjectType.Obj_Devastator, -240, -60))),
+                Config(39, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l39_wait"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l39_boost"),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
+                Config(49, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l49_wait"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_l49_boost"),
+                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
+                Config(50, bubbles,
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
+                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(7, ObjectType.Obj_Devastator, -400, -380))),
             });
         }
 

@@ -8,9 +8,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The tutorials played through the start: the tutorial controller's steps (levels 1 and 10), the tutorials
-    // manager's step prefabs (levels 5 and 8) and the button tutorials of their last steps, the tutorial setting,
-    // and the bubbles hiding while a window is open.
+    // The tutorials played through the start: the tutorial controller's steps (levels 1 and 10, and the first two of
+    // each level it names), the tutorials manager's step prefabs (levels 5 and 8) and the button tutorials of their
+    // last steps, the tutorial setting, and the bubbles hiding while a window is open.
     public class TutorialTests : LevelGame
     {
         const string Bubbles = "TutorWindow(Clone)";
@@ -124,6 +124,45 @@ namespace Game.Tests
             Assert.Equal("", Bubble());
             Assert.Contains(Speed + "/Active", Shown(Speed));
             Assert.DoesNotContain("Arrow", Shown(Speed));
+        }
+
+        // Each level the tutorial controller names: its first step, what that step asks, and the step that follows
+        // with what it points at (the boost levels' next step comes once the boost has charged, over the boost).
+        [Fact]
+        public void EachTutorialLevelGoesFromItsFirstStepToTheNextOnceTheAskedActionIsDone()
+        {
+            const string Ok = "click " + Bubbles + "/Brian/OK", Boosts = "GameGUI/HUD/Boosts/";
+            var levels = new (int level, string first, string[] action, string next, string pointer)[]
+            {
+                (1, "Brian: tut_l1_hello", new[] { Ok }, "Info: tut_l1_stone", Arrow),
+                (3, "Arrow: tut_l3_gem", new[] { "click " + Gem, "wait 4" }, "Info: tut_l3_food", Arrow),
+                (4, "Info: tut_l4_mill", new[] { "click ObjectsManager/BuildingPlace (Obj_Mill01)", "wait 10" }, "Brian: tut_l4_done", null),
+                (10, "Brian: tut_l10_hello", new[] { Ok }, "Arrow: tut_l10_wood", Arrow),
+                (17, "Info: tut_l17_wait", new[] { "wait 41" }, "Info: tut_l17_boost", Boosts + "WorkSpeed/Arrow"),
+                (24, "Brian: tut_l24_hello", new[] { Ok }, "Arrow: tut_l10_wood", Arrow),
+                (26, "Info: tut_pet_field", new[] { "click " + Food, "wait 1.5" }, "Info: tut_pet_rescue", Arrow),
+                (33, "Brian: tut_l33_hello", new[] { Ok, "wait 121" }, "Info: tut_l33_boost", Boosts + "FreezeTime/Arrow"),
+                (37, "Info: tut_pet_field", new[] { "click " + Wood, "wait 1.5" }, "Info: tut_pet_rescue", Arrow),
+                (39, "Info: tut_l39_wait", new[] { "wait 121" }, "Info: tut_l39_boost", Boosts + "FreeResources/Arrow"),
+                (49, "Info: tut_l49_wait", new[] { "wait 121" }, "Info: tut_l49_boost", Boosts + "FreeUpgrade/Arrow"),
+                (50, "Info: tut_pet_field", new[] { "click " + Food, "wait 1.5" }, "Info: tut_pet_rescue", Arrow),
+            };
+            foreach (var (level, first, action, next, pointer) in levels)
+            {
+                Play(level);
+                Assert.Equal(Said(first), Bubble());
+                Do(action);
+                Assert.Equal(Said(next), Bubble());
+                Assert.True(IsShown(pointer ?? Bubbles));
+                Assert.Equal(pointer == Arrow, IsShown(Arrow));
+            }
+        }
+
+        // "Kind: key" as the bubble shows it.
+        static string Said(string bubble)
+        {
+            var kind = bubble.Split(": ");
+            return kind[0] + ": " + LocalizationManager.GetLocalizedString(kind[1]);
         }
 
         [Theory]
