@@ -73,13 +73,12 @@ namespace UnityEngine
         internal static double s_Time, s_Unscaled;
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             s_Time += deltaTime;
             s_Unscaled += dt;
         }
@@ -88,7 +87,6 @@ namespace UnityEngine
         {
             s_Time = s_Unscaled = 0;
             deltaTime = 0f;
-            timeScale = 1f;
             frameCount = 0;
         }
     }
@@ -97,7 +95,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Application.Log(Text(message), null, LogType.Log); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Application.Log(Text(message), null, LogType.Warning); }
         public static void LogError(object message) { Application.Log(Text(message), null, LogType.Error); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogException(Exception exception)

@@ -55,7 +55,7 @@ namespace UnityEngine
     }
 
     // Reads file:// URLs and plain paths synchronously; any other URL fails (no network here).
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         readonly string m_Url, m_Error;
         readonly byte[] m_Bytes = new byte[0];
@@ -107,7 +107,5 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-
-        public void Dispose() { }
     }
 }

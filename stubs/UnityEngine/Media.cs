@@ -31,7 +31,7 @@ namespace UnityEngine
                 {
                     double at = e.time + lap * (double)m_Length;
                     if (at > from && at <= to && target != null && target.activeInHierarchy)
-                        target.SendMessage(e.functionName, string.IsNullOrEmpty(e.stringParameter) ? null : e.stringParameter, e.messageOptions);
+                        target.SendMessage(e.functionName);
                 }
         }
     }
@@ -41,8 +41,6 @@ namespace UnityEngine
     {
         public float time;
         public string functionName;
-        public string stringParameter;
-        public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
     }
 
     public sealed class Animation : Behaviour

@@ -57,7 +57,7 @@ namespace UnityEngine
             if (go == null) return;
             if (go.m_Transform.m_Parent != null)
             {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                Application.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.", null, LogType.Warning);
                 return;
             }
             go.m_Persistent = true;

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public int fontSize;
         public float lineSpacing, scaleFactor;
-        public Vector2 generationExtents;
     }
 
     // Approximate metrics: each visible character is half the font size wide, each line one font size high.
@@ -67,7 +66,7 @@ namespace UnityEngine.UI
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings { fontSize = m_FontSize, lineSpacing = m_LineSpacing, scaleFactor = 1f, generationExtents = extents };
+            return new TextGenerationSettings { fontSize = m_FontSize, lineSpacing = m_LineSpacing, scaleFactor = 1f };
         }
     }
 

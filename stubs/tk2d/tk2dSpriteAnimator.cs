@@ -134,11 +134,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
         paused = true;
     }
 
-    public void Resume()
-    {
-        paused = false;
-    }
-
     public void SetFrame(int currFrame)
     {
         if (currentClip == null) currentClip = DefaultClip;

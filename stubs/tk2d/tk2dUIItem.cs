@@ -103,15 +103,13 @@ public abstract class tk2dUIBaseItemControl : MonoBehaviour
     }
 }
 
-// Flips on its item's click; IsOn set by code fires OnToggle but sends no message, as in stock tk2d.
+// Flips on its item's click; IsOn set by code sends no message, as in stock tk2d.
 public class tk2dUIToggleButton : tk2dUIBaseItemControl
 {
     public GameObject offStateGO;
     public GameObject onStateGO;
     [SerializeField] private bool isOn = true;
     public string SendMessageOnToggleMethodName = "";
-
-    public event Action<tk2dUIToggleButton> OnToggle;
 
     public bool IsOn
     {
@@ -121,7 +119,6 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
             if (isOn == value) return;
             isOn = value;
             SetState();
-            if (OnToggle != null) OnToggle(this);
         }
     }
 
@@ -141,7 +138,6 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
     {
         isOn = !isOn;
         SetState();
-        if (OnToggle != null) OnToggle(this);
         DoSendMessage(SendMessageOnToggleMethodName, this);
     }
 
@@ -152,13 +148,11 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
     }
 }
 
-// Value 0..1; a change, by code or by SimulateDrag, fires OnScroll and the message, as in stock tk2d.
+// Value 0..1; a change, by code or by SimulateDrag, sends the message, as in stock tk2d.
 public class tk2dUIScrollbar : tk2dUIBaseItemControl
 {
     [SerializeField] private float value;
     public string SendMessageOnScrollMethodName = "";
-
-    public event Action<tk2dUIScrollbar> OnScroll;
 
     public float Value
     {
@@ -168,7 +162,6 @@ public class tk2dUIScrollbar : tk2dUIBaseItemControl
             float v = Mathf.Clamp01(value);
             if (v == this.value) return;
             this.value = v;
-            if (OnScroll != null) OnScroll(this);
             DoSendMessage(SendMessageOnScrollMethodName, this);
         }
     }
@@ -191,7 +184,7 @@ public class tk2dUIProgressBar : MonoBehaviour
     }
 }
 
-// Setting Text by code fires nothing; typing (SimulateTyping) fires OnTextChange and the message.
+// Setting Text by code sends nothing; typing (SimulateTyping) sends the message.
 public class tk2dUITextInput : tk2dUIBaseItemControl
 {
     [SerializeField] private string text = "";
@@ -200,8 +193,6 @@ public class tk2dUITextInput : tk2dUIBaseItemControl
     public tk2dTextMesh inputLabel;
     public tk2dTextMesh emptyDisplayLabel;
     public string SendMessageOnTextChangeMethodName = "";
-
-    public event Action<tk2dUITextInput> OnTextChange;
 
     public string Text
     {
@@ -233,7 +224,6 @@ public class tk2dUITextInput : tk2dUIBaseItemControl
         if (v == text) return;
         text = v;
         ShowText();
-        if (OnTextChange != null) OnTextChange(this);
         DoSendMessage(SendMessageOnTextChangeMethodName, this);
     }
 

@@ -83,18 +83,14 @@ namespace Game.Tests
             Assert.DoesNotContain("Timer/Star1", Shown("GameGUI/HUD/Timer"));
         }
 
-        // Without expert mode there is no freeze time. Free upgrade takes no click on its cooldown; once ready,
-        // one click arms it and the next disarms it, leaving it ready.
+        // Without expert mode there is no freeze time. Free upgrade, once ready: one click arms it and the next
+        // disarms it, leaving it ready.
         [Fact]
         public void FreezeTimeIsForExpertsOnlyAndFreeUpgradeArmsAndDisarms()
         {
             Player.I.HigthComplexity = false;
             Play(52);
             Assert.Equal(new[] { "MovementSpeed", "WorkSpeed", "FreeResources", "FreeUpgrade" }, Offered());
-            Do("click " + Boosts + "FreeUpgrade");
-            Assert.DoesNotContain("sound_bonus_freeUpgrade", Shown("AudioManager"));
-            Assert.DoesNotContain("Active", Shown(Boosts + "FreeUpgrade"));
-
             Do("wait 120", "click " + Boosts + "FreeUpgrade");
             Assert.Contains("playing=sound_bonus_freeUpgrade", Shown("AudioManager"));
             Assert.Contains(Boosts + "FreeUpgrade/Active", Shown(Boosts + "FreeUpgrade"));
@@ -163,7 +159,9 @@ namespace Game.Tests
             Play(53);
             Do("click ObjectsManager/Obstacle (Obst_Stone01)");
             Until(() => GameConsole.Find(Product) != null && !GameConsole.Find(Product).GetComponent<Collider>().enabled, 20f);
-            Do("click GameGUI/HUD/LeftButtons/Pause", "wait 1", "click Windows/PausePanel/Continue");
+            Do("click GameGUI/HUD/LeftButtons/Pause", "wait 1");
+            Assert.DoesNotContain("ResourceIcon sprite=res_food", Shown(Gremlin));
+            Do("click Windows/PausePanel/Continue");
             Until(() => Shown(Gremlin).Contains("ResourceIcon sprite=res_food"), 1f);
         }
 

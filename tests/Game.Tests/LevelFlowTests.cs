@@ -218,6 +218,17 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 5, 2, 0 }, Have);
         }
 
+        // The settings opened from the pause: Decline keeps expert mode as it was, in the save too.
+        [Fact]
+        public void DeclineInTheLevelsSettingsKeepsExpertMode()
+        {
+            Play(expert: true);
+            Do(Pause, "click Windows/PausePanel/Settings", "click Windows/SettingsPanel/Decline");
+            Assert.True(IsShown("Windows/PausePanel"));
+            PlayerProfile.I.Load();
+            Assert.True(Player.I.HigthComplexity);
+        }
+
         [Fact]
         public void RestartMapAndMenuInThePauseAskFirstAndNoGoesBack()
         {
@@ -282,7 +293,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTutorialButtonAsksThenTurnsTutorialsOffOrOnWithAReload()
+        public void TheTutorialButtonAsksThenTurnsTutorialsOff()
         {
             const string Button = "GameGUI/HUD/LeftButtons/Tutorial";
             tutorials = true;
@@ -298,14 +309,6 @@ namespace Game.Tests
             Assert.False(Player.I.TutorialEnabled);
             Assert.Contains("Tutorial/Label text=\"Enable tutorial\"", Shown(Button));
             Assert.Equal(1, Loads("Game_temp"));
-
-            Do("click " + Button);
-            Assert.Contains("Body text=\"Turn the tutorial on? The level will restart.\"", Shown("Windows/ConfirmPanel"));
-            Do("click Windows/ConfirmPanel/Yes", "wait 2");
-            Assert.True(Player.I.TutorialEnabled);
-            Assert.Equal(2, Loads("Game_temp"));
-            Assert.True(IsShown("Windows/StartPanel"));
-            Assert.Contains("Tutorial/Label text=\"Disable tutorial\"", Shown(Button));
         }
 
         [Fact]

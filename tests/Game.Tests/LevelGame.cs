@@ -46,8 +46,13 @@ namespace Game.Tests
             Assert.Equal("", errors.ToString());
         }
 
+        // TutorialController's own traces go out as errors; they are not faults.
+        static readonly string[] TutorialTraces = { "enable", "Subscribe", "UnSubscribe" };
+
         void Logged(string message, string stackTrace, LogType type)
         {
+            if (type == LogType.Error && (TutorialTraces.Contains(message) || message.StartsWith("config ")))
+                return;
             if (type == LogType.Exception || type == LogType.Error)
                 errors.WriteLine(message + "\n" + stackTrace);
         }

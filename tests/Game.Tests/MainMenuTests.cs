@@ -186,9 +186,9 @@ namespace Game.Tests
         {
             Enter("Ann");
             Run("click MainMenu/BottomPanel/Settings");
-            At<tk2dUIScrollbar>("Windows/SettingsPanel/MusicSlider").SimulateDrag(0.3f);
+            At<tk2dUIScrollbar>("Windows/SettingsPanel/MusicSlider").SimulateDrag(0.25f);
             At<tk2dUIScrollbar>("Windows/SettingsPanel/SoundSlider").SimulateDrag(0.8f);
-            Assert.Equal(0.3f, Music.volume, 3);
+            Assert.Equal(0.25f, Music.volume, 3);
             Run("click Windows/SettingsPanel/Sound", "click Windows/SettingsPanel/SystemCursor", "click Windows/SettingsPanel/ExpertMode");
             var shown = Show("Windows/SettingsPanel");
             Assert.Contains("Sound sprite=btn_sound_off", shown);

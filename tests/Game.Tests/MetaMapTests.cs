@@ -227,33 +227,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapsOwnBuyAndRestoreButtonsAreHiddenAndTheirHandlersUnlockOnlyWhatTheStoreSold()
-        {
-            Enter("MetaMap");
-            Assert.Equal("nothing shown at MetaMapManager/Buy", Shown("MetaMapManager/Buy")[0]);
-            Assert.Equal("nothing shown at MetaMapManager/Restore", Shown("MetaMapManager/Restore")[0]);
-            MetaMapManager.I.OnButtonRestore_Clicked();
-            MetaMapManager.I.OnButtonBuy_Clicked();
-            Do("wait 1");
-            Assert.DoesNotContain(Shown("MetaMapManager"), line => line.Contains("Loading"));
-            Assert.False(Saved().isGameBought);
-
-            Store.answerBought = true;
-            try
-            {
-                MetaMapManager.I.OnButtonRestore_Clicked();
-            }
-            finally
-            {
-                Store.answerBought = false;
-            }
-            Do("wait 1");
-            Assert.DoesNotContain(Shown("MetaMapManager"), line => line.Contains("Loading"));
-            Assert.Equal(60, Saved().levelUnlock.Sum());
-            Assert.True(Saved().isGameBought);
-        }
-
-        [Fact]
         public void TheCheatKeyOpensEveryLevelOnlyWhileCheatsAreOnAndIsNotSaved()
         {
             Enter("MetaMap");

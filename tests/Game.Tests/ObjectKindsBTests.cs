@@ -114,11 +114,26 @@ namespace Game.Tests
             Assert.DoesNotContain("Checkmark", Shown("ObjectsManager"));
         }
     
-        // A garden bed is planted, then watered (a well the firemen reach must be there) and grows into a tree.
+        // A restored object counts for the level's task as the statue and the castle do: level 27 asks for its wharf.
+        [Fact]
+        public void ARestoredWharfCountsForItsTask()
+        {
+            Play(27);
+            const string Tasks = "GameGUI/HUD/Bottom/Tasks";
+            Assert.Contains("Task3/Text text=\"Restore wharves (1)\"", Shown(Tasks));
+            Do("click ObjectsManager/Wharf", "wait 8");
+            Assert.Contains("Task3/Icon sprite=task_solved", Shown(Tasks));
+        }
+
+        // A garden bed is planted, then watered (a well the firemen reach must be there) and grows into a tree;
+        // the planting counts for a plant_tree task, the watering not again.
         [Fact]
         public void AGardenTreeIsPlantedThenWateredAndGrows()
         {
             Play(28);
+            TaskManager.I.taskType = new[] { TaskType.plant_tree };
+            TaskManager.I.taskAmount = new[] { 2 };
+            TaskManager.I.taskHaveAmount = new[] { 0 };
             const string Tree = "ObjectsManager/GardenTree";
             Assert.Contains(Tree + " sprite=garden_bed_1", Lines(Tree));
             Assert.DoesNotContain("Bed", Shown(Tree));
@@ -126,8 +141,10 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 2, 0, 0 }, Have);
             Assert.Contains(Tree + " sprite=garden_sprout", Lines(Tree));
             Assert.Contains(Tree + "/Bed sprite=garden_bed_2", Lines(Tree));
+            Assert.Equal(1, TaskManager.I.taskHaveAmount[0]);
             Do("click " + Tree, "wait 4");
             Assert.Contains(Tree + " sprite=garden_tress_1", Lines(Tree));
+            Assert.Equal(1, TaskManager.I.taskHaveAmount[0]);
             Do("click " + Tree);
             Assert.DoesNotContain("Checkmark", Shown(Tree));
         }

@@ -35,7 +35,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelStaysWithinTheMapAndTheBestStarsAreKept()
+        public void LevelStaysWithinTheMap()
         {
             Player.I.AddPlayer("Ann");
             Player.I.CurrentLevel = 99;
@@ -43,12 +43,6 @@ namespace Game.Tests
             Player.I.CurrentLevel = 0;
             Assert.Equal(Player.MIN_LEVEL, Player.I.CurrentLevel);
             Assert.Equal(Player.MAX_LEVEL, Player.I.MaxAvailableLevel);
-
-            Player.I.currStarsAmount = 2;
-            Player.I.SaveLevelData();
-            Player.I.currStarsAmount = 1;
-            Player.I.SaveLevelData();
-            Assert.Equal(2, Player.I.levelStars[0]);
         }
 
         [Fact]

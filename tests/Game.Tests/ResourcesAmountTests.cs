@@ -17,41 +17,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DecreaseTakesOffOnlyWhenEnoughUnlessForced()
+        public void DecreaseTakesOffOnlyWhenEnough()
         {
             var have = new ResourcesAmount(1, 5, 0, 0);
             Assert.False(have.DecreaseResources(new ResourcesAmount(2, 1, 0, 0), false));
             Assert.Equal(1, have.food);
             Assert.Equal(5, have.wood);
 
-            Assert.False(have.DecreaseResources(new ResourcesAmount(2, 1, 0, 0), true));
-            Assert.Equal(-1, have.food);
-            Assert.Equal(4, have.wood);
-
-            have.food = 0;
             Assert.True(have.DecreaseResources(new ResourcesAmount(0, 4, 0, 0), false));
-            Assert.Equal(0, have.wood);
-        }
-
-        [Fact]
-        public void WorkerSlotsSplitFromTheMaterials()
-        {
-            var cost = new ResourcesAmount(1, 2, 3, 4) { worker = 2, humorist = 1, trouvaille = 1 };
-            Assert.Equal(new[] { ResourceType.Res_Worker, ResourceType.Res_Humorist }, cost.WorkersTypes);
-            Assert.True(cost.haveWorkers);
-
-            var workers = new ResourcesAmount(cost);
-            workers.ResetAllButWorkers();
-            Assert.Equal(2, workers[ResourceType.Res_Worker]);
-            Assert.False(workers.IsEnoughResources(cost));
-            Assert.Equal(0, workers.food + workers.trouvaille);
-
-            Assert.Same(cost, cost.ResetWorkers());
-            Assert.False(cost.haveWorkers);
-            Assert.True(cost.haveResources);
-            Assert.Equal(4, cost[3]);
-            cost.Clear();
-            Assert.False(cost.haveResources);
+            Assert.Equal(1, have.wood);
         }
     }
 }

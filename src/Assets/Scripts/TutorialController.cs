@@ -41,7 +41,7 @@ namespace TimeManagerEngine
             get { return config; }
             set
             {
-                Debug.Log("config " + value);
+                Debug.LogError("config " + value);
                 config = value;
             }
         }
@@ -88,7 +88,7 @@ namespace TimeManagerEngine
 
         private void OnEnable()
         {
-            Debug.Log("enable");
+            Debug.LogError("enable");
             Subscribe();
             index = 0;
             isOn = false;
@@ -124,7 +124,7 @@ namespace TimeManagerEngine
 
         private void Subscribe()
         {
-            Debug.Log("Subscribe");
+            Debug.LogError("Subscribe");
             StartMessage.ClickToStartGame += StartTutorial;
             GameLogicManager.OnClickRightObject += OnTargetObjectClicked;
             ActionsQueueManager.OnWorkerFinishedWork += RemoveObjectFromList;
@@ -136,7 +136,7 @@ namespace TimeManagerEngine
 
         private void UnSubscribe()
         {
-            Debug.Log("UnSubscribe");
+            Debug.LogError("UnSubscribe");
             StartMessage.ClickToStartGame -= StartTutorial;
             GameLogicManager.OnClickRightObject -= OnTargetObjectClicked;
             ActionsQueueManager.OnWorkerFinishedWork -= RemoveObjectFromList;

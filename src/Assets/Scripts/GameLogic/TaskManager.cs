@@ -23,18 +23,15 @@ namespace TimeManagerEngine
 
 		private bool isCompleted;
 
-		public override void DoAwake()
-		{
+		public override void DoAwake() {
 			GameLogicManager.I.event_levelStarted += Handleevent_levelStarted;
 			GameLogicManager.I.event_afterObjectCreated += Handleevent_afterObjectCreated;
 			GameLogicManager.I.event_beforeObjectDestroyed += Handleevent_beforeObjectDestroyed;
 			Player.I.event_resourcesAmountChanged += Handleevent_resourcesAmountChanged;
 		}
 
-		public override void DoDestroy()
-		{
-			if (GameLogicManager.Inited)
-			{
+		public override void DoDestroy() {
+			if (GameLogicManager.Inited) {
 				GameLogicManager.I.event_levelStarted -= Handleevent_levelStarted;
 				GameLogicManager.I.event_afterObjectCreated -= Handleevent_afterObjectCreated;
 				GameLogicManager.I.event_beforeObjectDestroyed -= Handleevent_beforeObjectDestroyed;
@@ -46,13 +43,11 @@ namespace TimeManagerEngine
 		}
 
 		// gremlins (the priest one of level 36 too) and priests call it when they are sent off
-		public void Handleevent_afterEnemyKilled(BaseObject enemy, int enemyId)
-		{
+		public void Handleevent_afterEnemyKilled(BaseObject enemy, int enemyId) {
 			AddProgress(enemy is Priest ? TaskType.remove_priest : TaskType.remove_lizard);
 		}
 
-		private void Handleevent_levelStarted(int levelNumber)
-		{
+		private void Handleevent_levelStarted(int levelNumber) {
 			taskHaveAmount = new int[taskType.Length];
 			isCompleted = false;
 			CountResources(Player.I.ResourcesHave);
@@ -64,46 +59,41 @@ namespace TimeManagerEngine
 		}
 
 		// the task list of the game panel shows from the game start on
-		private void HandleClickToStartGame()
-		{
+		private void HandleClickToStartGame() {
 			StartMessage.ClickToStartGame -= HandleClickToStartGame;
 
 			if (event_taskChanged != null)
 				event_taskChanged();
 		}
 
-		private void Handleevent_resourcesAmountChanged(ResourcesAmount resources)
-		{
+		private void Handleevent_resourcesAmountChanged(ResourcesAmount resources) {
 			if (CountResources(resources))
 				OnTasksChanged();
 		}
 
-		private void Handleevent_afterObjectCreated(BaseObject obj)
-		{
+		private void Handleevent_afterObjectCreated(BaseObject obj) {
 			if (obj == null) // a restored pool creates nothing
+				return;
+			if (obj.IsGardenTree && (obj as GardenTree).state == GardenTree.State.tree) // watered: it was planted before
 				return;
 
 			AddProgress(GetBuildTask(obj.ObjectType));
 		}
 
-		private void Handleevent_beforeObjectDestroyed(BaseObject obj)
-		{
+		private void Handleevent_beforeObjectDestroyed(BaseObject obj) {
 			if (IsLastStage(obj))
 				AddProgress(GetRemoveTask(obj.ObjectType, obj.additionalInfo_1));
 		}
 
 		// gather tasks: the amount the player has
-		private bool CountResources(ResourcesAmount resources)
-		{
+		private bool CountResources(ResourcesAmount resources) {
 			bool changed = false;
-			for (int i = 0; i < taskHaveAmount.Length; i++)
-			{
+			for (int i = 0; i < taskHaveAmount.Length; i++) {
 				if (taskType[i] < TaskType.gather_food || taskType[i] > TaskType.gather_gem || IsTaskDone(i))
 					continue;
 
 				int have = resources[taskType[i] - TaskType.gather_food]; // gather_food..gather_gem go in ResourceType order
-				if (taskHaveAmount[i] != have)
-				{
+				if (taskHaveAmount[i] != have) {
 					taskHaveAmount[i] = have;
 					changed = true;
 				}
@@ -111,13 +101,10 @@ namespace TimeManagerEngine
 			return changed;
 		}
 
-		private void AddProgress(TaskType type)
-		{
+		private void AddProgress(TaskType type) {
 			bool changed = false;
-			for (int i = 0; i < taskHaveAmount.Length; i++)
-			{
-				if (type != TaskType.NONE && taskType[i] == type && !IsTaskDone(i))
-				{
+			for (int i = 0; i < taskHaveAmount.Length; i++) {
+				if (type != TaskType.NONE && taskType[i] == type && !IsTaskDone(i)) {
 					taskHaveAmount[i]++;
 					changed = true;
 				}
@@ -127,8 +114,7 @@ namespace TimeManagerEngine
 				OnTasksChanged();
 		}
 
-		private void OnTasksChanged()
-		{
+		private void OnTasksChanged() {
 			if (event_taskChanged != null)
 				event_taskChanged();
 
@@ -145,14 +131,12 @@ namespace TimeManagerEngine
 		}
 
 		// a done task stays done (TasksPanel also sets its taskAmount to 0)
-		private bool IsTaskDone(int i)
-		{
+		private bool IsTaskDone(int i) {
 			return taskHaveAmount[i] >= taskAmount[i];
 		}
 
 		// multi-stage obstacles raise event_beforeObjectDestroyed at every stage; they go at the last one
-		private static bool IsLastStage(BaseObject obj)
-		{
+		private static bool IsLastStage(BaseObject obj) {
 			ObjectType type = obj.ObjectType;
 
 			if (GameConsts.IsObst_Bridge(type))
@@ -169,13 +153,11 @@ namespace TimeManagerEngine
 			return true;
 		}
 
-		private static TaskType GetBuildTask(ObjectType type)
-		{
+		private static TaskType GetBuildTask(ObjectType type) {
 			if (GameConsts.IsFarm(type))
 				return TaskType.restore_farm;
 
-			switch (type)
-			{
+			switch (type) {
 				case ObjectType.Obj_House01: return TaskType.build_worker_house01;
 				case ObjectType.Obj_House02: return TaskType.build_worker_house02;
 				case ObjectType.Obj_House03: return TaskType.build_worker_house03;
@@ -201,17 +183,22 @@ namespace TimeManagerEngine
 				case ObjectType.Obj_Altar: return TaskType.restore_altar;
 				case ObjectType.Obj_Statue: return TaskType.build_statue;
 				case ObjectType.Obj_Castle: return TaskType.restore_castle;
+				case ObjectType.Obj_Wharf: return TaskType.restore_wharf;
+				case ObjectType.Obj_DeadTree: return TaskType.restore_tree;
+				case ObjectType.Obj_Stoneheadge: return TaskType.build_megalith;
+				case ObjectType.Obj_FishNet: return TaskType.restore_net;
+				case ObjectType.Obj_Cableway: return TaskType.build_cableway;
+				case ObjectType.Obj_GardenTree: return TaskType.plant_tree;
+				case ObjectType.Obj_MagicTree: return TaskType.plant_big_tree;
 			}
 			return TaskType.NONE;
 		}
 
-		private static TaskType GetRemoveTask(ObjectType type, int additionalInfo)
-		{
+		private static TaskType GetRemoveTask(ObjectType type, int additionalInfo) {
 			if (GameConsts.IsTrouvaille(type))
 				return TaskType.remove_trouvaille;
 
-			switch (DDTaskManager.GetType(type, additionalInfo))
-			{
+			switch (DDTaskManager.GetType(type, additionalInfo)) {
 				case ObjectType.Obst_Stone01: return TaskType.remove_stone;
 				case ObjectType.Obst_Wood01: return TaskType.remove_wood;
 				case ObjectType.Obst_Swamp01: return TaskType.remove_swamp;
@@ -247,6 +234,8 @@ namespace TimeManagerEngine
 				case ObjectType.Obst_Signalfire: return TaskType.burn_signal_fire;
 				case ObjectType.Obst_Table: return TaskType.set_table;
 				case ObjectType.Obst_Trojan: return TaskType.restore_trojan;
+				case ObjectType.Obst_Waterlily: return TaskType.plant_waterlily;
+				case ObjectType.Obst_Troll: return TaskType.remove_troll;
 			}
 			return TaskType.NONE;
 		}

@@ -158,7 +158,7 @@ namespace TimeManagerEngine
 
             if (!boost.isAvailable || !boost.isReadyToUse)
             {
-                if ((boost.type != BoostType.FreeUpgrade && boost.type != BoostType.FreeUpgradeBonused) || boost.RemainingCooldownTime > 0f)
+                if (boost.type != BoostType.FreeUpgrade && boost.type != BoostType.FreeUpgradeBonused)
                 {
                     return false;
                 }

@@ -45,9 +45,9 @@ namespace TimeManagerEngine
 				systemCursorToggle.IsOn = systemCursorCachedValue;
 			}
 			
+			higthComplexityCachedValue = Player.Instance.HigthComplexity;
 			if (SceneManager.GetActiveScene().name != "Game_temp")
 			{
-				higthComplexityCachedValue = Player.Instance.HigthComplexity;
 				higthComplexityToggle.IsOn = higthComplexityCachedValue;
 			}
 			
@@ -60,13 +60,13 @@ namespace TimeManagerEngine
 
 		public void OnSliderSound_ValueChanged (tk2dUIScrollbar soundScrollbar)
 		{
-			Player.Instance.SoundVolume = Mathf.RoundToInt (soundScrollbar.Value*100);
+			Player.Instance.SoundVolume = Mathf.CeilToInt (soundScrollbar.Value*100);
 			UpdateIcons ();
 		}
 
 		public void OnSliderMusic_ValueChanged (tk2dUIScrollbar musicScrollbar)
 		{
-			Player.Instance.MusicVolume = Mathf.RoundToInt (musicScrollbar.Value*100);
+			Player.Instance.MusicVolume = Mathf.CeilToInt (musicScrollbar.Value*100);
 			UpdateIcons ();
 		}
 
