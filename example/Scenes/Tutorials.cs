@@ -39,10 +39,27 @@ namespace Example
             pause.AddComponent<DDAnimator>().buttonAnimation = animation;
 
             Controller(hud);
+            // the step prefabs of levels 2, 5-9, 11, 12, 14, 16, 21, 30, 34 and 38 (the DDTutorialImplementation of each,
+            // DD2TutorialImplementation05 for 5, TutorialImplementation09 for 9), over the wood and the food by the house
+            // where the new levels put them
+            var wood = ("Wood", -400f, -60f);
+            var food = ("Food", -240f, -220f);
             Scenes.Set(Obj("TutorialsManager").AddComponent<TutorialsManager>(), "implementationsPrefabsDescriptions", new[]
             {
-                Implementation<DD2TutorialImplementation05>(5, step => step.AddComponent<DD2ButtonTutorial>().findObjName = "Pause"),
-                Implementation<DDTutorialImplementation08>(8, step => step.AddComponent<DDBttonTutorial>()),
+                Implementation<DDTutorialImplementation02>(2, Level02),
+                Implementation<DD2TutorialImplementation05>(5, Gathering(("Wood", -400f, -200f), ("Food", -80f, -200f), step => step.AddComponent<DD2ButtonTutorial>().findObjName = "Pause")),
+                Implementation<DDTutorialImplementation06>(6, Level06),
+                Implementation<DDTutorialImplementation07>(7, Gathering(wood, food, then: Level07)),
+                Implementation<DDTutorialImplementation08>(8, Gathering(("Wood", -400f, -200f), ("Food", -80f, -200f), step => step.AddComponent<DDBttonTutorial>())),
+                Implementation<TutorialImplementation09>(9, Level09),
+                Implementation<DDTutorialImplementation11>(11, Gathering(wood, food)),
+                Implementation<DDTutorialImplementation12>(12, Gathering(("Food", -400f, -60f), ("Wood", -240f, -220f))),
+                Implementation<DDTutorialImplementation14>(14, Gathering(("Wood", -600f, -100f), ("Food", -800f, -300f))),
+                Implementation<DDTutorialImplementation16>(16, Gathering(("Wood", -600f, -100f), ("Gem", -800f, -300f))),
+                Implementation<DDTutorialImplementation21>(21, Gathering(wood, food)),
+                Implementation<DDTutorialImplementation30>(30, Gathering(wood, food)),
+                Implementation<DDTutorialImplementation34>(34, Gathering(wood, food)),
+                Implementation<DDTutorialImplementation38>(38, Gathering(wood, food)),
             });
         }
 
@@ -127,23 +144,78 @@ namespace Example
             });
         }
 
-        // A TutorialsManager prefab for the level: the implementation, a step per child. The steps: a greeting (OK goes
-        // on), buttons over the level's wood and food that pass the click on to them (the step ends with the second,
-        // and the next shows once the worker is home from both), a last word holding the button tutorial.
-        static TutorialsManager.ImplementationPrefabDescription Implementation<T>(int level, Action<GameObject> buttonTutorial) where T : TutorialImplementation
+        // A TutorialsManager prefab for the level: the implementation, a step per child (built by steps).
+        static TutorialsManager.ImplementationPrefabDescription Implementation<T>(int level, Action<TutorialImplementation> steps) where T : TutorialImplementation
         {
             var prefab = Prefab("Tutorial" + level.ToString("00"), go =>
             {
                 var implementation = go.AddComponent<T>();
                 if (implementation is DD2TutorialImplementation)
                     Scenes.Set(implementation, "useCachedHouse", true);
-                Message(implementation, "Hello", "Here is how to gather resources.", "OnTutorialButton_Clicked");
-                var gather = Message(implementation, "Gather", "Click the wood, then the food: the worker brings both home.", null);
-                foreach (var (name, x) in new[] { ("Wood", -400f), ("Food", -80f) })
-                    Item(Sprite(gather, name, "tutorial_hand"), implementation, "OnResourceButton_Clicked").transform.localPosition = new Vector3(x, -200f, 0f);
-                buttonTutorial(Message(implementation, "Pause", "Well done! The pause button holds the level's guide.", "OnTutorialButton_Clicked"));
+                steps(implementation);
             });
             return new TutorialsManager.ImplementationPrefabDescription { targetLevel = level, targetPrefab = prefab };
+        }
+
+        // The steps most implementations share: a greeting (OK goes on), hands over two of the level's resources that
+        // pass the click on to them (the step ends with the second, and the next shows once the worker is home from
+        // both), the steps then adds, a last word (holding the button tutorial, if any).
+        static Action<TutorialImplementation> Gathering((string name, float x, float y) first, (string name, float x, float y) second, Action<GameObject> buttonTutorial = null, Action<TutorialImplementation> then = null)
+        {
+            return implementation =>
+            {
+                Message(implementation, "Hello", "Here is how to gather resources.", "OnTutorialButton_Clicked");
+                var gather = Message(implementation, "Gather", "Click the " + first.name.ToLowerInvariant() + ", then the " + second.name.ToLowerInvariant() + ": the worker brings both home.", null);
+                foreach (var (name, x, y) in new[] { first, second })
+                    Hand(gather, implementation, name, x, y, "OnResourceButton_Clicked");
+                then?.Invoke(implementation);
+                if (buttonTutorial != null)
+                    buttonTutorial(Message(implementation, "Pause", "Well done! The pause button holds the level's guide.", "OnTutorialButton_Clicked"));
+                else
+                    Message(implementation, "Done", "Well done! Now meet the level's goals.", "OnTutorialButton_Clicked");
+            };
+        }
+
+        // Level 2: the food's click goes on at once; the wood's pauses the game a moment later and goes on; the gem's
+        // resumes it, and the next step shows once the worker is home; the last hands (stone, second food) end it.
+        static void Level02(TutorialImplementation implementation)
+        {
+            Hand(Message(implementation, "Food", "Click the food.", null), implementation, "Food", -240f, -220f, "OnResourceButton_Click");
+            Hand(Message(implementation, "Wood", "Click the wood: the game pauses, and you can still give orders.", null), implementation, "Wood", -400f, -60f, "OnResourceButton_AndStartPause");
+            Hand(Message(implementation, "Gem", "Click the gem: the game goes on.", null), implementation, "Gem", -720f, -60f, "OnResourceButton_AndStopPause");
+            var more = Message(implementation, "More", "Click the stone and the food: the worker takes them in turn.", null);
+            Hand(more, implementation, "Stone", -400f, -380f, "OnResourceButton_Extend");
+            Hand(more, implementation, "Food", -80f, -220f, "OnResourceButton_Extend");
+        }
+
+        // Level 6: the first step goes on once the speed boost is used; OK ends the last.
+        static void Level06(TutorialImplementation implementation)
+        {
+            Message(implementation, "Boost", "Click the speed boost: your workers walk faster for a while.", null);
+            Message(implementation, "Done", "Well done! Now meet the level's goals.", "OnTutorialButton_Clicked");
+        }
+
+        // Level 7, after gathering: hands over the accelerator and the caged warrior pass the click on; each step goes
+        // on once its obstacle is removed.
+        static void Level07(TutorialImplementation implementation)
+        {
+            Hand(Message(implementation, "Accelerator", "Click the accelerator: a worker breaks it.", null), implementation, "Accelerator", -720f, -60f, "ObjButton_Clicked");
+            Hand(Message(implementation, "Warrior", "Click the cage: the wizard frees the warrior.", null), implementation, "Warrior", -880f, -220f, "ObjButton_Clicked");
+        }
+
+        // Level 9: the first step goes on after the third order; the last hand's order ends it.
+        static void Level09(TutorialImplementation implementation)
+        {
+            var queue = Message(implementation, "Queue", "Click the wood, the food and the stone: the worker takes the orders in turn.", null);
+            foreach (var (name, x, y) in new[] { ("Wood", -400f, -60f), ("Food", -240f, -220f), ("Stone", -400f, -380f) })
+                Hand(queue, implementation, name, x, y, "OnActionQueueButton_Clicked");
+            Hand(Message(implementation, "Dequeue", "One more order: the gem.", null), implementation, "Gem", -720f, -60f, "OnActionDequeuButton_Clicked");
+        }
+
+        // A hand over the level object at (x, y): its click goes to the implementation's method, which passes it on.
+        static void Hand(GameObject step, TutorialImplementation implementation, string name, float x, float y, string method)
+        {
+            Item(Sprite(step, name, "tutorial_hand"), implementation, method).transform.localPosition = new Vector3(x, y, 0f);
         }
 
         // A step: its message, and an OK button sending method (if any) to the implementation.

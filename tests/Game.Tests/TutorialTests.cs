@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The tutorials played through the start: the tutorial controller's steps (levels 1 and 10), the tutorials
-    // manager's step prefabs (levels 5 and 8) and the button tutorials of their last steps, the tutorial setting,
+    // manager's step prefabs (levels 5 and 8 in full, every level's first steps) and the button tutorials of the last
+    // steps of 5 and 8, the tutorial setting,
     // and the bubbles hiding while a window is open.
     public class TutorialTests : LevelGame
     {
@@ -151,6 +152,30 @@ namespace Game.Tests
             Do("click " + Step(level) + "Pause/OK", "wait 1");
             Assert.Empty(Steps(level));
             Assert.False(IsShown(Blocker));
+        }
+
+        // Every level the tutorials manager holds a prefab for (level 30 in expert mode only) shows its first step, and
+        // the step the asked action brings: an OK, a hand over a level object, the speed boost, the third order.
+        [Fact]
+        public void EveryImplementationPrefabGoesFromItsFirstStepToTheNextOnceTheAskedActionIsDone()
+        {
+            var greeted = new[] { 5, 7, 8, 11, 12, 14, 16, 21, 30, 34, 38 }.Select(level => (level, "Hello", new[] { Step(level) + "Hello/OK" }, "Gather"));
+            var levels = new[]
+            {
+                (2, "Food", new[] { Step(2) + "Food/Food" }, "Wood"),
+                (6, "Boost", new[] { Speed }, "Done"),
+                (9, "Queue", new[] { "Wood", "Food", "Stone" }.Select(hand => Step(9) + "Queue/" + hand).ToArray(), "Dequeue"),
+            }.Concat(greeted).OrderBy(tutorial => tutorial.Item1).ToArray();
+            foreach (var (level, first, clicks, next) in levels)
+            {
+                Play(level);
+                Assert.Equal(new[] { first }, Steps(level));
+                Do(clicks.Select(click => "click " + click).Append("wait 1").ToArray());
+                Assert.Equal(new[] { next }, Steps(level));
+            }
+            Assert.Equal(levels.Select(tutorial => tutorial.Item1), Enumerable.Range(1, 60).Where(TutorialsManager.I.HasImplementationForLevel));
+            Player.I.HigthComplexity = false;
+            Assert.False(TutorialsManager.I.HasImplementationForLevel(30));
         }
 
         // The last steps of levels 5 (DD2ButtonTutorial: the pause button's first child) and 8 (DDBttonTutorial: the
