@@ -10,8 +10,7 @@ namespace Game.Tests
 {
     // The tutorials played through the start: the tutorial controller's steps (levels 1 and 10), the tutorials
     // manager's step prefabs (levels 5 and 8 in full, every level's first steps) and the button tutorials of the last
-    // steps of 5 and 8, the tutorial setting,
-    // and the bubbles hiding while a window is open.
+    // steps of 5 and 8, the tutorial setting, and the bubbles hiding while a window is open.
     public class TutorialTests : LevelGame
     {
         const string Bubbles = "TutorWindow(Clone)";
