@@ -1,3 +1,4 @@
+using System.Linq;
 using DDay.Localization;
 using TimeManagerEngine;
 using UnityEngine;
@@ -13,7 +14,10 @@ namespace Example
             Obj("AppTimer").AddComponent<AppTimer>();
             Obj("ProjectSettings").AddComponent<ProjectSettings>();
             var audio = Obj("AudioManager").AddComponent<AudioManager>();
-            Scenes.Set(audio, "soundAudioClipEntities", Scenes.ClipEntities("sound_", 1f));
+            // the sounds, and the clips named after their object (dig marks, time machine, devastator, cyclops)
+            var sounds = Scenes.ClipEntities("sound_", 1f);
+            sounds.AddRange(Scenes.ClipEntities("", 1f).Where(clip => !clip.Id.ToString().Contains("_")));
+            Scenes.Set(audio, "soundAudioClipEntities", sounds);
             Scenes.Set(audio, "musicAudioClipEntities", Scenes.ClipEntities("music_", 120f));
             audio.extrasMusicAudioClipEntities = Scenes.ClipEntities("extras_", 120f);
             Scenes.Set(audio, "gameMusicIds", Scenes.ClipIds("music_world"));

@@ -82,8 +82,8 @@ namespace Game.Tests
                 Assert.Equal((level, "Game_temp"), (Player.I.CurrentLevel, Application.loadedLevelName));
                 Assert.NotEmpty(ObjectsManager.I.housesList);
                 var tasks = Shown(Tasks).Replace("\r", "").Split('\n');
-                Assert.Contains(tasks, line => line.EndsWith("Task1/Icon sprite=task_icon"));
-                Assert.DoesNotContain(tasks, line => line.EndsWith("/Text text=\"\""));
+                Assert.Equal((level, true, false), (level, tasks.Any(line => line.EndsWith("Task1/Icon sprite=task_icon")),
+                    tasks.Any(line => line.EndsWith("/Text text=\"\""))));
             }
         }
 
