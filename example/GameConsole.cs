@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -52,12 +53,15 @@ namespace Example
                     Host.Run(CommandTime);
                     break;
                 case "press":
-                    Item<tk2dUIItem>(rest)?.SimulatePress();
+                    Pointed(rest)?.SimulatePress();
                     Host.Run(CommandTime);
                     break;
                 case "hover":
                     int on = rest.LastIndexOf(' ');
-                    Item<tk2dUIItem>(rest.Substring(0, on))?.SimulateHover(rest.Substring(on + 1) == "on");
+                    if (rest.Substring(on + 1) == "on")
+                        Pointed(rest.Substring(0, on))?.SimulateHover(true);
+                    else
+                        Item<tk2dUIItem>(rest.Substring(0, on))?.SimulateHover(false);
                     Host.Run(CommandTime);
                     break;
                 case "release":
@@ -91,19 +95,36 @@ namespace Example
                 Finished = true;
         }
 
+        // Names from the scene root, '/' between; "Name#N" is the Nth (from 1) of the siblings named Name.
         public static GameObject Find(string path)
         {
             string[] names = path.Trim('/').Split('/');
-            foreach (var root in Host.RootObjects)
-                if (root.name == names[0])
+            int nth;
+            string name = Numbered(names[0], out nth);
+            var roots = Host.RootObjects.Where(root => root.name == name).Select(root => root.transform);
+            foreach (var root in nth > 0 ? roots.Skip(nth - 1).Take(1) : roots)
+            {
+                var found = root;
+                for (int i = 1; found != null && i < names.Length; i++)
                 {
-                    if (names.Length == 1)
-                        return root;
-                    var child = root.transform.Find(string.Join("/", names, 1, names.Length - 1));
-                    if (child != null)
-                        return child.gameObject;
+                    name = Numbered(names[i], out nth);
+                    found = found.Cast<Transform>().Where(child => child.name == name).Skip(Math.Max(nth, 1) - 1).FirstOrDefault();
                 }
+                if (found != null)
+                    return found.gameObject;
+            }
             return null;
+        }
+
+        static string Numbered(string part, out int nth)
+        {
+            int hash = part.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out nth))
+            {
+                nth = 0;
+                return part;
+            }
+            return part.Substring(0, hash);
         }
 
         void Click(string path)
@@ -117,11 +138,35 @@ namespace Example
             var item = target.GetComponent<tk2dUIItem>();
             var button = target.GetComponent<UnityEngine.UI.Button>();
             if (item != null && item.enabled)
-                item.SimulateClick();
+                Pointed(path)?.SimulateClick();
             else if (button != null && button.enabled && button.interactable)
                 button.onClick.Invoke();
             else
                 output.WriteLine(path + " takes no click");
+        }
+
+        // The tk2dUIItem at PATH if tk2d's UI raycast would hand it the pointer: tk2d asks its cameras from the one drawn
+        // on top down, and the first whose ray (Physics.RaycastAll through the camera, as Tutorial01 clicks through)
+        // meets a collider of its layers takes the pointer; so a camera drawn over the item's own (the windows', with
+        // a window's shadow) takes it from the item.
+        tk2dUIItem Pointed(string path)
+        {
+            var item = Item<tk2dUIItem>(path);
+            var cameras = UnityEngine.Object.FindObjectsOfType<Camera>().Where(camera => camera.enabled).OrderByDescending(camera => camera.depth).ToList();
+            if (item == null || cameras.Count == 0)
+                return item;
+            var own = cameras.FirstOrDefault(camera => (camera.cullingMask & 1 << item.gameObject.layer) != 0);
+            Vector3 pointer = (own ?? Camera.main).WorldToScreenPoint(item.transform.position);
+            foreach (var camera in cameras.TakeWhile(camera => camera != own))
+            {
+                var front = Physics.RaycastAll(camera.ScreenPointToRay(pointer), float.PositiveInfinity, camera.cullingMask).OrderBy(hit => hit.distance).FirstOrDefault();
+                if (front.collider != null)
+                {
+                    output.WriteLine(path + " is behind " + front.transform.name);
+                    return null;
+                }
+            }
+            return item;
         }
 
         void Type(string path, string text)
@@ -170,6 +215,7 @@ namespace Example
             var sprite = go.GetComponent<tk2dBaseSprite>();
             var toggle = go.GetComponent<tk2dUIToggleButton>();
             var slider = go.GetComponent<tk2dUIScrollbar>();
+            var bar = go.GetComponent<tk2dUIProgressBar>();
             var input = go.GetComponent<tk2dUITextInput>();
             var image = go.GetComponent<UnityEngine.UI.Image>();
             if (mesh != null)
@@ -184,6 +230,8 @@ namespace Example
                 text.Append(" on=" + toggle.IsOn);
             if (slider != null)
                 text.Append(" value=" + slider.Value.ToString("0.##", CultureInfo.InvariantCulture));
+            if (bar != null)
+                text.Append(" value=" + bar.Value.ToString("0.##", CultureInfo.InvariantCulture));
             if (input != null)
                 text.Append(" input=\"" + input.Text + "\"");
             if (image != null && image.sprite != null)

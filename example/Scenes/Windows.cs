@@ -12,24 +12,39 @@ namespace Example
     // and the tk2d pieces they are made of. A button's target and method name are the ones its handler carries.
     public static class Windows
     {
-        // The scene's window manager (also its wqSingleWindowManager), its shadow and the fade clips of its windows.
+        // Unity's built-in layer of the user interface: the windows are on it.
+        public const int UiLayer = 5;
+
+        // The scene's window manager (also its wqSingleWindowManager), the camera that draws its windows over the scene,
+        // its shadow (with the screen-wide collider that takes the clicks meant for what it covers) and the fade clips.
         public static wqWindowManager Manager(string name = "Windows")
         {
             var root = Obj(name);
             var manager = root.AddComponent<wqWindowManager>();
             root.AddComponent<wqSingleWindowManager>().wndManager = manager;
+            Add<Camera>(root, "Camera", camera =>
+            {
+                camera.orthographic = true;
+                camera.orthographicSize = 540f;
+                camera.transform.localPosition = new Vector3(0f, 0f, -1000f);
+                camera.depth = 1f;
+                camera.cullingMask = 1 << UiLayer;
+            });
             manager.shadow = Sprite(root, "Shadow", "shadow", new Color(0, 0, 0, 0)).gameObject;
+            manager.shadow.AddComponent<BoxCollider>().size = new Vector3(1920f, 1080f, 0f);
             manager.shadow.SetActive(false);
             Add<wqCustomClip>(root, "ShowClip", c => c.AlphaValue = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 1)));
             Add<wqCustomClip>(root, "HideClip", c => c.AlphaValue = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.2f, 0)));
             return manager;
         }
 
-        // Once the windows are built: the manager's list, in the order they were built.
+        // Once the windows are built: the manager's list, in the order they were built; all of it on the UI layer.
         public static void List(wqWindowManager manager)
         {
             Scenes.Set(manager, "windows", manager.GetComponentsInChildren<wqWindow>(true));
             Placeholders(manager.gameObject);
+            foreach (var part in manager.GetComponentsInChildren<Transform>(true))
+                part.gameObject.layer = UiLayer;
         }
 
         // A window, inactive until its manager shows it, fading through its opacity adapter.

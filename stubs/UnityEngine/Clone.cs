@@ -40,6 +40,7 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name);
             go.m_Tag = source.m_Tag;
+            go.m_Layer = source.m_Layer;
             go.m_ActiveSelf = source.m_ActiveSelf;
             if (source.m_Transform is RectTransform) go.ReplaceTransform(new RectTransform());
             map[source] = go;

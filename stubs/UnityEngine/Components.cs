@@ -349,21 +349,22 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } }
     }
 
-    // Ray against the world bounds of enabled 3D colliders on active objects.
+    // Ray against the world bounds of enabled 3D colliders on active objects (of the mask's layers).
     public static class Physics
     {
         public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, float.PositiveInfinity); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray.origin, ray.direction, maxDistance); }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask); }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(origin, direction, float.PositiveInfinity); }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = -1)
         {
             var ray = new Ray(origin, direction);
             var hits = new List<RaycastHit>();
             foreach (Collider c in Host.LiveObjects<Collider>())
             {
                 float d;
-                if (c.enabled && c.bounds.IntersectRay(ray, out d) && d <= maxDistance)
+                if (c.enabled && (layerMask & 1 << c.gameObject.m_Layer) != 0 && c.bounds.IntersectRay(ray, out d) && d <= maxDistance)
                     hits.Add(new RaycastHit { m_Collider = c, m_Point = ray.GetPoint(d), m_Distance = d });
             }
             return hits.ToArray();
@@ -373,10 +374,14 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [SerializeField] bool m_Orthographic;
-        [SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_Near = 0.3f;
+        [SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_Near = 0.3f, m_Depth;
+        [SerializeField] int m_CullingMask = -1;
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+        // Cameras draw in order of depth, the highest last (on top); each draws the layers of its mask.
+        public float depth { get { return m_Depth; } set { m_Depth = value; } }
+        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
         public static Camera main
@@ -405,7 +410,7 @@ namespace UnityEngine
         }
 
         // World point to screen point, the inverse of ScreenPointToRay (z: the depth along the view).
-        internal Vector3 WorldToScreen(Vector3 point)
+        public Vector3 WorldToScreenPoint(Vector3 point)
         {
             Vector3 q = Quaternion.Inverse(transform.rotation) * (point - transform.position);
             float aspect = (float)Screen.width / Screen.height;

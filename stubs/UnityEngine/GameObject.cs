@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true, m_Persistent, m_Asset, m_Dying;
         internal string m_Tag = "Untagged";
+        internal int m_Layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -34,6 +35,7 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
+        public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
 

@@ -39,7 +39,7 @@ public class tk2dUIItem : MonoBehaviour
     public void SimulatePress()
     {
         if (!AcceptsInput) return;
-        if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreen(transform.position);
+        if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreenPoint(transform.position);
         isPressed = true;
         Fire(OnDown, SendMessageOnDownMethodName);
     }
