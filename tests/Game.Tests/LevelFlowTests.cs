@@ -104,7 +104,7 @@ namespace Game.Tests
             Do("wait 1");
             Assert.Equal(2, Player.I.currStarsAmount);
             Assert.DoesNotContain("Star1", Shown(Stars));
-            Assert.Equal(0.5f, GameConsole.Find(Stars + "/timeProgress").GetComponent<tk2dUIProgressBar>().Value, 2);
+            Assert.Contains("Timer/timeProgress value=0.5\n", Shown(Stars).Replace("\r", ""));
 
             Do(Pause, "wait 60", "click Windows/PausePanel/Continue", "wait 28.5");
             Assert.Equal(2, Player.I.currStarsAmount);

@@ -108,6 +108,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNewPlayerWindowsShadowTakesTheClickOnTheMenusPlayBehindIt()
+        {
+            Run("wait 3", "click MainMenu/BottomPanel/Play", "wait 2");
+            Assert.Contains("MainMenu/BottomPanel/Play is behind Shadow", output.ToString());
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.StartsWith("Windows/NewPlayerPanel", Show("Windows/NewPlayerPanel"));
+        }
+
+        [Fact]
         public void AGoodNameIsSavedAndGreeted()
         {
             Enter(" Ann ");
@@ -301,6 +310,9 @@ namespace Game.Tests
 
             Run("click Windows/MusicPanel/Tracks/Track(Clone)/Play", "wait 2");
             Assert.Equal(0f, Music.volume);
+            Run("click Windows/MusicPanel/Tracks/Track(Clone)#3/Play", "wait 1");
+            Assert.Equal("extras_world2_desert", Extras.clip.name);
+            Assert.True(Extras.isPlaying);
             Run("click Windows/MusicPanel/OK", "wait 1.5");
             Assert.False(Extras.isPlaying);
             Assert.Equal(0.5f, Music.volume, 2);
