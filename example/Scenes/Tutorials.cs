@@ -104,12 +104,8 @@ namespace Example
                     Step(WindowType.Pet, WindowPosition.BR, "tut_l10_gift"),
                     Step(WindowType.Info, WindowPosition.BC, "tut_l10_mill", false, At(3, ObjectType.Obj_BuildingPlace, -400, 100)),
                     Step(WindowType.Info, WindowPosition.BC, "tut_l10_boost")),
-                // levels 17, 33, 39, 49: a step waits for the boost to charge, the next points at it (the boost's arrow)
-                // until it is used
-                Config(17, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l17_wait"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l17_boost"),
-                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
+                // levels 17, 33, 39, 49: the boost levels
+                Boost(17, bubbles),
                 // level 24: the wood, the food, the stone, the gift for the castle (granted as step 5 starts), the castle
                 Config(24, bubbles,
                     Step(WindowType.Brian, WindowPosition.MC, "tut_l24_hello"),
@@ -118,40 +114,41 @@ namespace Example
                     Step(WindowType.Info, WindowPosition.BC, "tut_l24_stone", false, At(7, ObjectType.Obst_Stone01, -240, -60)),
                     Step(WindowType.Pet, WindowPosition.BR, "tut_l24_gift"),
                     Step(WindowType.Info, WindowPosition.BC, "tut_l24_castle", false, At(8, ObjectType.Obj_Castle, -80, -60))),
-                // levels 26, 37, 50: step 0 waits for the devastator to catch a worker, whose rescue takes the next
-                // step's object (a stand-in until then), then the devastator
-                Config(26, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(5, ObjectType.Obj_Devastator, -240, -60))),
+                // levels 26, 37, 50: the devastator levels
+                PetRescue(26, bubbles, At(5, ObjectType.Obj_Devastator, -240, -60)),
                 // level 33 (its boost is offered in expert mode only)
-                Config(33, bubbles,
-                    Step(WindowType.Brian, WindowPosition.MC, "tut_l33_hello"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l33_wait"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l33_boost"),
-                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
-                Config(37, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(5, ObjectType.Obj_Devastator, -240, -60))),
-                Config(39, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l39_wait"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l39_boost"),
-                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
-                Config(49, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l49_wait"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_l49_boost"),
-                    Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done")),
-                Config(50, bubbles,
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
-                    Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, At(7, ObjectType.Obj_Devastator, -400, -380))),
+                Boost(33, bubbles, Step(WindowType.Brian, WindowPosition.MC, "tut_l33_hello")),
+                PetRescue(37, bubbles, At(5, ObjectType.Obj_Devastator, -240, -60)),
+                Boost(39, bubbles),
+                Boost(49, bubbles),
+                PetRescue(50, bubbles, At(7, ObjectType.Obj_Devastator, -400, -380)),
             });
         }
 
         static TutorConfig Config(int level, GameObject bubbles, params TutorElement[] steps)
         {
             return new TutorConfig { levelNumber = level, windowPrefab = bubbles, tutorElemens = steps.ToList() };
+        }
+
+        // A boost level's steps after its greeting (if any): the wait while the boost charges, its arrow, the last word.
+        static TutorConfig Boost(int level, GameObject bubbles, params TutorElement[] greeting)
+        {
+            return Config(level, bubbles, greeting.Concat(new[]
+            {
+                Step(WindowType.Info, WindowPosition.BC, "tut_l" + level + "_wait"),
+                Step(WindowType.Info, WindowPosition.BC, "tut_l" + level + "_boost"),
+                Step(WindowType.Brian, WindowPosition.MC, "tut_boost_done"),
+            }).ToArray());
+        }
+
+        // A devastator level's steps: the wait for it to catch a worker, the rescue (its object a stand-in until the
+        // rescue is there), the devastator.
+        static TutorConfig PetRescue(int level, GameObject bubbles, TutorSavedObject devastator)
+        {
+            return Config(level, bubbles,
+                Step(WindowType.Info, WindowPosition.BC, "tut_pet_field"),
+                Step(WindowType.Info, WindowPosition.BC, "tut_pet_rescue", false, At(0, ObjectType.Obj_RescuePet, 0, 0)),
+                Step(WindowType.Info, WindowPosition.BC, "tut_pet_devastator", false, devastator));
         }
 
         static TutorElement Step(WindowType window, WindowPosition at, string message, bool justClick = false, params TutorSavedObject[] marked)
