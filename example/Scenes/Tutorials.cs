@@ -256,7 +256,7 @@ namespace Example
             var queue = Message(implementation, "Queue", "Click the wood, the food and the stone: the worker takes the orders in turn.", null);
             foreach (var (name, x, y) in new[] { ("Wood", -400f, -60f), ("Food", -240f, -220f), ("Stone", -400f, -380f) })
                 Hand(queue, implementation, name, x, y, "OnActionQueueButton_Clicked");
-            Hand(Message(implementation, "Dequeue", "One more order: the gem.", null), implementation, "Gem", -720f, -60f, "OnActionDequeuButton_Clicked");
+            Hand(Message(implementation, "Dequeue", "Changed your mind? Click the stone again: its order leaves the queue.", null), implementation, "Stone", -400f, -380f, "OnActionDequeuButton_Clicked");
         }
 
         // A hand over the level object at (x, y): its click goes to the implementation's method, which passes it on.

@@ -219,23 +219,25 @@ namespace Game.Tests
         }
 
         // Level 13: a mill built, then upgraded to its second and third level, each for its own cost; the product made
-        // before is kept, and the third level makes more food.
+        // before is kept, and the third level makes more food. A quarry built first: its stone is fetched.
         [Fact]
         public void AMillUpgradesTwiceForEachLevelsCostAndTheThirdProduces()
         {
             Play(13);
+            Do("click ObjectsManager/BuildingPlace (Obj_Quarry01)", "wait 22", "click ObjectsManager/Quarry01(Clone)/Obstacle(Clone)", "wait 3");
+            Assert.Equal(new[] { 5, 17, 12, 4 }, Have);
             Do("click ObjectsManager/BuildingPlace (Obj_Mill01)", "wait 8");
-            Assert.Equal(new[] { 6, 17, 8, 4 }, Have);
+            Assert.Equal(new[] { 5, 14, 10, 4 }, Have);
             Do("click ObjectsManager/Mill01(Clone)");
-            Assert.Equal(new[] { 6, 13, 6, 4 }, Have);
+            Assert.Equal(new[] { 5, 10, 8, 4 }, Have);
             Do("wait 7", "click ObjectsManager/Mill02(Clone)");
-            Assert.Equal(new[] { 6, 8, 3, 3 }, Have);
+            Assert.Equal(new[] { 5, 5, 5, 3 }, Have);
             Do("wait 8");
             Assert.Contains("ObjectsManager/Mill03(Clone) sprite=obj_mill03", Shown("ObjectsManager"));
             Do("click ObjectsManager/Mill03(Clone)/Obstacle(Clone)", "wait 3");
-            Assert.Equal(new[] { 9, 8, 3, 3 }, Have);
+            Assert.Equal(new[] { 8, 5, 5, 3 }, Have);
             Do("wait 7", "click ObjectsManager/Mill03(Clone)/Obstacle(Clone)", "wait 3");
-            Assert.Equal(new[] { 13, 8, 3, 3 }, Have);
+            Assert.Equal(new[] { 12, 5, 5, 3 }, Have);
         }
 
         [Fact]
