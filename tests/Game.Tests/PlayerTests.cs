@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using TimeManagerEngine;
 using UnityEngine;
 using Xunit;
@@ -32,6 +34,25 @@ namespace Game.Tests
             Assert.Equal(new[] { "Ann" }, Player.I.Ids);
             Assert.Equal("Ann", Player.I.SelectedId);
             Assert.Equal(1, Player.I.CurrentLevel);
+        }
+
+        [Fact]
+        public void AnOlderSaveWithoutEasyCopiesDeletesAndACutOffOneStartsWithNoProfile()
+        {
+            Player.I.AddPlayer("Ann");
+            Player.I.AddPlayer("Bob");
+            PlayerProfile.I.data.easy = null;
+            Player.I.Save();
+            PlayerProfile.I.Load();
+            Player.I.DeletePlayer();
+            Assert.Equal(new[] { "Ann" }, Player.I.Ids);
+            Assert.Equal("Ann", Player.I.SelectedId);
+
+            Player.I.Save();
+            string path = Path.Combine(Application.persistentDataPath, "player_config_v1.dat");
+            File.WriteAllBytes(path, File.ReadAllBytes(path).Take(200).ToArray());
+            PlayerProfile.I.Load();
+            Assert.False(Player.I.HaveProfiles());
         }
 
         [Fact]

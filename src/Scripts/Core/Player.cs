@@ -448,9 +448,9 @@ namespace TimeManagerEngine
         public void DeletePlayer()
         {
             PlayerProfile.I.data.ids.Remove(PlayerProfile.I.data.selectedId);
-            PlayerProfile.I.data.easy.Remove(PlayerProfile.I.data.selectedId);
+            PlayerProfile.I.data.easy?.Remove(PlayerProfile.I.data.selectedId);
             SelectedId = PlayerProfile.I.data.ids.Keys.LastOrDefault();
-            SelectedId = PlayerProfile.I.data.easy.Keys.LastOrDefault();
+            SelectedId = PlayerProfile.I.data.easy?.Keys.LastOrDefault() ?? SelectedId;
         }
 
         public void SelectPlayer(string name)

@@ -29,9 +29,19 @@ namespace TimeManagerEngine
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
                 FileStream file = File.Open(Application.persistentDataPath + "/player_config_v1.dat", FileMode.Open);
-                data = (GameData)bf.Deserialize(file);
-                file.Close();
-                return;
+                try
+                {
+                    data = (GameData)bf.Deserialize(file);
+                    return;
+                }
+                catch (SerializationException)
+                {
+                    // a damaged save, or one that holds a type not read back: start as with no save
+                }
+                finally
+                {
+                    file.Close();
+                }
             }
 
             data = new GameData();
