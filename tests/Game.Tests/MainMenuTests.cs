@@ -320,6 +320,61 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ExtrasStopTheGameMusicAndATrackStartedOverAnotherPlaysOnPastTheOthersEnd()
+        {
+            Enter("Ann");
+            AudioManager.I.PlayGameMusic();
+            Run("wait 3", "click MainMenu/BottomPanel/Extras", "click Windows/ExtrasPanel/Music", "click Windows/MusicPanel/Tracks/Track(Clone)/Play", "wait 60");
+            Run("click Windows/MusicPanel/Tracks/Track(Clone)#3/Play", "wait 70");
+            Assert.Equal("extras_world2_desert", Extras.clip.name);
+            Assert.True(Extras.isPlaying);
+            Assert.True(Extras.volume > 0f);
+            Assert.Equal(0f, Music.volume);
+            Assert.Equal("btn_pause", At<UnityEngine.UI.Button>("Windows/MusicPanel/Tracks/Track(Clone)#3/Play").image.sprite.name);
+            Run("wait 60");
+            Assert.Equal("music_main_menu", Music.clip.name);
+            Assert.Equal(0.5f, Music.volume, 2);
+        }
+
+        // A window closed while its shadow fades in lets the shadow go; one opened while it fades out keeps it.
+        [Fact]
+        public void TheShadowFollowsAWindowClosedOrOpenedMidFade()
+        {
+            Enter("Ann");
+            At<tk2dUIItem>("MainMenu/BottomPanel/Settings").SimulateClick();
+            Host.Frame();
+            Host.Frame();
+            At<tk2dUIItem>("Windows/SettingsPanel/OK").SimulateClick();
+            Run("wait 2");
+            Assert.Contains("nothing shown", Show("Windows/Shadow"));
+
+            Run("click MainMenu/BottomPanel/Settings");
+            At<tk2dUIItem>("Windows/SettingsPanel/OK").SimulateClick();
+            Host.Frame();
+            Host.Frame();
+            Host.Frame();
+            At<tk2dUIItem>("MainMenu/BottomPanel/Players").SimulateClick();
+            Run("wait 2", "click MainMenu/BottomPanel/Play");
+            Assert.Contains("Windows/PlayersPanel/Player1 text=\"Ann\"", Show("Windows/PlayersPanel"));
+            Assert.Equal(0.4f, At<tk2dBaseSprite>("Windows/Shadow").color.a, 3);
+            Assert.Contains("MainMenu/BottomPanel/Play is behind Shadow", output.ToString());
+        }
+
+        // Leaving the menu hides a window still fading in as well.
+        [Fact]
+        public void HideAllHidesAWindowStillOpening()
+        {
+            Enter("Ann");
+            At<tk2dUIItem>("MainMenu/BottomPanel/Settings").SimulateClick();
+            Host.Frame();
+            Host.Frame();
+            wqSingleWindowManager.Instance.wndManager.HideAll();
+            Run("wait 2");
+            Assert.Contains("nothing shown", Show("Windows/SettingsPanel"));
+            Assert.Contains("nothing shown", Show("Windows/Shadow"));
+        }
+
+        [Fact]
         public void QuitAsksFirstNoStaysAndYesSavesAndEnds()
         {
             Enter("Ann");

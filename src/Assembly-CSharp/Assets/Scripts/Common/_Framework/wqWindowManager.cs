@@ -60,6 +60,8 @@ namespace TimeManagerEngine
 		private float minShadowAlpha;
 		private tk2dBaseSprite shadowSprite;
 		private bool isHidinfStarted = false;
+		private Coroutine shadowShowingRoutine;
+		private Coroutine shadowHidingRoutine;
 
 		private static bool NullWindows(wqWindow w)
 		{
@@ -178,7 +180,7 @@ namespace TimeManagerEngine
 			if (shadow != null && isNeedToHideShadow())
 			{
 				shadow.SetActive(false);
-				StartCoroutine(ShadowHiding());
+				if (!isHidinfStarted) shadowHidingRoutine = StartCoroutine(ShadowHiding());
 			}
 		}
 
@@ -245,7 +247,7 @@ namespace TimeManagerEngine
 			//hide shadow when needed
 			if (shadow != null && isNeedToHideShadow())
 			{
-				StartCoroutine(ShadowHiding());
+				if (!isHidinfStarted) shadowHidingRoutine = StartCoroutine(ShadowHiding());
 			}
 		}
 
@@ -314,7 +316,7 @@ namespace TimeManagerEngine
 			//hide shadow when needed
 			if (shadow != null && isNeedToHideShadow())
 			{
-				StartCoroutine(ShadowHiding());
+				if (!isHidinfStarted) shadowHidingRoutine = StartCoroutine(ShadowHiding());
 			}
 		}
 
@@ -335,14 +337,14 @@ namespace TimeManagerEngine
 			//first set wnd layer:
 			wnd.SetLayer(currWindowLayer);
 
-			if (showShadow && shadow != null && !shadow.activeSelf)
+			if (showShadow && shadow != null && (!shadow.activeSelf || isHidinfStarted))
 			{
-				StartCoroutine(ShadowShowing());
+				shadowShowingRoutine = StartCoroutine(ShadowShowing());
 				shadow.transform.position = new Vector3(0f, 0f, windowLayer + 1f);
 			}
 			else if (!showShadow && shadow != null)
 			{
-				StartCoroutine(ShadowHiding());
+				if (!isHidinfStarted) shadowHidingRoutine = StartCoroutine(ShadowHiding());
 			}
 
 			if (toShowWndList.Contains(wnd))
@@ -419,6 +421,17 @@ namespace TimeManagerEngine
 
 		public void HideAll(bool isAnimated = true)
 		{
+			foreach (var item in toShowWndList)
+			{
+				if (item.gameObject.activeSelf && !toHideWndList.Contains(item))
+				{
+					showedWndList.Add(item);
+				}
+				else
+				{
+					currWindowLayer -= offWindowLayer;
+				}
+			}
 			toShowWndList.Clear();
 
 			foreach (var item in showedWndList)
@@ -467,7 +480,7 @@ namespace TimeManagerEngine
 		private IEnumerator ShadowShowing()
 		{
 			shadow.SetActive(true);
-			StopCoroutine(ShadowHiding());
+			if (isHidinfStarted) StopCoroutine(shadowHidingRoutine);
 			isHidinfStarted = false;
 			shadowSprite = shadow.GetComponent<tk2dBaseSprite>();
 			currShadowColor = shadowSprite.color;
@@ -488,7 +501,7 @@ namespace TimeManagerEngine
 			}
 
 			isHidinfStarted = true;
-			StopCoroutine(ShadowShowing());
+			if (shadowShowingRoutine != null) StopCoroutine(shadowShowingRoutine);
 			shadowSprite = shadow.GetComponent<tk2dBaseSprite>();
 			currShadowColor = shadowSprite.color;
 

@@ -104,6 +104,7 @@ namespace TimeManagerEngine
 
             if (!cachedAudioClipEntities.ContainsKey(soundId))
             {
+                freeSoundSources.Add(source);
                 return;
             }
 
@@ -334,6 +335,10 @@ namespace TimeManagerEngine
 
         public void StartPlayExtrasMusic(AudioClipId clipId)
         {
+            if (_extrasCoroutine != null)
+            {
+                StopCoroutine(_extrasCoroutine);
+            }
             _extrasCoroutine = StartCoroutine(PlayExtrasMusic(clipId));
         }
 
@@ -368,8 +373,19 @@ namespace TimeManagerEngine
 
             if (!isPlaingExtrasMusic)
             {
-                yield return MusicFadeIn();
-                StopCoroutine(musicCoroutine);
+                if (currentPlayingMusicClip != null)
+                {
+                    yield return MusicFadeIn();
+                }
+                if (musicCoroutine != null)
+                {
+                    StopCoroutine(musicCoroutine);
+                }
+                if (gameMusicPlayingNow)
+                {
+                    StopCoroutine(gameMusicCoroutine);
+                    gameMusicPlayingNow = false;
+                }
                 musicCoroutine = null;
                 currentPlayingMusicClip = null;
             }
