@@ -49,6 +49,11 @@ namespace Example
                     break;
                 case "drag":
                     int at = rest.LastIndexOf(' ');
+                    if (at < 0)
+                    {
+                        output.WriteLine("drag takes a path and a value: " + line);
+                        break;
+                    }
                     Item<tk2dUIScrollbar>(rest.Substring(0, at))?.SimulateDrag(float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
                     Host.Run(CommandTime);
                     break;
@@ -58,6 +63,11 @@ namespace Example
                     break;
                 case "hover":
                     int on = rest.LastIndexOf(' ');
+                    if (on < 0)
+                    {
+                        output.WriteLine("hover takes a path and on or off: " + line);
+                        break;
+                    }
                     if (rest.Substring(on + 1) == "on")
                         Pointed(rest.Substring(0, on))?.SimulateHover(true);
                     else

@@ -86,7 +86,8 @@ namespace Example
         // A clip of the given length that sends its events (method name, time) to the animated object.
         public static AnimationClip Clip(string name, float length, params (string method, float time)[] events)
         {
-            var clip = new AnimationClip { name = name, length = length };
+            var clip = new AnimationClip { name = name };
+            clip.SetCurve("", typeof(Transform), "localScale.x", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(length, 1f)));
             foreach (var e in events)
                 clip.AddEvent(new AnimationEvent { functionName = e.method, time = e.time });
             return clip;

@@ -90,7 +90,9 @@ namespace Example
             decoration.levelNum = level;
             decoration.envObject = Obj("Art", decoration.gameObject, false);
             decoration.anim = decoration.gameObject.AddComponent<Animation>();
-            decoration.anim.AddClip(new AnimationClip { name = "idle", length = 2f, wrapMode = WrapMode.Loop }, "idle");
+            var idle = GamePrefabs.Clip("idle", 2f);
+            idle.wrapMode = WrapMode.Loop;
+            decoration.anim.AddClip(idle, "idle");
         }
 
         static void LockMessage(wqWindowManager windows)

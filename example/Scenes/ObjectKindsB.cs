@@ -24,7 +24,7 @@ namespace Example
             manager.prefab_magicTree = MapObject<MagicTree>("MagicTree", "magic_tree", tree =>
             {
                 tree.m_Animator = Add<Animation>(tree.gameObject, "Blossom");
-                tree.m_Animator.AddClip(new AnimationClip { name = "magic_tree_blossom", length = 10f }, "magic_tree_blossom");
+                tree.m_Animator.AddClip(Clip("magic_tree_blossom", 10f), "magic_tree_blossom");
             });
             manager.prefab_fishnet = MapObject<FishNet>("FishNet", null);
             manager.prefab_tower = MapObject<Tower>("Tower", null, tower => Scenes.Set(tower, "signal", Obj("Signal", tower.gameObject, false)));

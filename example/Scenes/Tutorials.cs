@@ -35,7 +35,9 @@ namespace Example
             Arrow(pause);
             Add<Image>(pause, "ArrowTutorial").enabled = false;
             var animation = pause.AddComponent<Animation>();
-            animation.AddClip(new AnimationClip { name = "tutorialMode", length = 1f, wrapMode = WrapMode.Loop }, "tutorialMode");
+            var clip = GamePrefabs.Clip("tutorialMode", 1f);
+            clip.wrapMode = WrapMode.Loop;
+            animation.AddClip(clip, "tutorialMode");
             pause.AddComponent<DDAnimator>().buttonAnimation = animation;
 
             Controller(hud);

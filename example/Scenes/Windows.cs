@@ -28,6 +28,7 @@ namespace Example
                 camera.orthographicSize = 540f;
                 camera.transform.localPosition = new Vector3(0f, 0f, -1000f);
                 camera.depth = 1f;
+                camera.clearFlags = CameraClearFlags.Depth;
                 camera.cullingMask = 1 << UiLayer;
             });
             manager.shadow = Sprite(root, "Shadow", "shadow", new Color(0, 0, 0, 0)).gameObject;

@@ -371,17 +371,22 @@ namespace UnityEngine
         }
     }
 
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
     public class Camera : Behaviour
     {
         [SerializeField] bool m_Orthographic;
         [SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_Near = 0.3f, m_Depth;
         [SerializeField] int m_CullingMask = -1;
+        [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         // Cameras draw in order of depth, the highest last (on top); each draws the layers of its mask.
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
+        // What the camera clears before it draws: a camera drawn over another clears the depth alone.
+        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
         public static Camera main

@@ -12,9 +12,17 @@ namespace UnityEngine
         [SerializeField] float m_Length = Animation.DefaultLength;
         [SerializeField] WrapMode m_WrapMode;
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        bool m_Curved;
 
-        // Host-facing: Unity derives the length from the clip's curves.
-        public float length { get { return m_Length; } set { m_Length = value; } }
+        // Read-only, as in Unity: the clip lasts to the last key of its curves (the curves animate nothing here).
+        public float length { get { return m_Length; } }
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            Keyframe[] keys = curve.keys;
+            float end = keys.Length > 0 ? keys[keys.Length - 1].time : 0f;
+            m_Length = m_Curved ? Math.Max(m_Length, end) : end;
+            m_Curved = true;
+        }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
         public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events = new List<AnimationEvent>(value); } }
         public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
