@@ -64,6 +64,7 @@ namespace TimeManagerEngine
 			if(string.IsNullOrEmpty(www.error)) {
 				resStrings = www.text;
 			}
+			www.Dispose();
 
 			if(!string.IsNullOrEmpty(resStrings))
 			{
@@ -93,6 +94,7 @@ namespace TimeManagerEngine
 			if(string.IsNullOrEmpty(www.error) && www.texture != null) {
 				normalState = www.texture;
 			}
+			www.Dispose();
 
 			url = "file://" + Application.dataPath + "/../fsdata/logo_a.png";
 			if(Application.platform == RuntimePlatform.OSXPlayer) {
@@ -103,6 +105,7 @@ namespace TimeManagerEngine
 			if(string.IsNullOrEmpty(www.error) && www.texture != null) {
 				activeState = www.texture;
 			}
+			www.Dispose();
 		}
 
 		public eIXVOTRAButtonState ButtonState
@@ -150,6 +153,10 @@ namespace TimeManagerEngine
 
 		private void ChangeTexture()
 		{		
+			if (normalState == null || activeState == null)
+			{
+				return;
+			}
 			uiItem = GetComponent<tk2dUIItem>();
 			uiItem.enabled = true;
 

@@ -55,7 +55,7 @@ namespace UnityEngine
     }
 
     // Reads file:// URLs and plain paths synchronously; any other URL fails (no network here).
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string m_Url, m_Error;
         readonly byte[] m_Bytes = new byte[0];
@@ -82,8 +82,10 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public string error { get { return m_Error; } }
         public float progress { get { return 1f; } }
+        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
         public byte[] bytes { get { return m_Bytes; } }
+        public void Dispose() { }
 
         public string text
         {

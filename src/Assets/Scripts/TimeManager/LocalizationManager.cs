@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -34,7 +35,22 @@ namespace TimeManagerEngine
             strings = new Dictionary<string, string>();
 
             string path = Path.Combine(Path.Combine(Application.streamingAssetsPath, "Localization"), STRINGS_FILE);
-            foreach (string line in File.ReadAllLines(path))
+            string[] lines;
+            if (path.Contains("://"))
+            {
+                // Android keeps the streaming assets inside the app package, where only a request reads them
+                WWW request = new WWW(path);
+                while (!request.isDone)
+                {
+                }
+                lines = request.text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+                request.Dispose();
+            }
+            else
+            {
+                lines = File.ReadAllLines(path);
+            }
+            foreach (string line in lines)
             {
                 int tab = line.IndexOf('\t');
                 if (tab <= 0)

@@ -4,7 +4,7 @@ namespace TimeManagerEngine
 {
     public class LoadingPanel : wqWindowCustomClip
     {
-        private Animation m_Animation;
+        [SerializeField] private Animation m_Animation;
 
         private bool m_Show;
         private bool m_Hide;
