@@ -483,6 +483,7 @@ namespace TimeManagerEngine
 
         private void ShowNextWhenFarmCollectedAndWoodProduced()
         {
+            cachedProductionBuilding.productCreated_event -= ShowNextWhenFarmCollectedAndWoodProduced;
             StartCoroutine(ShowNextWhenFarmCollectedAndWoodProducedCoroutine());
         }
 

@@ -25,6 +25,7 @@ namespace TimeManagerEngine
 
 		private float trophiesOffsetX = 160f;
 		private Vector3 pos = Vector3.zero;
+		private Vector3? trophiesGroupPos;
 		private int i;
 		private int counter = 0;
 
@@ -57,7 +58,9 @@ namespace TimeManagerEngine
 					trophies [i].gameObject.SetActive (false);
 				}
 			}
-			pos = trophiesGroup.transform.localPosition;
+			if (trophiesGroupPos == null)
+				trophiesGroupPos = trophiesGroup.transform.localPosition;
+			pos = trophiesGroupPos.Value;
 			if (counter == 1)
 			{
 				pos.x += trophiesOffsetX;
