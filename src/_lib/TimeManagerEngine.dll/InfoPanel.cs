@@ -38,6 +38,10 @@ namespace TimeManagerEngine
 			{
 				this.addLaybel = addLaybel;
 			}
+			else
+			{
+				this.addLaybel = string.Empty;
+			}
 			textTitle.text = LocalizationManager.GetLocalizedString(titleLabel);
 			textTitle.text += addLaybel;
 			textTitle.Commit();
@@ -153,6 +157,13 @@ namespace TimeManagerEngine
 				resourcesChangedEventHandlerAssigned = false;
 			}
 			base.gameObject.SetActive(value: false);
+		}
+		private void OnDestroy()
+		{
+			if (resourcesChangedEventHandlerAssigned)
+			{
+				Player.I.event_resourcesAmountChanged -= UpdatePanel;
+			}
 		}
 		private void UpdatePanel(ResourcesAmount ra = null)
 		{

@@ -126,14 +126,14 @@ namespace TimeManagerEngine
 			float width = text.cachedTextGenerator.GetPreferredWidth(text.text, settings);
 			float height = text.cachedTextGenerator.GetPreferredHeight(text.text, settings);
 
-			return new Bounds(text.rectTransform.localPosition, new Vector3(text.rectTransform.rect.width, text.rectTransform.rect.height, 0));
+			return new Bounds(text.rectTransform.localPosition, new Vector3(width, height, 0));
 		}
 
 		IEnumerator IE_AnimTaskEnd(int index) {
 			Bounds textBounds = GetTextBounds (tasksTexts [index]);
 			Vector3 startEffectPos = tasksTexts [index].transform.localPosition + Vector3.left * (textBounds.size.x / 2);
 			Vector3 endEffectPos = startEffectPos;
-			endEffectPos.x += (textBounds.size.x / 2);
+			endEffectPos.x += textBounds.size.x;
 			Vector3 effectPos = startEffectPos;
 			effectPos.z = tasksEndEffect [index].transform.localPosition.z;
 			float moveEffectSpeed = 300;

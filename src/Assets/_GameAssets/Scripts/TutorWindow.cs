@@ -33,6 +33,7 @@ public class TutorWindow : MonoBehaviour
 
     private void OnDisable()
     {
+        GameLogicManager.OnClickRightObject -= CloseOnClickObject;
         HideTutorial.OnWindowShow -= Hide;
         HideTutorial.OnWindowHide -= Show;
     }

@@ -222,7 +222,16 @@ namespace TimeManagerEngine
         private void OnDestroy()
         {
             if (cachedWorkerEventAssociated && (cachedWorker != null))
+            {
                 cachedWorker.unitReturnedHome_event -= HandleWorkerReturnedHome;
+                cachedWorker.unitReturnedHome_event -= AfterStoneAdded;
+                cachedWorker.unitReturnedHome_event -= ActivateArrow;
+                cachedWorker.unitReturnedHome_event -= AfterPitRemoved;
+                cachedWorker.unitReturnedHome_event -= AfterPitRemovedTen;
+            }
+
+            if (cachedWorker != null)
+                cachedWorker.unitReturnedHome_event -= AfterStoneReturn;
 
             if(noWayPanelEventAssociated && wqLocalSingletonBehaviour<ActionPanelsManager>.Inited)
                 wqLocalSingletonBehaviour<ActionPanelsManager>.I.noWayPanelShowed_event -= NoWayPanelShowedHandler;

@@ -74,6 +74,8 @@ namespace TimeManagerEngine
                 wqGlobalSingletonBehaviour<AppTimer>.I.gameTimeScale = 1f;
             }
             isPausedByScript = false;
+            if (cachedWorkerEventAssociated && (cachedWorker != null))
+                cachedWorker.unitReturnedHome_event -= HandleWorkerReturnedHome;
         }
 
         private void SetTimeScale0(float a)

@@ -54,6 +54,12 @@ namespace TimeManagerEngine
       this.m_TimerPanel.PauseTimer = false;
     }
 
+    private void OnDestroy()
+    {
+      if (this.cachedWorkerEventAssociated && this.cachedWorker != null)
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
+    }
+
     private IEnumerator FindHouseAndWorker()
     {
       if (this.useCachedHouse)

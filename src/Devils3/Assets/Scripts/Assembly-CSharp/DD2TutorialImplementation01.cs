@@ -184,7 +184,17 @@ namespace TimeManagerEngine
     private void OnDestroy()
     {
       if (this.cachedWorkerEventAssociated && this.cachedWorker != null)
+      {
         this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.AfterStoneAdded);
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.ActivateArrow);
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.AfterPitRemoved);
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.AfterPitRemovedTen);
+      }
+      if (this.cachedWorker != null)
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.AfterStoneReturn);
+      if (this.cachedQuarryEventAssociated && this.cachedQuarry != null)
+        this.cachedQuarry.productCreated_event -= new System.Action(this.AfterQuarryProductCreated);
       if (!this.noWayPanelEventAssociated || !ActionPanelsManager.Inited)
         return;
       ActionPanelsManager.I.noWayPanelShowed_event -= new System.Action(this.NoWayPanelShowedHandler);

@@ -30,6 +30,8 @@ namespace TimeManagerEngine
       if (this.isPausedByScript)
         AppTimer.I.gameTimeScale = 1f;
       this.isPausedByScript = false;
+      if (this.cachedWorkerEventAssociated && this.cachedWorker != null)
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
     }
 
     private void SetTimeScale0(float a)

@@ -66,6 +66,12 @@ namespace TimeManagerEngine
       this.Next();
     }
 
+    private void OnDestroy()
+    {
+      if (this.cachedWorkerEventAssociated && this.cachedWorker != null)
+        this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
+    }
+
     private void OnTutorialButton_Clicked(tk2dUIItem btn)
     {
       this.ObjButton_Clicked(btn);

@@ -22,7 +22,7 @@ namespace TimeManagerEngine
 		}
 
 		public void UpdateTimer (TimeSpan t) {
-			timerLabel.text = String.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds + 1);
+			timerLabel.text = String.Format("{0:D2}:{1:D2}", t.Minutes + (t.Seconds + 1) / 60, (t.Seconds + 1) % 60);
 			if (t.Seconds < 0 && TimerCallEvent != null) {
 				TimerCallEvent ();
 			}
