@@ -323,6 +323,7 @@ namespace Game.Tests
             Assert.Equal(8, config.GetProductionTime(ObjectType.Obj_Sawmill01));
             Assert.Equal(1, config.GetSpeedUpProductionCost().humorist);
             Assert.False(config.GetBuildingCost(ObjectType.Obj_WizardHouse01).haveResources);
+            Assert.Equal((1, 1), (config.GetBuildingCost(ObjectType.Obst_Colosus).stone, config.GetBuildingCost(ObjectType.Obst_Ship).wood));
             Assert.Equal(1, config.GetReward(ObjectType.Obst_Trouvaille, ActionType.Act_Obst_Remove).trouvaille);
         }
     }

@@ -296,7 +296,7 @@ namespace TimeManagerEngine
 				else if (GameConsts.IsObst_Ship(obj))
 					type = "act_remove_ship";
 				else if (GameConsts.IsObst_Colossus(obj))
-					type = "remove_colossus";
+					type = "act_remove_colossus";
 				
 				if (!GameConsts.IsFarm(obj) && !GameConsts.IsDeadTree(obj) 
 				    && !GameConsts.IsGardenTree(obj) && !GameConsts.IsStoneheadge(obj) 
@@ -305,7 +305,8 @@ namespace TimeManagerEngine
 				    && !GameConsts.IsTower(obj) && !GameConsts.IsWharf(obj) 
 				    && !GameConsts.IsPortal(obj) && !GameConsts.IsAltar(obj) 
 				    && !GameConsts.IsStatue(obj) && !GameConsts.IsCableway(obj)
-				    && !GameConsts.IsCastle(obj)) 
+				    && !GameConsts.IsCastle(obj) && !GameConsts.IsObst_Ship(obj)
+				    && !GameConsts.IsObst_Colossus(obj)) 
 				{
 					string objName = obj.ToString ();
 					
