@@ -117,10 +117,10 @@ namespace TimeManagerEngine
                 var fir = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
                 if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
                 {
-                    if (fir >= level)
+                    if (fir >= level - _firemansCount)
                     {
+                        Player.I.FiremanReseved += level - _firemansCount;
                         _firemansCount = level;
-                        Player.I.FiremanReseved += level;
                     }
                     else
                     {
@@ -154,11 +154,11 @@ namespace TimeManagerEngine
             }
             else if (IsWizardHouse)
             {
-                res.wizard = level;
+                res.wizard = 1;
             }
             else if (IsHumoristHouse)
             {
-                res.humorist = level;
+                res.humorist = 1;
             }
             if (!IsFiremanHouse)
                 Player.I.DecreaseResources(res);
@@ -247,6 +247,8 @@ namespace TimeManagerEngine
 
         public void GetIcon(int fireman)
         {
+            if (fireman == 0)
+                return;
             if (anim_workerAtHome)
             {
                 anim_workerAtHome.Play();
