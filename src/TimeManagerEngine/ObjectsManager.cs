@@ -138,6 +138,8 @@ namespace TimeManagerEngine
             enemysToWashing.Clear();
             enemysToRemove.Clear();
             taskObjectPoints.Clear();
+            portalList.Clear();
+            hallsList.Clear();
         }
 
         public void DeInitHouses()
@@ -771,7 +773,8 @@ namespace TimeManagerEngine
                                     ScheduleHelper.I.ScheduleAction(fireman.GoToHouse, UnityEngine.Random.Range(0.0f, 1.0f), true);
                                     AudioManager.I.PlaySound(AudioClipId.sound_fireman_start_walk, 0f);
                                     firemansToRemove.Add(fireman);
-                                    foundHouse.Add(house);
+                                    if (house.workers.Count == house.level)
+                                        foundHouse.Add(house);
                                     Debug.LogFormat("workersCount = {0}, freeWorkersCount = {1}, workersAtHomeCount = {2}", house.workersCount, house.freeWorkersCount, house.workersAtHomeCount);
                                     if (house.workersCount == house.workersAtHomeCount)
                                     {
