@@ -137,6 +137,18 @@ namespace TimeManagerEngine
 				return;
 			}
 
+			if (obj is Renderer)
+			{
+				(obj as Renderer).enabled = isEnabled;
+				return;
+			}
+
+			if (obj is Collider)
+			{
+				(obj as Collider).enabled = isEnabled;
+				return;
+			}
+
 			(obj as Behaviour).enabled = isEnabled;
 		}
 

@@ -73,6 +73,7 @@ namespace TimeManagerEngine
 			if(cellPrefab==null)
 				return;
 			    
+			cells = Enumerable.Range(0, rowsCount).Select(r => new List<HexCell>(new HexCell[columnsCount])).ToList();
 			for( int idx = 0; idx < grid_cells.Count; ++idx)
 			{
 				LDGridCell cell = grid_cells[idx];
@@ -87,6 +88,7 @@ namespace TimeManagerEngine
 				cellObject.column	= cell.index_j;
 				cellObject.CellType = cell.cell_type;
 				cellObject.CellTileIndex = cell.cell_index;
+				cells[cell.index_i][cell.index_j] = cellObject;
 			}
 
 			Vector3 gridPos = ((rowsCount-1)*rowsOffset + (columnsCount-1)*columnsOffset) / -2;

@@ -38,7 +38,7 @@ public class BuildingAnimationAnimator : MonoBehaviour
         get {
             if (animator)
             {
-                return animator.GetCurrentAnimatorStateInfo(0).IsName("");
+                return animator.GetCurrentAnimatorStateInfo(0).IsName(work);
             }
             return false; 
         }
@@ -46,6 +46,7 @@ public class BuildingAnimationAnimator : MonoBehaviour
 
     public void PlayAndStop(float timeToStop)
     {
+        Play();
         TimeManagerEngine.ScheduleHelper.I.ScheduleAction(Stop, timeToStop);
     }
 

@@ -36,7 +36,7 @@ namespace TimeManagerEngine
 		public void StopProduction()
 		{
 			isActive = false;
-			StopCoroutine( coroutine );
+			if ( coroutine != null ) StopCoroutine( coroutine );
 			OnProductionFinished();
 
 			if ( workAnimator )
