@@ -111,7 +111,10 @@ namespace TimeManagerEngine
         public void CancelTeleport()
         {
             if (waitQueue != null)
+            {
                 StopCoroutine(waitQueue);
+                isTeleporting = false;
+            }
         }
 
         public IEnumerator TeleportInProgress(House petHouse, House wizardHouse)
@@ -120,6 +123,7 @@ namespace TimeManagerEngine
             wqGlobalSingletonBehaviour<AudioManager>.I.PlaySound(AudioClipId.TimeMachinePortal);
             CreateEffect(transform.position, petHouse.transform.position);
             yield return new WaitForSeconds(1f);
+            waitQueue = null;
             Teleport(petHouse, wizardHouse);
             yield return new WaitForSeconds(1);
             isTeleporting = false;
@@ -132,10 +136,12 @@ namespace TimeManagerEngine
 
         private IEnumerator WaitTeleporting(House petHouse, House wizardHouse)
         {
+            // a frame first: InitTeleport keeps this routine, then the teleport's own takes its place
+            yield return null;
             while (!petHouse.isAllWorkersAtHouse || !wizardHouse.isAllWorkersAtHouse)
                 yield return null;
 
-            StartCoroutine(TeleportInProgress(petHouse, wizardHouse));
+            waitQueue = StartCoroutine(TeleportInProgress(petHouse, wizardHouse));
 
             yield return null;
         }

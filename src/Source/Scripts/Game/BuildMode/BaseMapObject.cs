@@ -54,7 +54,7 @@ namespace TimeManagerEngine
         {
             base.Init(objType);
             
-            workPanels.Clear();
+            workPanels.RemoveAll(panel => panel == null);
             _camera = FindObjectOfType<tk2dCamera>();
         }
 
@@ -63,7 +63,7 @@ namespace TimeManagerEngine
         {
             base.OnDrawGizmos();
 
-            if (showWorkPoints)
+            if (showWorkPoints && workPoints.Count > 0 && workPoints[0].visualPoint != null)
             {
                 Color save = Gizmos.color;
                 Gizmos.color = Color.blue;
@@ -78,7 +78,7 @@ namespace TimeManagerEngine
         
         private void OnValidate()
         {
-            if(workPointParent == null && workPoints[0] != null && workPoints[0].visualPoint != null)
+            if(workPointParent == null && workPoints.Count > 0 && workPoints[0] != null && workPoints[0].visualPoint != null)
                 workPointParent = workPoints[0].visualPoint.parent;
             
             if (workPointParent)

@@ -40,8 +40,8 @@ namespace TimeManagerEngine
 
 			string spriteName = canBeUpgraded ? "building_enough_resources_to_upgrade" : "building_not_enough_resources_to_upgrade";
 
-			if (canBeUpgraded && BoostsManager.I.boosts [BoostsManager.BoostType.FreeUpgrade].isWorking ||
-			    BoostsManager.I.boosts [BoostsManager.BoostType.FreeUpgradeBonused].isWorking) {
+			if (canBeUpgraded && (BoostsManager.I.boosts [BoostsManager.BoostType.FreeUpgrade].isWorking ||
+			    BoostsManager.I.boosts [BoostsManager.BoostType.FreeUpgradeBonused].isWorking)) {
 				spriteName += "_bonuce";
 			}
 
