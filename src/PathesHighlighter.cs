@@ -44,7 +44,7 @@ namespace TimeManagerEngine
                 a.gameObject.SetActive(false);
             });
 
-            for (int i = 0; i < curObstacles.Count; i++)
+            for (int i = curObstacles.Count - 1; i >= 0; i--)
             {
                 if (curObstacles[i] is tk2dBaseSprite)
                     (curObstacles[i] as tk2dBaseSprite).color = curObstacles_startColor[i];
@@ -64,9 +64,10 @@ namespace TimeManagerEngine
         public void HighlightPath(PathInfo aPath)
         {
             if (highlightingCoroutine != null)
-                Reset();
+                StopCoroutine(highlightingCoroutine);
 
             var path = new PathInfo(aPath);
+            int obstaclesBefore = curObstacles.Count;
 
             WorkPoint p = null; 
             var lastObj = path[path.Count - 1].PointObjects.FirstOrDefault(a => a is BaseMapObject) as BaseMapObject;
@@ -162,7 +163,7 @@ namespace TimeManagerEngine
                         pathPoints.Add(curPoint);
                     }
 
-                    if (curObstacles.Count > 0)
+                    if (curObstacles.Count > obstaclesBefore)
                         curPoint.SetSprite(curPoint.CurrentSprite.name.Replace("green", "red"));
                     else
                         curPoint.SetSprite(curPoint.CurrentSprite.name.Replace("red", "green"));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -134,6 +135,21 @@ namespace Game.Tests
             Assert.StartsWith("nothing shown", Shown("ActionPanels/Panels/NoWay"));
             Assert.DoesNotContain("path_point", Shown("PathesHighlighter"));
             Assert.Equal(new[] { 2, 5, 0, 0 }, Have);
+        }
+
+        // Paths highlighted together (one from each house) each keep their dots.
+        [Fact]
+        public void HighlightedPathsAllKeepTheirDots()
+        {
+            Play();
+            var pathes = ObjectsManager.I.GetPathesToPerformAction(Get<BaseObject>(HousePlace), new List<ResourceType> { ResourceType.Res_Worker, ResourceType.Res_Wizard }, true).Keys.ToList();
+            System.Func<List<PathInfo>, int> dots = list =>
+            {
+                PathesHighlighter.I.HighlightPathes(list);
+                return Shown("PathesHighlighter").Split('\n').Count(line => line.Contains("path_point"));
+            };
+            Assert.Equal(2, pathes.Count);
+            Assert.Equal(dots(pathes.Take(1).ToList()) + dots(pathes.Skip(1).ToList()), dots(pathes));
         }
 
         [Fact]

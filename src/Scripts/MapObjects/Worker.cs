@@ -87,6 +87,10 @@ namespace TimeManagerEngine
 
 					StartRunToObject(WaterColumnReached, curPath, targetWaterColumn);
 				}
+				else
+				{
+					Schedule.Action(GoHome, 0f, true);
+				}
 			}
 			else 
 			{

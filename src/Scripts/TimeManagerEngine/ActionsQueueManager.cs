@@ -231,7 +231,10 @@ namespace TimeManagerEngine
 
         public void WorkerFinishedWork(Unit worker, ActionType actType, BaseObject target)
         {
-            OnWorkerFinishedWork?.Invoke(target.ObjectID);
+            if (target != null)
+            {
+                OnWorkerFinishedWork?.Invoke(target.ObjectID);
+            }
 
             MyAction actionInProgress = actionsInProgress.FirstOrDefault(a => a.action == actType && a.target == target);
             if (actionInProgress == null || target == null)

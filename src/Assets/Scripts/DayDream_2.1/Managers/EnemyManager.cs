@@ -139,6 +139,8 @@ namespace TimeManagerEngine
                     {
                         (enemy as Gremlin).info.delay = int.MaxValue;
                     }
+                    enemyInstances.Remove((enemy as Gremlin).info);
+                    delays.Remove((enemy as Gremlin).info);
                     if (Player.Instance.CurrentLevel == 36)
                     {
                         priestWasDestroied_event?.Invoke();

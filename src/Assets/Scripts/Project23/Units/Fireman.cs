@@ -111,6 +111,7 @@ namespace TimeManagerEngine
 
                     return;
                 }
+                Schedule.Action(() => { GoToHouse(); ActionsQueueManager.I.WorkerCanseledWork(this, currentAction, target); }, 0f, true);
             }
             else
             {
