@@ -98,6 +98,10 @@ namespace DDay
             {
                 wqLocalSingletonBehaviour<ActionsQueueManager>.I.RemoveAction(ActionType.Act_Obj_Demolish, this);
             }
+            if(wqGlobalSingletonBehaviour<AppTimer>.Inited)
+            {
+                wqGlobalSingletonBehaviour<AppTimer>.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
+            }
         }
 
         public void HandleOnSoundsVolumeChanged()
@@ -166,6 +170,7 @@ namespace DDay
                         StopCoroutine(coroutine_RunToNextPoint);
 
                     RunToSpawnPoint();
+                    yield break;
                 }
                 
                 

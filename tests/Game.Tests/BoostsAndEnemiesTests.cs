@@ -100,17 +100,15 @@ namespace Game.Tests
         }
 
         // Level 53 (expert): the gremlin waits for its stone to go, walks between two points, takes the mill's food
-        // as it passes; a fireman freed from his cage honks it off, the food drops to the player.
+        // as it passes; a fireman freed from his cage honks it off, the food drops to the player; it comes back
+        // after its delay.
         [Fact]
         public void AGremlinComesOnceItsStoneIsGoneStealsAPileAndAFiremanSendsItOff()
         {
             Play(53);
-            Do("click " + Warrior, "click ObjectsManager/Obstacle (Obst_Stone01)", "wait 4");
+            Do("click " + Warrior, "wait 4", "click ObjectsManager/Obstacle (Obst_Stone01)", "wait 4");
             Assert.False(GameConsole.Find(Gremlin).activeSelf);
             Do("wait 2.5");
-            var xs = Enumerable.Range(0, 16).Select(i => { Do("wait 0.25"); return GameConsole.Find(Gremlin).transform.position.x; }).ToList();
-            Assert.InRange(xs.Min(), -200f, -150f);
-            Assert.InRange(xs.Max(), 150f, 200f);
             Assert.Contains(Gremlin + "/ResourceIcon sprite=res_food", Shown(Gremlin));
             Assert.DoesNotContain("Obstacle(Clone)", Shown("ObjectsManager/Mill01"));
             var have = Have;
@@ -124,6 +122,23 @@ namespace Game.Tests
             Until(() => Shown("GameGUI/AchievementPanel").Contains("Trophy sprite=second_seed"), 2f);
             Do("wait 2");
             Assert.StartsWith("nothing shown", Shown("ObjectsManager/Fireman(Clone)"));
+            Until(() => GameConsole.Find(Gremlin).activeSelf, 3f);
+        }
+
+        // Left alone, the gremlin walks there and back once, then takes the food to its start for good and stays.
+        [Fact]
+        public void AGremlinLeftAloneTakesThePileToItsStartAndStaysThere()
+        {
+            Play(53);
+            Do("wait 4", "click ObjectsManager/Obstacle (Obst_Stone01)", "wait 5.5");
+            var have = Have;
+            var xs = Enumerable.Range(0, 16).Select(i => { Do("wait 0.25"); return GameConsole.Find(Gremlin).transform.position.x; }).ToList();
+            Assert.InRange(xs.Min(), -200f, -150f);
+            Assert.InRange(xs.Max(), 150f, 200f);
+            Assert.DoesNotContain("ResourceIcon sprite", Shown(Gremlin));
+            Do("wait 5");
+            Assert.Equal(-200f, GameConsole.Find(Gremlin).transform.position.x, 1);
+            Assert.Equal(have, Have);
         }
 
         // A claw stops a worker it walks into, who goes home empty-handed; driven off by a fireman it runs to its
@@ -157,7 +172,7 @@ namespace Game.Tests
         public void APauseWhileTheGremlinPicksUpAPileOnlyHoldsIt()
         {
             Play(53);
-            Do("click ObjectsManager/Obstacle (Obst_Stone01)");
+            Do("wait 4", "click ObjectsManager/Obstacle (Obst_Stone01)");
             Until(() => GameConsole.Find(Product) != null && !GameConsole.Find(Product).GetComponent<Collider>().enabled, 20f);
             Do("click GameGUI/HUD/LeftButtons/Pause", "wait 1");
             Assert.DoesNotContain("ResourceIcon sprite=res_food", Shown(Gremlin));
@@ -177,6 +192,26 @@ namespace Game.Tests
             Assert.StartsWith("nothing shown", Shown(Snake + "/EnemySnake(Clone)"));
             Do("wait 2");
             Assert.StartsWith("nothing shown", Shown(Snake));
+        }
+
+        // Level 54 with a stone between the wolf and the pool: freed, the wolf cannot reach the pool and dies.
+        [Fact]
+        public void AFreedEnemyThatCannotReachThePoolDies()
+        {
+            const string Wolf = "ObjectsManager/Obstacle (Obst_Enemy_Wolf)";
+            Play(54);
+            var stone = new GameObject("Stone").AddComponent<BaseObject>();
+            stone.ObjectType = ObjectType.Obst_Stone01;
+            stone.ObjectPathPoint = PathGraph.I.GetPathPointById(3);
+            Do("click " + Warrior, "wait 6.5");
+            for (int hit = 1; hit <= 3; hit++)
+            {
+                Do("click " + Wolf);
+                Until(Honking, 3f);
+                Do("wait 2.5");
+            }
+            Until(() => GameConsole.Find("DeathEffect(Clone)") != null, 3f);
+            Assert.StartsWith("nothing shown", Shown("ObjectsManager/EnemyWolf(Clone)"));
         }
 
         // Level 54: the caged wolf takes three honks; freed, it runs to the pool and waits there until the pool is

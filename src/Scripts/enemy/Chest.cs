@@ -56,6 +56,7 @@ namespace TimeManagerEngine
 			}
 			temp();
 			
+			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 		}
 		
@@ -161,6 +162,7 @@ namespace TimeManagerEngine
 				{
 					if ( coroutine_RunToNextPoint != null ) StopCoroutine( coroutine_RunToNextPoint );
 					RunToSpawnPoint();
+					yield break;
 				}
             }
             

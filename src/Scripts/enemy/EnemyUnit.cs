@@ -51,6 +51,7 @@ namespace TimeManagerEngine
 
 			base.Start();
 			
+			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
 
@@ -90,6 +91,7 @@ namespace TimeManagerEngine
 			
 			
 			
+			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 			
 			LookAt( transform.position + spawnPoint );
@@ -124,6 +126,8 @@ namespace TimeManagerEngine
 				ActionsQueueManager.I.RemoveAction(
 				ActionType.Act_Obj_Demolish,
 				this );
+			if ( AppTimer.Inited )
+				AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 		}
 		
 		/// <summary>
@@ -206,6 +210,7 @@ namespace TimeManagerEngine
 					if ( coroutine_RunToNextPoint != null ) StopCoroutine( coroutine_RunToNextPoint );
 					
 					RunToSpawnPoint();
+					yield break;
 				}
         	}
 			
@@ -314,7 +319,8 @@ namespace TimeManagerEngine
 						
 						path = PathGraph.I.CalculatePath( ObjectPathPoint, item.ObjectPathPoint, true );
 						
-						pathInfos.Add(path, item);
+						if ( path != null )
+							pathInfos.Add(path, item);
 						
 						if ( path != null )
 							paths.Add( path );
@@ -364,7 +370,7 @@ namespace TimeManagerEngine
 				}
 				
 			}
-			return foundAnyPath;
+			return foundAnyPath && path3 != null;
 		}
 
 		protected override void OnWorkObjectReached()
@@ -384,6 +390,7 @@ namespace TimeManagerEngine
 		
 		IEnumerator Kill()
 		{
+			TaskManager.Instance.event_tasksCompleted -= KillImmediate;
 			TaskManager.Instance.event_tasksCompleted += KillImmediate;
 			yield return new WaitForSeconds(0.25f);
 			if(poolObj){

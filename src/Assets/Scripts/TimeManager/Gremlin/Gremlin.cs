@@ -107,6 +107,10 @@ namespace TimeManagerEngine
             {
                 ActionsQueueManager.I.RemoveAction(ActionType.Act_Obj_Demolish, this);
             }
+            if (AppTimer.Inited)
+            {
+                AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
+            }
         }
 
         public void HandleOnSoundsVolumeChanged()
@@ -188,6 +192,7 @@ namespace TimeManagerEngine
                             StopCoroutine(coroutine_RunToNextPoint);
                         }
                         RunToSpawnPoint();
+                        yield break;
                     }
                 }
             }
