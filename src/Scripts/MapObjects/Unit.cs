@@ -65,7 +65,13 @@ namespace TimeManagerEngine
 
             if (effect_slowDown) effect_slowDown.SetActive(false);
 
+			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
+		}
+
+		void OnDestroy()
+		{
+			if (AppTimer.Inited) AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 		}
 
 		public override PathInfo GetPathToObject(BaseObject obj)

@@ -97,19 +97,19 @@ namespace TimeManagerEngine
 			CreateCollider();
 		}
 
-		public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
+		public static tk2dFilledSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
 		{
-			return AddComponent<tk2dSprite>(go, spriteCollection, spriteId);
+			return AddComponent<tk2dFilledSprite>(go, spriteCollection, spriteId);
 		}
 		
-		public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName)
+		public static tk2dFilledSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName)
 		{
-			return AddComponent<tk2dSprite>(go, spriteCollection, spriteName);
+			return AddComponent<tk2dFilledSprite>(go, spriteCollection, spriteName);
 		}
 		
 		public static GameObject CreateFromTexture(Texture texture, tk2dSpriteCollectionSize size, Rect region, Vector2 anchor)
 		{
-			return CreateFromTexture<tk2dSprite>(texture, size, region, anchor);
+			return CreateFromTexture<tk2dFilledSprite>(texture, size, region, anchor);
 		}
 		
 		protected override void UpdateGeometry() {

@@ -182,6 +182,10 @@ namespace TimeManagerEngine
                         boost.remainingWorkTime = 1f;
                     }
                 }
+                else
+                {
+                    return false;
+                }
             }
             else
             {

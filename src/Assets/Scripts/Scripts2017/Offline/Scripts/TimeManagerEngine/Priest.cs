@@ -54,6 +54,7 @@ namespace TimeManagerEngine
 			SetPosition(pos);
 
 			temp();
+			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
 			fakeWorkPoint.visualPoint.parent = modelTransfrom;
@@ -87,6 +88,7 @@ namespace TimeManagerEngine
 				SetPosition(pos);
 
 				temp();
+				AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 				AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
 				fakeWorkPoint.visualPoint.parent = modelTransfrom;
@@ -110,6 +112,8 @@ namespace TimeManagerEngine
 		{
 			if(ActionsQueueManager.Inited)
 				ActionsQueueManager.I.RemoveAction(ActionType.Act_Obj_Demolish, this);
+			if (AppTimer.Inited)
+				AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 		}
 		
 		public void HandleOnSoundsVolumeChanged()
