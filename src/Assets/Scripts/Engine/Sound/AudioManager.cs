@@ -37,7 +37,7 @@ namespace TimeManagerEngine
         {
             if (currentPlayingMusicClip != null)
             {
-                musicSource.volume = ((float) Player.Instance.MusicVolume / 100f) * currentPlayingMusicClip.Volume;
+                musicSource.volume = (Player.Instance.MusicVolume / 100f) * currentPlayingMusicClip.Volume;
             }
         }
 
@@ -109,7 +109,7 @@ namespace TimeManagerEngine
             }
 
             source.clip = cachedAudioClipEntities[soundId].TargetAudioClip;
-            source.volume = cachedAudioClipEntities[soundId].Volume * ((float) Player.Instance.SoundVolume / 100f);
+            source.volume = cachedAudioClipEntities[soundId].Volume * (Player.Instance.SoundVolume / 100f);
             source.Play();
             StartCoroutine(MakeSoundAudioSourceFree(source, cachedAudioClipEntities[soundId].TargetAudioClip.length));
         }
@@ -134,19 +134,19 @@ namespace TimeManagerEngine
 
         public void PlayMusic(int levelID)
         {
-            if (Player.I.CurrentLevel <= 12)
+            if (Player.I.CurrentLevel <= Player.level_world1)
             {
                 PlayMusic(AudioClipId.music_world1_jungle);
             }
-            else if (Player.I.CurrentLevel > 12 && Player.I.CurrentLevel <= 25)
+            else if (Player.I.CurrentLevel > Player.level_world1 && Player.I.CurrentLevel <= Player.level_world2)
             {
                 PlayMusic(AudioClipId.music_world2_desert);
             }
-            else if (Player.I.CurrentLevel > 25 && Player.I.CurrentLevel <= 38)
+            else if (Player.I.CurrentLevel > Player.level_world2 && Player.I.CurrentLevel <= Player.level_world3)
             {
                 I.PlayMusic(AudioClipId.music_world3_ice);
             }
-            else if (Player.I.CurrentLevel > 38 && Player.I.CurrentLevel <= 50)
+            else if (Player.I.CurrentLevel > Player.level_world3 && Player.I.CurrentLevel <= Player.level_world4)
             {
                 I.PlayMusic(AudioClipId.music_world4_volcano);
             }
@@ -203,7 +203,7 @@ namespace TimeManagerEngine
             // To check If Played on Start - need to play with fade
             if (currentPlayingMusicClip != null)
             {
-                yield return StartCoroutine(MusicFadeIn());
+                yield return StartCoroutine(MusicFadeOut());
             }
 
             while (true)
@@ -217,9 +217,9 @@ namespace TimeManagerEngine
                     musicSource.Play();
                 }
 
-                yield return StartCoroutine(MusicFadeOut());
-                yield return new WaitForSeconds(currentPlayingMusicClip.TargetAudioClip.length - 2);
                 yield return StartCoroutine(MusicFadeIn());
+                yield return new WaitForSeconds(currentPlayingMusicClip.TargetAudioClip.length - 2);
+                yield return StartCoroutine(MusicFadeOut());
             }
         }
 
@@ -243,7 +243,7 @@ namespace TimeManagerEngine
                 if (musicCoroutine != null)
                 {
                     StopCoroutine(musicCoroutine);
-                    yield return StartCoroutine(MusicFadeIn());
+                    yield return StartCoroutine(MusicFadeOut());
                     musicCoroutine = null;
                 }
 
@@ -275,9 +275,9 @@ namespace TimeManagerEngine
                             musicSource.volume = 0;
                             musicSource.Play();
 
-                            yield return StartCoroutine(MusicFadeOut());
-                            yield return new WaitForSeconds(currentPlayingMusicClip.TargetAudioClip.length - 2);
                             yield return StartCoroutine(MusicFadeIn());
+                            yield return new WaitForSeconds(currentPlayingMusicClip.TargetAudioClip.length - 2);
+                            yield return StartCoroutine(MusicFadeOut());
                         }
                     }
                     else
@@ -291,12 +291,12 @@ namespace TimeManagerEngine
         }
 
 
-        private IEnumerator MusicFadeIn()
+        private IEnumerator MusicFadeOut()
         {
             float _elapsedTime = 0f;
             while (_elapsedTime <= FADE_TIME_SECONDS)
             {
-                float endValue = currentPlayingMusicClip.Volume * ((float) Player.Instance.MusicVolume / 100f);
+                float endValue = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
                 float step = ((_elapsedTime / FADE_TIME_SECONDS) * endValue);
 
                 musicSource.volume = Mathf.MoveTowards(endValue, 0, step);
@@ -308,14 +308,14 @@ namespace TimeManagerEngine
             musicSource.volume = 0;
         }
 
-        private IEnumerator MusicFadeOut()
+        private IEnumerator MusicFadeIn()
         {
             float _elapsedTime = 0f;
             float _cachedVolume = musicSource.volume;
 
             while (_elapsedTime <= FADE_TIME_SECONDS)
             {
-                float endValue = currentPlayingMusicClip.Volume * ((float) Player.Instance.MusicVolume / 100f);
+                float endValue = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
                 float step = ((_elapsedTime / FADE_TIME_SECONDS) * Mathf.Abs((_cachedVolume - endValue)));
 
                 musicSource.volume = Mathf.MoveTowards(_cachedVolume, endValue, step);
@@ -324,7 +324,7 @@ namespace TimeManagerEngine
                 yield return null;
             }
 
-            musicSource.volume = currentPlayingMusicClip.Volume * ((float) Player.Instance.MusicVolume / 100f);
+            musicSource.volume = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
         }
 
         #endregion
@@ -375,7 +375,7 @@ namespace TimeManagerEngine
             {
                 if (currentPlayingMusicClip != null)
                 {
-                    yield return MusicFadeIn();
+                    yield return MusicFadeOut();
                 }
                 if (musicCoroutine != null)
                 {
@@ -398,9 +398,9 @@ namespace TimeManagerEngine
             extrasMusicSource.volume = 0;
             extrasMusicSource.Play();
 
-            yield return StartCoroutine(ExtrasMusicFadeOut());
-            yield return new WaitForSeconds(currentPlayingExtrasMusicClip.TargetAudioClip.length - 2);
             yield return StartCoroutine(ExtrasMusicFadeIn());
+            yield return new WaitForSeconds(currentPlayingExtrasMusicClip.TargetAudioClip.length - 2);
+            yield return StartCoroutine(ExtrasMusicFadeOut());
             if (OnExtrasMusicStopPlaying != null)
             {
                 OnExtrasMusicStopPlaying();
@@ -411,12 +411,12 @@ namespace TimeManagerEngine
             PlayMusic(AudioClipId.music_main_menu);
         }
 
-        private IEnumerator ExtrasMusicFadeIn()
+        private IEnumerator ExtrasMusicFadeOut()
         {
             float _elapsedTime = 0f;
             while (_elapsedTime <= FADE_TIME_SECONDS)
             {
-                float endValue = currentPlayingExtrasMusicClip.Volume * ((float) Player.Instance.MusicVolume / 100f);
+                float endValue = currentPlayingExtrasMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
                 float step = ((_elapsedTime / FADE_TIME_SECONDS) * endValue);
 
                 extrasMusicSource.volume = Mathf.MoveTowards(endValue, 0, step);
@@ -428,14 +428,14 @@ namespace TimeManagerEngine
             extrasMusicSource.volume = 0;
         }
 
-        private IEnumerator ExtrasMusicFadeOut()
+        private IEnumerator ExtrasMusicFadeIn()
         {
             float _elapsedTime = 0f;
             float _cachedVolume = extrasMusicSource.volume;
 
             while (_elapsedTime <= FADE_TIME_SECONDS)
             {
-                float endValue = currentPlayingExtrasMusicClip.Volume * ((float) Player.Instance.MusicVolume / 100f);
+                float endValue = currentPlayingExtrasMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
                 float step = ((_elapsedTime / FADE_TIME_SECONDS) * Mathf.Abs((_cachedVolume - endValue)));
 
                 extrasMusicSource.volume = Mathf.MoveTowards(_cachedVolume, endValue, step);
@@ -445,7 +445,7 @@ namespace TimeManagerEngine
             }
 
             extrasMusicSource.volume = currentPlayingExtrasMusicClip.Volume *
-                                       ((float) Player.Instance.MusicVolume / 100f);
+                                       (Player.Instance.MusicVolume / 100f);
         }
 
         #endregion
