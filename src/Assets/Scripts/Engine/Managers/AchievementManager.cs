@@ -122,20 +122,20 @@ namespace TimeManagerEngine
                 collectedAchievementsCount = Player.I.collectedAchievements.Length;
             }
 
-            if (Player.I.achievements[24] < 1)
+            if (Player.I.achievements[(int)AchievementType.AllTrophies] < 1)
             {
-                int counter2 = 0;
+                int earnedCount = 0;
                 for (int i = 0; i < Player.I.achievements.Length; i++)
                 {
                     if (Player.I.achievements[i] >= 1)
                     {
-                        counter2++;
+                        earnedCount++;
                     }
                 }
 
-                if (counter2 >= Enum.GetNames(typeof(AchievementType)).Length - 2 - collectedAchievementsCount)
+                if (earnedCount >= Enum.GetNames(typeof(AchievementType)).Length - 2 - collectedAchievementsCount)
                 {
-                    Player.I.achievements[24] = 1;
+                    Player.I.achievements[(int)AchievementType.AllTrophies] = 1;
                     showList.Add(AchievementType.AllTrophies);
                     earnedList.Add(AchievementType.AllTrophies);
                 }
@@ -209,63 +209,63 @@ namespace TimeManagerEngine
         {
             if (!Player.I.HigthComplexity) return;
 
-            int counter = 0;
-            for (int i = 0; i < 50; i++)
+            int threeStarLevels = 0;
+            for (int i = 0; i < Player.level_world4; i++)
             {
-                if (Player.I.levelStars[i] >= 3) counter++;
+                if (Player.I.levelStars[i] >= 3) threeStarLevels++;
             }
 
-            if (Player.I.CurrentLevel <= 50 && 
+            if (Player.I.CurrentLevel <= Player.level_world4 && 
                 Player.I.levelStars[Player.I.CurrentLevel - 1] < 3 && Player.I.currStarsAmount >= 3)
             {
-                counter++;
+                threeStarLevels++;
             }
 
-            if (Player.I.CurrentLevel > 50 && Player.I.CurrentLevel <= 60)
+            if (Player.I.CurrentLevel > Player.level_world4 && Player.I.CurrentLevel <= Player.level_world5)
             {
-                bool flag = true;
-                for (int level = 51; level <= 60; level++)
+                bool allThreeStars = true;
+                for (int level = 51; level <= Player.level_world5; level++)
                 {
                     bool hasThreeStars = Player.I.levelStars[level - 1] >= 3 ||
                                          (Player.I.CurrentLevel == level && Player.I.currStarsAmount >= 3);
                     if (!hasThreeStars)
                     {
-                        flag = false;
+                        allThreeStars = false;
                         break;
                     }
                 }
 
-                if (flag)
+                if (allThreeStars)
                 {
                     EarnAchievement(AchievementType.ManOfTheCentury);
                 }
             }
 
-            if (counter >= 15)
+            if (threeStarLevels >= 15)
                 EarnAchievement(AchievementType.Expert01);
 
-            if (counter >= 30)
+            if (threeStarLevels >= 30)
                 EarnAchievement(AchievementType.Expert02);
 
-            if (counter >= 50)
+            if (threeStarLevels >= 50)
                 EarnAchievement(AchievementType.Expert03);
 
-            if (Player.I.CurrentLevel >= 50)
+            if (Player.I.CurrentLevel >= Player.level_world4)
                 EarnAchievement(AchievementType.FathersDaughter);
 
-            if (Player.I.CurrentLevel >= 12)
+            if (Player.I.CurrentLevel >= Player.level_world1)
                 EarnAchievement(AchievementType.FirstPac);
 
-            if (Player.I.CurrentLevel >= 25)
+            if (Player.I.CurrentLevel >= Player.level_world2)
                 EarnAchievement(AchievementType.SecondPac);
 
-            if (Player.I.CurrentLevel >= 38)
+            if (Player.I.CurrentLevel >= Player.level_world3)
                 EarnAchievement(AchievementType.ThirdPac);
 
-            if (Player.I.CurrentLevel >= 50)
+            if (Player.I.CurrentLevel >= Player.level_world4)
                 EarnAchievement(AchievementType.FourthPac);
 
-            if (Player.I.CurrentLevel >= 60)
+            if (Player.I.CurrentLevel >= Player.level_world5)
                 EarnAchievement(AchievementType.Expert04);
         }
 
