@@ -51,9 +51,9 @@ public class ScreenShooter : MonoBehaviour
         time=time.Replace(" ", "_");
         time=time.Replace(":", "-");
 
-        string hintsPath = string.Format("{0}/level{1}_{2}.png", Application.persistentDataPath + "/" + folderPath, Player.I.CurrentLevel, time);
-        Debug.Log(hintsPath);
-        ScreenCapture.CaptureScreenshot(hintsPath); 
+        string screenshotPath = string.Format("{0}/level{1}_{2}.png", Application.persistentDataPath + "/" + folderPath, Player.I.CurrentLevel, time);
+        Debug.Log(screenshotPath);
+        ScreenCapture.CaptureScreenshot(screenshotPath); 
  
 
         yield return new WaitForSeconds(0.5f);

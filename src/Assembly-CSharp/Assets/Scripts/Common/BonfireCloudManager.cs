@@ -29,9 +29,9 @@ namespace DDay
 
 
 			float offsetX = 0;
-			for (int horz = 0; horz < verticalNum; horz++)
+			for (int row = 0; row < verticalNum; row++)
 			{
-				if (horz % 2 == 1)
+				if (row % 2 == 1)
 				{
 					offsetX = cloudSize.x / 2;
 				}
@@ -39,15 +39,15 @@ namespace DDay
 				{
 					offsetX = 0;
 				}
-				tempPos.y = startPos.y - cloudSize.y / 2 * horz;
+				tempPos.y = startPos.y - cloudSize.y / 2 * row;
 
 
 			
-				for (int vert = 0; vert < horizontalNum; vert++)
+				for (int column = 0; column < horizontalNum; column++)
 				{
 					tempPos.z -= 0.01f;
-					tempPos.x = startPos.x + cloudSize.x / 2 * vert + offsetX;
-					GameObject cloud = Instantiate(cloudPrefab, tempPos, Quaternion.identity) as GameObject;
+					tempPos.x = startPos.x + cloudSize.x / 2 * column + offsetX;
+					GameObject cloud = Instantiate(cloudPrefab, tempPos, Quaternion.identity);
 
 					cloud.transform.SetParent(transform);
 					cloud.name = "Cloud";

@@ -75,7 +75,7 @@ namespace DDay.Localization
 			}
 			else
 			{
-				Texture2D tex = GetLogoPath(logoPath);
+				Texture2D tex = LoadLogoTexture(logoPath);
 				if(imageUI)
 				{
 					imageUI.sprite = Sprite.Create(tex, new Rect(0f, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
@@ -106,7 +106,7 @@ namespace DDay.Localization
 			}
 		}
 
-		Texture2D GetLogoPath(string filePath)
+		Texture2D LoadLogoTexture(string filePath)
 		{
 			Texture2D tex = new Texture2D (0, 0, TextureFormat.ARGB32, false);
 			if (File.Exists (filePath))
