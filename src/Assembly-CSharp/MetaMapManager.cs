@@ -6,9 +6,9 @@ namespace TimeManagerEngine
 {
 	public class MetaMapManager : wqLocalSingletonBehaviour<MetaMapManager>
 	{
-		private bool CheckRate(int level, int v)
+		private bool CheckRate(int level, int variant)
 		{
-			switch (v)
+			switch (variant)
 			{
 			case 1:
 				switch (level)
@@ -26,7 +26,7 @@ namespace TimeManagerEngine
 				return level == 48;
 			case 2:
 			{
-				int[] array = new int[]
+				int[] afterLevels = new int[]
 				{
 					7,
 					12,
@@ -38,9 +38,9 @@ namespace TimeManagerEngine
 					42,
 					47
 				};
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < afterLevels.Length; i++)
 				{
-					if (level == array[i] + 1)
+					if (level == afterLevels[i] + 1)
 					{
 						return true;
 					}
@@ -49,9 +49,9 @@ namespace TimeManagerEngine
 			}
 			case 3:
 			{
-				int num = 10;
-				int num2 = 5;
-				if (level >= num && (level - num - 1) % num2 == 0)
+				int startLevel = 10;
+				int step = 5;
+				if (level >= startLevel && (level - startLevel - 1) % step == 0)
 				{
 					return true;
 				}
@@ -91,7 +91,7 @@ namespace TimeManagerEngine
 			}
 			if (Input.GetKeyDown(KeyCode.O))
 			{
-				Player.Instance.MaxAvailableLevel = 60;
+				Player.Instance.MaxAvailableLevel = Player.MAX_LEVEL;
 				for (int i = 0; i < Player.Instance.levelStars.Length; i++)
 				{
 					if (i < 48)

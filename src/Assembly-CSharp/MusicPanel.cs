@@ -9,9 +9,9 @@ namespace TimeManagerEngine
 		{
 			foreach (AudioClipEntity audioClipEntity in wqGlobalSingletonBehaviour<AudioManager>.Instance.extrasMusicAudioClipEntities)
 			{
-				ExtrasMusicButton componentInChildren = UnityEngine.Object.Instantiate<GameObject>(this.extrasMusicPrefab, this.container).GetComponentInChildren<ExtrasMusicButton>();
-				componentInChildren.id = audioClipEntity.Id;
-				componentInChildren.localizationItem.StringId = audioClipEntity.Id.ToString();
+				ExtrasMusicButton musicButton = UnityEngine.Object.Instantiate<GameObject>(this.extrasMusicPrefab, this.container).GetComponentInChildren<ExtrasMusicButton>();
+				musicButton.id = audioClipEntity.Id;
+				musicButton.localizationItem.StringId = audioClipEntity.Id.ToString();
 			}
 		}
 

@@ -332,7 +332,7 @@ namespace TimeManagerEngine
 
             if (effPos != Vector3.zero)
             {
-                var ef = (EffectResourcesGroup)EffectManager.I.CreateEffect(EffectType.kEffect_ResourceGroup, false)
+                var ef = EffectManager.I.CreateEffect(EffectType.kEffect_ResourceGroup, false)
                     .gameObject.GetComponent<EffectResourcesGroup>();
 
                 ef.Play(resources, effPos, EffectType.kEffect_FlyUpResurces);
@@ -350,7 +350,7 @@ namespace TimeManagerEngine
 
             if (!retVal)
             {
-                for (int i = 0; i < 9; i++)
+                for (int i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
                     resourcesHave[i] = Mathf.Max(0, resourcesHave[i]);
             }
 
@@ -359,7 +359,7 @@ namespace TimeManagerEngine
 
             if (effPos != Vector3.zero)
             {
-                var ef = (EffectResourcesGroup)EffectManager.I.CreateEffect(EffectType.kEffect_ResourceGroup, false)
+                var ef = EffectManager.I.CreateEffect(EffectType.kEffect_ResourceGroup, false)
                     .gameObject.GetComponent<EffectResourcesGroup>();
 
                 ef.Play(resourcesToDecrease, effPos, EffectType.kEffect_FallDownResource);

@@ -62,7 +62,7 @@ namespace TimeManagerEngine
 
 			while (currPos.x != nextPos.x)
 			{
-				currPos.x -= speed * (float)AppTimer.I.guiDTime;
+				currPos.x -= speed * AppTimer.I.guiDTime;
 				currPos.x  = Mathf.Max (currPos.x, nextPos.x);
 				panelsHolder.transform.localPosition = currPos;
 				yield return 0;

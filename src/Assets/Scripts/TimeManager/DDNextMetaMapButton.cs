@@ -27,7 +27,7 @@ namespace TimeManagerEngine
                 return;
             }
 
-            if (Player.Instance.MaxAvailableLevel > 50)
+            if (Player.Instance.MaxAvailableLevel > Player.level_world4)
             {
                 disabledGameObject.SetActive(false);
             }
@@ -41,7 +41,7 @@ namespace TimeManagerEngine
         {
             if(_currentScene == CurrentScene.MetaMap)
             {
-                if(Player.Instance.MaxAvailableLevel > 50)
+                if(Player.Instance.MaxAvailableLevel > Player.level_world4)
                 {
                     if(Player.I.comicsShowed[7]  == 0)
                     {

@@ -50,12 +50,12 @@ namespace TimeManagerEngine
 		{
 	        Player player = Player.Instance;
 
-	        if (levelNum <= 50 && player.CurrentLevel > 50)
+	        if (levelNum <= Player.level_world4 && player.CurrentLevel > Player.level_world4)
 	        {
-	            player.CurrentLevel = 50;
+	            player.CurrentLevel = Player.level_world4;
 	        }
 
-	        if (levelNum > 50 && player.CurrentLevel <= 50)
+	        if (levelNum > Player.level_world4 && player.CurrentLevel <= Player.level_world4)
 	        {
 	            player.CurrentLevel = 51;
 	        }
