@@ -716,7 +716,7 @@ namespace TimeManagerEngine
             }
             if (GameConsts.IsFarm(objType))
             {
-                FarmType type = (FarmType)((int)objType - 43);
+                FarmType type = (FarmType)((int)objType - (int)ObjectType.Obj_Farm01);
 
                 return "farm_" + type;
             }

@@ -303,16 +303,16 @@ namespace TimeManagerEngine
             if (GameConsts.IsPool(objType)) return prefab_pool;
             if (GameConsts.IsBbq(objType)) return prefab_bbq;
             if (GameConsts.IsCatapult(objType)) return prefab_catapult;
-            if (GameConsts.IsHouse(objType)) return prefabs_houses[(int)objType - 3];
-            if (GameConsts.IsWizardHouse(objType)) return prefabs_wizardHouses[(int)objType - 6];
-            if (GameConsts.IsFiremanHouse(objType)) return prefabs_firemanHouses[(int)objType - 9];
-            if (GameConsts.IsHumoristHouse(objType)) return prefabs_humoristHouses[(int)objType - 70];
+            if (GameConsts.IsHouse(objType)) return prefabs_houses[(int)objType - (int)ObjectType.Obj_House01];
+            if (GameConsts.IsWizardHouse(objType)) return prefabs_wizardHouses[(int)objType - (int)ObjectType.Obj_WizardHouse01];
+            if (GameConsts.IsFiremanHouse(objType)) return prefabs_firemanHouses[(int)objType - (int)ObjectType.Obj_FiremanHouse01];
+            if (GameConsts.IsHumoristHouse(objType)) return prefabs_humoristHouses[(int)objType - (int)ObjectType.Obj_HumoristHouse01];
             if (GameConsts.IsProductionBuilding(objType))
             {
-                if (GameConsts.IsMill(objType)) return prefabs_mills[(int)objType - 12];
-                if (GameConsts.IsSawmill(objType)) return prefabs_sawmills[(int)objType - 15];
-                if (GameConsts.IsQuarry(objType)) return prefabs_quarries[(int)objType - 18];
-                if (GameConsts.IsMine(objType)) return prefabs_mines[(int)objType - 21];
+                if (GameConsts.IsMill(objType)) return prefabs_mills[(int)objType - (int)ObjectType.Obj_Mill01];
+                if (GameConsts.IsSawmill(objType)) return prefabs_sawmills[(int)objType - (int)ObjectType.Obj_Sawmill01];
+                if (GameConsts.IsQuarry(objType)) return prefabs_quarries[(int)objType - (int)ObjectType.Obj_Quarry01];
+                if (GameConsts.IsMine(objType)) return prefabs_mines[(int)objType - (int)ObjectType.Obj_Mine01];
             } else
             {
                 if (GameConsts.IsFarm(objType)) return prefab_farm;
@@ -473,7 +473,7 @@ namespace TimeManagerEngine
                 }                
             }
 
-            if (action == ActionType.Act_Res_Take && !obj.IsHall && (int)(obj as Obstacle).creator != 0)
+            if (action == ActionType.Act_Res_Take && !obj.IsHall && (obj as Obstacle).creator != ObjectType.Obj_None)
             {
                 if ((obj as Obstacle).creator == ObjectType.Obj_Altar)
                 {

@@ -15,7 +15,7 @@ namespace TimeManagerEngine
 
         public override void Init(ObjectType objType)
         {
-            int farmTypeIdx = (int) objType - 43;
+            int farmTypeIdx = (int) objType - (int) ObjectType.Obj_Farm01;
             farmType = (FarmType) farmTypeIdx;
 
             isDestroyed = additionalInfo_1 == 1;

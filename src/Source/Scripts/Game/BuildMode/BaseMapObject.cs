@@ -383,7 +383,7 @@ namespace TimeManagerEngine
             
             if (currentAction_passive == ActionType.Act_Obj_Build ||
                 currentAction_passive == ActionType.Act_Obj_Upgrade ||
-                (currentAction_passive == ActionType.Act_Obst_Remove && ((int)ObjectType >= 36 && (int)ObjectType <= 55 ||
+                (currentAction_passive == ActionType.Act_Obst_Remove && (ObjectType >= ObjectType.Obst_Bridge01 && ObjectType <= ObjectType.Obst_Bridge04 ||
                                                                          GameConsts.IsObst_Stone(ObjectType) || GameConsts.IsObst_Pit(ObjectType) ||GameConsts.IsObst_Wood(ObjectType))))
             {
                 effectPos = transform.position;
@@ -407,7 +407,7 @@ namespace TimeManagerEngine
             effectPos.z -= 40;
             
             if (currentAction_passive == ActionType.Act_Obj_Build ||
-                (currentAction_passive == ActionType.Act_Obst_Remove && ((int)ObjectType >= 36 && (int)ObjectType <= 55 ||
+                (currentAction_passive == ActionType.Act_Obst_Remove && (ObjectType >= ObjectType.Obst_Bridge01 && ObjectType <= ObjectType.Obst_Bridge04 ||
                                                                          GameConsts.IsObst_Stone(ObjectType) || GameConsts.IsObst_Pit(ObjectType) || GameConsts.IsObst_Wood(ObjectType))))
             {
 	            EffectManager.I.CreateEffect(EffectType.kEffect_BuildingEnd, effectPos);
