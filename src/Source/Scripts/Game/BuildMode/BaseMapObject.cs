@@ -321,7 +321,7 @@ namespace TimeManagerEngine
             }
         }
 
-        public override WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unityType = ResourceType.Res_Worker)
+        public override WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unitType = ResourceType.Res_Worker)
         {
             return workPoints.SortBy((a, b) => Vector3.SqrMagnitude(a.visualPoint.position - workerPosition).CompareTo(Vector3.SqrMagnitude(b.visualPoint.position - workerPosition)) < 0)
                 .FirstOrDefault(a => a.IsFree);
