@@ -30,57 +30,57 @@ namespace TimeManagerEngine
             if (IsEnemyUnit)
                 {
                     //Вставка врага внутрь запертого препятствия
-                    var temp = Instantiate(ObjectsManager.I.GetPrefab(objType)).transform;
-                    temp.parent = transform;
-                    temp.localPosition = Vector3.down * 10f;
+                    var enemyTransform = Instantiate(ObjectsManager.I.GetPrefab(objType)).transform;
+                    enemyTransform.parent = transform;
+                    enemyTransform.localPosition = Vector3.down * 10f;
                     
-                    var test = temp.GetComponent<EnemyUnit>();
-                    if (test)
+                    var enemy = enemyTransform.GetComponent<EnemyUnit>();
+                    if (enemy)
                     {
-                        test.spawnPoint = spawnPoint;
-                        test.ObjectPathPoint = ObjectPathPoint;
+                        enemy.spawnPoint = spawnPoint;
+                        enemy.ObjectPathPoint = ObjectPathPoint;
                     }
 
-                    var tmp = Instantiate(ObjectsManager.I.prefab_obstacle).transform;
-                    tmp.parent = this.transform;
-                    tmp.localPosition = Vector3.zero;
-                    tmp.name = "Fatso";
+                    var fatso = Instantiate(ObjectsManager.I.prefab_obstacle).transform;
+                    fatso.parent = this.transform;
+                    fatso.localPosition = Vector3.zero;
+                    fatso.name = "Fatso";
 
                     if (IsEnemySnake)
                     {
                         additionalInfo_1 = 0;
-                        tmp.localPosition = Vector3.right*33;
+                        fatso.localPosition = Vector3.right*33;
                     }
                     else if (IsEnemyWolf)
                     {
                         additionalInfo_1 = 2;
-                        tmp.localScale = new Vector3(1.5f, 1.5f, 1f);
+                        fatso.localScale = new Vector3(1.5f, 1.5f, 1f);
                     }       
                     else if (IsEnemyLion)
                     {
                         additionalInfo_1 = 3;
-                        tmp.localScale = new Vector3(1.5f, 1.5f, 1f);
+                        fatso.localScale = new Vector3(1.5f, 1.5f, 1f);
                     }
                     else if (IsEnemyBird)
                     {
                         additionalInfo_1 = 1;
-                        tmp.localScale = new Vector3(1.5f, 1.5f, 1f);
+                        fatso.localScale = new Vector3(1.5f, 1.5f, 1f);
                     }
 
-                    tmp.GetComponent<Collider>().enabled = false;
-                    tmp.GetComponent<MeshRenderer>().enabled = false;
+                    fatso.GetComponent<Collider>().enabled = false;
+                    fatso.GetComponent<MeshRenderer>().enabled = false;
                 }
                 else if ((!IsCatapult) && (IsHumanWarrior))
                 {
                     //Вставка Человека внутрь клетки
-                    var temp = Instantiate(ObjectsManager.I.prefab_fireman).transform;
-                    temp.parent = transform;
-                    temp.localPosition = Vector3.zero;
-                    var test = temp.GetComponent<Fireman>();
-                    if (test)
+                    var firemanTransform = Instantiate(ObjectsManager.I.prefab_fireman).transform;
+                    firemanTransform.parent = transform;
+                    firemanTransform.localPosition = Vector3.zero;
+                    var fireman = firemanTransform.GetComponent<Fireman>();
+                    if (fireman)
                     {
-                        test.CageOn();
-                        test.ObjectPathPoint = ObjectPathPoint;
+                        fireman.CageOn();
+                        fireman.ObjectPathPoint = ObjectPathPoint;
                     }
                 }
             if (IsGate)
