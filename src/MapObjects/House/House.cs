@@ -49,10 +49,10 @@ namespace TimeManagerEngine
             }
             else if (IsFiremanHouse)
             {
-                var fir = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
+                var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
                 if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
                 {
-                    if (fir >= level)
+                    if (freeFiremen >= level)
                     {
 
                         _firemansCount = level;
@@ -60,8 +60,8 @@ namespace TimeManagerEngine
                     }
                     else
                     {
-                        _firemansCount += fir;
-                        Player.I.FiremanReseved += fir;
+                        _firemansCount += freeFiremen;
+                        Player.I.FiremanReseved += freeFiremen;
                     }
                 }
                 else
@@ -114,18 +114,18 @@ namespace TimeManagerEngine
             }
             else if (IsFiremanHouse)
             {
-                var fir = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
+                var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
                 if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
                 {
-                    if (fir >= level - _firemansCount)
+                    if (freeFiremen >= level - _firemansCount)
                     {
                         Player.I.FiremanReseved += level - _firemansCount;
                         _firemansCount = level;
                     }
                     else
                     {
-                        _firemansCount += fir;
-                        Player.I.FiremanReseved += fir;
+                        _firemansCount += freeFiremen;
+                        Player.I.FiremanReseved += freeFiremen;
                     }
                     if (anim_workerAtHome)
                     {
