@@ -275,10 +275,10 @@ namespace TimeManagerEngine
 
             }
 
-            var proccessesorPorts = new List<Portal>(portalList);
+            var unpairedPortals = new List<Portal>(portalList);
             for (int i = portalList.Count - 1; i >= 0; i--)
             {
-                if (portalList[i].otherPortal == null && proccessesorPorts.Contains(portalList[i]))
+                if (portalList[i].otherPortal == null && unpairedPortals.Contains(portalList[i]))
                 {
                     PathPoint fromPnt = portalList[i].ObjectPathPoint;
                     List<ObjectType> targets = new List<ObjectType>
@@ -290,8 +290,8 @@ namespace TimeManagerEngine
                     {
                         portalList[i].otherPortal = portB as Portal;
                         (portB as Portal).otherPortal = portalList[i];
-                        proccessesorPorts.Remove(portalList[i]);
-                        proccessesorPorts.Remove(portB as Portal);
+                        unpairedPortals.Remove(portalList[i]);
+                        unpairedPortals.Remove(portB as Portal);
                     }
                 }
             }
