@@ -158,7 +158,7 @@ namespace TimeManagerEngine
 				tutorial7Action = null;
             }
 
-			if (!Check() && objectPathPoint != null)
+			if (!HasStagesLeft() && objectPathPoint != null)
             {
 				objectPathPoint.PointObjects.Remove(this);
 			}
@@ -519,7 +519,7 @@ namespace TimeManagerEngine
 			}
 		}
 
-		private bool Check()
+		private bool HasStagesLeft()
 		{
 			if (GameConsts.IsObst_Waterlily(objectType)
 				|| GameConsts.IsEnemySnake(objectType)
@@ -741,7 +741,7 @@ namespace TimeManagerEngine
 
         #region GetNextPoint
 		//получаем ближайшую свобдную точку для работника
-        public virtual WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unityType = ResourceType.Res_Worker)
+        public virtual WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unitType = ResourceType.Res_Worker)
         {
 			return fakeWorkPoint;
         }
