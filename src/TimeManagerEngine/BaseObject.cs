@@ -256,7 +256,7 @@ namespace TimeManagerEngine
 				}
 				else if (GameConsts.IsObst_Ship(objectType))
 				{
-					Animator animator = ((Component)spriteObject).GetComponentInChildren<Animator>();
+					Animator animator = spriteObject.GetComponentInChildren<Animator>();
 					if (additionalInfo_1 == 1)
 					{
 						additionalInfo_1 = 0;
@@ -613,7 +613,7 @@ namespace TimeManagerEngine
                 else if (additionalInfo1 == 0)
                     name += "_destr";
 
-                return (name).ToString().ToLower();
+                return name.ToLower();
             }
 
             if (GameConsts.IsGate(objType))
@@ -622,7 +622,7 @@ namespace TimeManagerEngine
                 if (additionalInfo1 > 0)
                     name += "_"+additionalInfo1;
 
-                return (name).ToString().ToLower();
+                return name.ToLower();
             }
 
             if (GameConsts.IsDDayGetSpriteName(objType))

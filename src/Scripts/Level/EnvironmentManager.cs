@@ -50,14 +50,14 @@ public class EnvironmentManager : wqLocalSingletonBehaviour<EnvironmentManager>
 
     private void InstantiateAnimatiedEvironmentObject(GameObject gameObject, LDEnvObject obj)
     {
-        GameObject animatedObj = Instantiate(GetEnvironmentPrefab((EnvironmentType) obj.type), tempPos, Quaternion.identity) as GameObject;
+        GameObject animatedObj = Instantiate(GetEnvironmentPrefab((EnvironmentType) obj.type), tempPos, Quaternion.identity);
         tempEnvObj = animatedObj.GetComponent<BaseEnvObject>();
         objectsList.Add(tempEnvObj);
     }
 
     private void InstantiateEnvironmentObject(GameObject gameObject, LDEnvObject obj)
     {
-        GameObject objectGO = Instantiate(baseEnvObjectPrefab, tempPos, Quaternion.identity) as GameObject;
+        GameObject objectGO = Instantiate(baseEnvObjectPrefab, tempPos, Quaternion.identity);
         objectGO.transform.parent = transform;
 
         tempEnvObj = objectGO.GetComponent<BaseEnvObject>();

@@ -81,7 +81,7 @@ namespace TimeManagerEngine
 				Vector3 pos = cell.index_i * rowsOffset + cell.index_j * columnsOffset;
 				pos.z = 900 - idx*0.001f;
 
-				HexCell cellObject = Instantiate( cellPrefab ) as HexCell;
+				HexCell cellObject = Instantiate( cellPrefab );
 				cellObject.transform.parent = gameObject.transform;
 				cellObject.transform.position = pos;
 				cellObject.row		= cell.index_i;
