@@ -233,11 +233,10 @@ namespace TimeManagerEngine
 			return (ObjectType)Enum.Parse( typeof( ObjectType ), product_type.ToString() );
 		}
 
-		protected virtual void OnItemFlyFinish( ObjectType type )
+		protected virtual void OnItemFlyFinish( ObjectType resType )
 		{
 			if ( destroyed ) return;
 
-			ObjectType resType = type;
 			GameObject prefab = wqLocalSingletonBehaviour<ObjectsManager>.I.GetPrefab( resType );
 
 			Vector3 spawnPnt = Mathf.Approximately( spawnPoint.x, 0 ) && Mathf.Approximately( spawnPoint.y, 0 ) && Mathf.Approximately( spawnPoint.z, 0 ) ? workPoints.RandomElement().visualPoint.position : transform.position + spawnPoint;
