@@ -50,7 +50,7 @@ namespace TimeManagerEngine
             else if (IsFiremanHouse)
             {
                 var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
-                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
+                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && HasRoomForFiremen(level))
                 {
                     if (freeFiremen >= level)
                     {
@@ -83,7 +83,7 @@ namespace TimeManagerEngine
                             }
                     }
                 }
-                GetIcon(_firemansCount);
+                ShowFiremanIcons(_firemansCount);
                 
                 workerType = ResourceType.Res_Fireman;                
             }
@@ -115,7 +115,7 @@ namespace TimeManagerEngine
             else if (IsFiremanHouse)
             {
                 var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
-                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
+                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && HasRoomForFiremen(level))
                 {
                     if (freeFiremen >= level - _firemansCount)
                     {
@@ -148,7 +148,7 @@ namespace TimeManagerEngine
                 if (destroy)
                     Player.I.FiremanReseved -= _firemansCount;
                 InitNewWorkers();
-                GetIcon(_firemansCount);
+                ShowFiremanIcons(_firemansCount);
 
                 workerType = ResourceType.Res_Fireman;
             }
@@ -245,9 +245,9 @@ namespace TimeManagerEngine
             worker.ObjectPathPoint = ObjectPathPoint;
         }
 
-        public void GetIcon(int fireman)
+        public void ShowFiremanIcons(int count)
         {
-            if (fireman == 0)
+            if (count == 0)
                 return;
             if (anim_workerAtHome)
             {
@@ -259,11 +259,11 @@ namespace TimeManagerEngine
                     workAnimator.Play();
             }
 
-            for (int i = 1; i <= fireman; i++)
+            for (int i = 1; i <= count; i++)
                 transform.Find("IconUnitDis0" + i.ToString()).gameObject.SetActive(true);
         }
 
-        public bool GetCountInit(int level)
+        public bool HasRoomForFiremen(int level)
         {
             var countUnits = 0;
             for (int i = 1; i <= level; i++)
