@@ -224,12 +224,12 @@ namespace TimeManagerEngine
 				return;
 			}
 
-			var temp = objectsToEnableByTriggers.FirstOrDefault((a) => {
+			var trigger = objectsToEnableByTriggers.FirstOrDefault((a) => {
 				return a.name == eventName;
 			});
-			if (temp != null && temp.obj is ParticleSystem)
+			if (trigger != null && trigger.obj is ParticleSystem)
 			{
-				var par = (temp.obj as ParticleSystem);
+				var par = (trigger.obj as ParticleSystem);
 				par.Stop();
 				par.Play();
 			}
