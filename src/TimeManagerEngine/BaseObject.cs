@@ -158,7 +158,7 @@ namespace TimeManagerEngine
 				tutorial7Action = null;
             }
 
-			if (!Check() && objectPathPoint != null)
+			if (!HasStagesLeft() && objectPathPoint != null)
             {
 				objectPathPoint.PointObjects.Remove(this);
 			}
@@ -256,7 +256,7 @@ namespace TimeManagerEngine
 				}
 				else if (GameConsts.IsObst_Ship(objectType))
 				{
-					Animator animator = ((Component)spriteObject).GetComponentInChildren<Animator>();
+					Animator animator = spriteObject.GetComponentInChildren<Animator>();
 					if (additionalInfo_1 == 1)
 					{
 						additionalInfo_1 = 0;
@@ -519,7 +519,7 @@ namespace TimeManagerEngine
 			}
 		}
 
-		private bool Check()
+		private bool HasStagesLeft()
 		{
 			if (GameConsts.IsObst_Waterlily(objectType)
 				|| GameConsts.IsEnemySnake(objectType)
@@ -613,7 +613,7 @@ namespace TimeManagerEngine
                 else if (additionalInfo1 == 0)
                     name += "_destr";
 
-                return (name).ToString().ToLower();
+                return name.ToLower();
             }
 
             if (GameConsts.IsGate(objType))
@@ -622,7 +622,7 @@ namespace TimeManagerEngine
                 if (additionalInfo1 > 0)
                     name += "_"+additionalInfo1;
 
-                return (name).ToString().ToLower();
+                return name.ToLower();
             }
 
             if (GameConsts.IsDDayGetSpriteName(objType))
@@ -716,7 +716,7 @@ namespace TimeManagerEngine
             }
             if (GameConsts.IsFarm(objType))
             {
-                FarmType type = (FarmType)((int)objType - 43);
+                FarmType type = (FarmType)((int)objType - (int)ObjectType.Obj_Farm01);
 
                 return "farm_" + type;
             }
@@ -741,7 +741,7 @@ namespace TimeManagerEngine
 
         #region GetNextPoint
 		//получаем ближайшую свобдную точку для работника
-        public virtual WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unityType = ResourceType.Res_Worker)
+        public virtual WorkPoint GetClosestFreeWorkPoint(Vector3 workerPosition, ResourceType unitType = ResourceType.Res_Worker)
         {
 			return fakeWorkPoint;
         }

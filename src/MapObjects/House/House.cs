@@ -49,10 +49,10 @@ namespace TimeManagerEngine
             }
             else if (IsFiremanHouse)
             {
-                var fir = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
-                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
+                var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
+                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && HasRoomForFiremen(level))
                 {
-                    if (fir >= level)
+                    if (freeFiremen >= level)
                     {
 
                         _firemansCount = level;
@@ -60,8 +60,8 @@ namespace TimeManagerEngine
                     }
                     else
                     {
-                        _firemansCount += fir;
-                        Player.I.FiremanReseved += fir;
+                        _firemansCount += freeFiremen;
+                        Player.I.FiremanReseved += freeFiremen;
                     }
                 }
                 else
@@ -83,7 +83,7 @@ namespace TimeManagerEngine
                             }
                     }
                 }
-                GetIcon(_firemansCount);
+                ShowFiremanIcons(_firemansCount);
                 
                 workerType = ResourceType.Res_Fireman;                
             }
@@ -114,18 +114,18 @@ namespace TimeManagerEngine
             }
             else if (IsFiremanHouse)
             {
-                var fir = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
-                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && GetCountInit(level))
+                var freeFiremen = Player.I.ResourcesHave.fireman - Player.I.FiremanReseved;
+                if (Player.I.ResourcesHave.fireman > Player.I.FiremanReseved && HasRoomForFiremen(level))
                 {
-                    if (fir >= level - _firemansCount)
+                    if (freeFiremen >= level - _firemansCount)
                     {
                         Player.I.FiremanReseved += level - _firemansCount;
                         _firemansCount = level;
                     }
                     else
                     {
-                        _firemansCount += fir;
-                        Player.I.FiremanReseved += fir;
+                        _firemansCount += freeFiremen;
+                        Player.I.FiremanReseved += freeFiremen;
                     }
                     if (anim_workerAtHome)
                     {
@@ -148,7 +148,7 @@ namespace TimeManagerEngine
                 if (destroy)
                     Player.I.FiremanReseved -= _firemansCount;
                 InitNewWorkers();
-                GetIcon(_firemansCount);
+                ShowFiremanIcons(_firemansCount);
 
                 workerType = ResourceType.Res_Fireman;
             }
@@ -245,9 +245,9 @@ namespace TimeManagerEngine
             worker.ObjectPathPoint = ObjectPathPoint;
         }
 
-        public void GetIcon(int fireman)
+        public void ShowFiremanIcons(int count)
         {
-            if (fireman == 0)
+            if (count == 0)
                 return;
             if (anim_workerAtHome)
             {
@@ -259,11 +259,11 @@ namespace TimeManagerEngine
                     workAnimator.Play();
             }
 
-            for (int i = 1; i <= fireman; i++)
+            for (int i = 1; i <= count; i++)
                 transform.Find("IconUnitDis0" + i.ToString()).gameObject.SetActive(true);
         }
 
-        public bool GetCountInit(int level)
+        public bool HasRoomForFiremen(int level)
         {
             var countUnits = 0;
             for (int i = 1; i <= level; i++)
