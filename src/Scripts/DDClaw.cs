@@ -49,7 +49,7 @@ namespace DDay
             Vector3 newPos = pathPoints[0].point.PointPosition;
             newPos.z = BaseMoveableObject.WorkersLayer.z;
             SetPosition(newPos);
-            temp();
+            StartRunToNextPoint();
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 			
@@ -72,7 +72,7 @@ namespace DDay
 			Vector3 newPos = pathPoints[0].point.PointPosition;
 			newPos.z = BaseMoveableObject.WorkersLayer.z;
 			SetPosition(newPos);
-			temp();
+			StartRunToNextPoint();
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			wqGlobalSingletonBehaviour <AppTimer>.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 			
@@ -119,7 +119,7 @@ namespace DDay
             base.OnPathPointChanged();
         }
 
-        void temp()
+        void StartRunToNextPoint()
         {
             if (isWaitingForFireman)
                 return;
@@ -181,7 +181,7 @@ namespace DDay
 
             ObjectPathPoint = lastPoint;
             curPath = GetPathToPoint(nextPoint);
-            StartRunToObject(temp, curPath);
+            StartRunToObject(StartRunToNextPoint, curPath);
         }
         
         public void PrepareForFireman()

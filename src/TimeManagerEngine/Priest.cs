@@ -53,7 +53,7 @@ namespace TimeManagerEngine
 			pos.z = WorkersLayer.z;
 			SetPosition(pos);
 
-			temp();
+			StartRunToNextPoint();
 			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
@@ -87,7 +87,7 @@ namespace TimeManagerEngine
 				pos.z = WorkersLayer.z;
 				SetPosition(pos);
 
-				temp();
+				StartRunToNextPoint();
 				AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 				AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
@@ -131,7 +131,7 @@ namespace TimeManagerEngine
 			base.OnPathPointChanged();
 		}
 
-		private void temp()
+		private void StartRunToNextPoint()
 		{
 			if (isWaitingForFireman)
 				return;
@@ -180,7 +180,7 @@ namespace TimeManagerEngine
 			ObjectPathPoint = prevPathPoint;
 
 			curPath = GetPathToPoint(nextPathPoint);
-			StartRunToObject(temp, curPath);
+			StartRunToObject(StartRunToNextPoint, curPath);
 		}
 
 		public void PrepareForFireman()

@@ -54,7 +54,7 @@ namespace TimeManagerEngine
 				startPosition.z = WorkersLayer.z;
 				SetPosition( startPosition );
 			}
-			temp();
+			StartRunToNextPoint();
 			
 			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
@@ -105,7 +105,7 @@ namespace TimeManagerEngine
 			}
 		}
 
-		private void temp()
+		private void StartRunToNextPoint()
 		{
 			if ( coroutine_RunToNextPoint != null )
 				StopCoroutine( coroutine_RunToNextPoint );
@@ -173,7 +173,7 @@ namespace TimeManagerEngine
 			
 			
 			curPath = GetPathToPoint(point);
-			StartRunToObject( temp , curPath );
+			StartRunToObject( StartRunToNextPoint , curPath );
 		}
 		
 		public void RunToSpawnPoint()

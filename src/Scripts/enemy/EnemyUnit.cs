@@ -87,7 +87,7 @@ namespace TimeManagerEngine
 			startPosition.z = WorkersLayer.z;
 			SetPosition( startPosition );
 			
-			temp();
+			StartRunToNextPoint();
 			
 			
 			
@@ -148,7 +148,7 @@ namespace TimeManagerEngine
 			base.OnPathPointChanged();
 		}
 
-		private void temp()
+		private void StartRunToNextPoint()
 		{
 			if(isWaitingForFireman)
 				return; 
@@ -219,7 +219,7 @@ namespace TimeManagerEngine
 			
 			curPath = GetPathToPoint( point );
 			StartRunToObject(
-				() => { temp(); } , curPath );
+				() => { StartRunToNextPoint(); } , curPath );
 		}
 		
 		

@@ -44,7 +44,7 @@ namespace TimeManagerEngine
             startPos.z = WorkersLayer.z;
             SetPosition(startPos);
 
-            temp();
+            StartRunToNextPoint();
 
             AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
             AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
@@ -80,7 +80,7 @@ namespace TimeManagerEngine
             startPos.z = WorkersLayer.z;
             SetPosition(startPos);
 
-            temp();
+            StartRunToNextPoint();
 
             AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
             AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
@@ -130,7 +130,7 @@ namespace TimeManagerEngine
 
         Coroutine coroutine_RunToNextPoint;
 
-        void temp()
+        void StartRunToNextPoint()
         {
             if (isWaitingForFireman) return;
 
@@ -185,7 +185,7 @@ namespace TimeManagerEngine
                     pathDeltaInd *= -1;
                     curPathPointInd += pathDeltaInd * 2;
                     m_CurrentPassCount++;
-                    if (m_CurrentPassCount > 1)
+                    if (m_CurrentPassCount > kPassCount)
                     {
                         if (coroutine_RunToNextPoint != null)
                         {
@@ -221,7 +221,7 @@ namespace TimeManagerEngine
 
             ObjectPathPoint = curPoint;
             curPath = GetPathToPoint(nextPoint);
-            StartRunToObject(temp, curPath);
+            StartRunToObject(StartRunToNextPoint, curPath);
         }
 
         public void PrepareForFireman()
@@ -263,12 +263,12 @@ namespace TimeManagerEngine
             isRunPaused = false;
 
             curPath = GetPathToPoint(info.path.points[0].point);
-            StartRunToObject(() => { SayWoof(); }, curPath);
+            StartRunToObject(() => { OnSpawnPointReached(); }, curPath);
 
             animator.Play(kReturnToSpawnAnimationName);
         }
 
-        private void SayWoof()
+        private void OnSpawnPointReached()
         {
             DestroyResource();
         }
@@ -407,20 +407,20 @@ namespace TimeManagerEngine
             {
                 return;
             }
-            ResourcesAmount manResAmr = new ResourcesAmount();
+            ResourcesAmount reward = new ResourcesAmount();
             if (m_CurrentResource.creator == ObjectType.Obj_Altar)
             {
-                manResAmr.AddResources(ObjectsDataManager.I.GetAltarReward(m_CurrentResource.ObjectType));
+                reward.AddResources(ObjectsDataManager.I.GetAltarReward(m_CurrentResource.ObjectType));
             }
             else
             {
-                manResAmr.AddResources(ObjectsDataManager.I.GetReward(m_CurrentResource.creator, ActionType.Act_Res_Product));
+                reward.AddResources(ObjectsDataManager.I.GetReward(m_CurrentResource.creator, ActionType.Act_Res_Product));
             }
 
             m_IsCanTakeResource = false;
 
             m_ResourceIcon.gameObject.SetActive(false);
-            Player.I.AddResources(manResAmr, transform.position);
+            Player.I.AddResources(reward, transform.position);
             DestroyResource();
         }
 
