@@ -135,13 +135,13 @@ namespace TimeManagerEngine
 			if ( pathPoints[ curPathPointInd ].delay != 0 )
 			{
 				PlayAnimation( ActionType.Act_None, null );
-				yield return new WaitForSeconds( (float)pathPoints[ curPathPointInd ].delay );
+				yield return new WaitForSeconds( pathPoints[ curPathPointInd ].delay );
 			}
 
 			while ( isRunPaused )
 				yield return new WaitForFixedUpdate();
 
-			PathPoint nextTargetPoint = pathPoints[ curPathPointInd ].point;
+			PathPoint curPoint = pathPoints[ curPathPointInd ].point;
 			
 			if ( pathPoints[ curPathPointInd ].isOneShot )
 				pathPoints.RemoveAt( curPathPointInd );
@@ -167,12 +167,12 @@ namespace TimeManagerEngine
             }
             
 
-			PathPoint point = pathPoints[curPathPointInd].point;
-			ObjectPathPoint = nextTargetPoint;
+			PathPoint nextPoint = pathPoints[curPathPointInd].point;
+			ObjectPathPoint = curPoint;
 			
 			
 			
-			curPath = GetPathToPoint(point);
+			curPath = GetPathToPoint(nextPoint);
 			StartRunToObject( StartRunToNextPoint , curPath );
 		}
 		

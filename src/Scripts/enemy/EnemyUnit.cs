@@ -174,7 +174,7 @@ namespace TimeManagerEngine
 			if ( pathPoints[ curPathPointInd ].delay != 0 )
 			{
 				PlayAnimation( ActionType.Act_None, kRunAnimationName );
-				yield return new WaitForSeconds( (float)pathPoints[ curPathPointInd ].delay );
+				yield return new WaitForSeconds( pathPoints[ curPathPointInd ].delay );
 			}
 
 			while ( isRunPaused )
@@ -188,7 +188,7 @@ namespace TimeManagerEngine
 				
 			}
 			
-			PathPoint nextTargetPoint = pathPoints[ curPathPointInd ].point;
+			PathPoint curPoint = pathPoints[ curPathPointInd ].point;
 			
 			if ( pathPoints[ curPathPointInd ].isOneShot )
 				pathPoints.RemoveAt( curPathPointInd );
@@ -214,10 +214,10 @@ namespace TimeManagerEngine
 				}
         	}
 			
-			PathPoint point = pathPoints[ curPathPointInd ].point;
-			ObjectPathPoint = nextTargetPoint;
+			PathPoint nextPoint = pathPoints[ curPathPointInd ].point;
+			ObjectPathPoint = curPoint;
 			
-			curPath = GetPathToPoint( point );
+			curPath = GetPathToPoint( nextPoint );
 			StartRunToObject(
 				() => { StartRunToNextPoint(); } , curPath );
 		}
@@ -302,11 +302,11 @@ namespace TimeManagerEngine
 			
 			List<BaseObject> objListToKill = new List<BaseObject>();
 			List<PathInfo> paths = new List<PathInfo>();
-			List<PathInfo> paths2 = new List<PathInfo>();
+			List<PathInfo> reachablePaths = new List<PathInfo>();
 			
 			PathInfo path = null;
-			PathInfo path2 = null;
-			PathInfo path3 = null;
+			PathInfo unblockedPath = null;
+			PathInfo shortestPath = null;
 			
 			if ( targetObj == null || targetObj.additionalInfo_1 > 0 ){
 				
@@ -325,32 +325,32 @@ namespace TimeManagerEngine
 						if ( path != null )
 							paths.Add( path );
 						
-						path2 = PathGraph.I.CalculatePath( ObjectPathPoint, item.ObjectPathPoint, false );
+						unblockedPath = PathGraph.I.CalculatePath( ObjectPathPoint, item.ObjectPathPoint, false );
 						
-						if( path2 != null && !Mathf.Approximately(path2.length, PathPointToFind.PNT_NO_WAY ) )
-							paths2.Add( path );
+						if( unblockedPath != null && !Mathf.Approximately(unblockedPath.length, PathPointToFind.PNT_NO_WAY ) )
+							reachablePaths.Add( path );
 						
 					}
 				}
 				
-				if( paths2.Count > 0) {
+				if( reachablePaths.Count > 0) {
 					
-					int min = 2147483647;
+					int min = int.MaxValue;
 					
-					for ( int i = 0; i < paths2.Count; ++ i )
+					for ( int i = 0; i < reachablePaths.Count; ++ i )
 					{
 						
-						if ( paths2[ i ].Count < min )
+						if ( reachablePaths[ i ].Count < min )
 						{
-							min = paths2[ i ].Count;
-							path3 = paths2[ i ];
-							targetObj = pathInfos[path3];
+							min = reachablePaths[ i ].Count;
+							shortestPath = reachablePaths[ i ];
+							targetObj = pathInfos[shortestPath];
 						}
 					}
 					
 				}else if(findBlocked){
 					
-					int min = 2147483647;
+					int min = int.MaxValue;
 					
 					for ( int i = 0; i < paths.Count; ++ i )
 					{
@@ -358,19 +358,19 @@ namespace TimeManagerEngine
 						if ( paths[ i ].Count < min )
 						{
 							min = paths[ i ].Count;
-							path3 = paths[ i ];
-							targetObj = pathInfos[path3];
+							shortestPath = paths[ i ];
+							targetObj = pathInfos[shortestPath];
 						}
 					}
 				}
 				
-				if( path3 != null ){
+				if( shortestPath != null ){
 					foundAnyPath = true;
-					curPath = path3;
+					curPath = shortestPath;
 				}
 				
 			}
-			return foundAnyPath && path3 != null;
+			return foundAnyPath && shortestPath != null;
 		}
 
 		protected override void OnWorkObjectReached()
@@ -399,7 +399,7 @@ namespace TimeManagerEngine
 					
 					yield return new WaitForSeconds(1.0f);
 					
-					GameObject fx = Instantiate(waterEffect, transform.position, Quaternion.identity) as GameObject;
+					GameObject fx = Instantiate(waterEffect, transform.position, Quaternion.identity);
 					fx.SetActive(true);
 					
 					Destroy(fx, 2.0f);
@@ -423,7 +423,7 @@ namespace TimeManagerEngine
 				TaskManager.Instance.event_tasksCompleted -= KillImmediate;
 
 
-				GameObject fx = Instantiate(deathEffect, transform.position, Quaternion.identity) as GameObject;
+				GameObject fx = Instantiate(deathEffect, transform.position, Quaternion.identity);
 				fx.SetActive(true);
 				
 				Destroy(fx, 2.0f);
@@ -437,7 +437,7 @@ namespace TimeManagerEngine
 			
 			if(!poolObj && !isDead){
 				
-				GameObject fx = Instantiate(deathEffect, transform.position, Quaternion.identity) as GameObject;
+				GameObject fx = Instantiate(deathEffect, transform.position, Quaternion.identity);
 				fx.SetActive(true);
 				
 				Destroy(fx, 2.0f);
