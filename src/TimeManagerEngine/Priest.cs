@@ -210,7 +210,7 @@ namespace TimeManagerEngine
 			isRunPaused = true;
 			PlayAnimation(ActionType.Act_None, kIdleAnimationName);
 
-			fireman.OnGremlinReached(this);
+			fireman.OnPriestReached(this);
 
             aCollider.enabled = false;
             uiItem.GetComponent<Collider>().enabled = false;

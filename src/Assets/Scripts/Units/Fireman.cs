@@ -305,7 +305,7 @@ namespace TimeManagerEngine
             LookAt(enemy.transform.position);
         }
 
-        public void OnGremlinReached(Priest enemy)
+        public void OnPriestReached(Priest enemy)
         {
             ActionsQueueManager.I.RemoveAction(ActionType.Act_Obj_Demolish, enemy);
 
@@ -510,7 +510,7 @@ namespace TimeManagerEngine
 
         public void CageOff()
         {
-            GameObject effect = Instantiate(cage_effect_prefab, transform.position, Quaternion.identity) as GameObject;
+            GameObject effect = Instantiate(cage_effect_prefab, transform.position, Quaternion.identity);
             effect.SetActive(true);
             Destroy(effect, 2);
 
