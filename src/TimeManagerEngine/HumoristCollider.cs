@@ -6,9 +6,9 @@ namespace TimeManagerEngine
 	{
 		public Humorist m_UnitReference;
 
-		private void	OnTriggerEnter(Collider _productionBuilding)
+		private void	OnTriggerEnter(Collider other)
 		{
-			ProductionBuilding productionBuilding = _productionBuilding.gameObject.GetComponent<ProductionBuilding>();
+			ProductionBuilding productionBuilding = other.gameObject.GetComponent<ProductionBuilding>();
 			if (productionBuilding == null)
 				return;
 
@@ -18,9 +18,9 @@ namespace TimeManagerEngine
 			}
 		}
 
-		private void	OnTriggerExit(Collider _productionBuilding)
+		private void	OnTriggerExit(Collider other)
 		{
-			ProductionBuilding productionBuilding = _productionBuilding.gameObject.GetComponent<ProductionBuilding>();
+			ProductionBuilding productionBuilding = other.gameObject.GetComponent<ProductionBuilding>();
 			if (productionBuilding == null)
 				return;
 

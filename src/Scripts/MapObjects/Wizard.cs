@@ -150,10 +150,10 @@ namespace TimeManagerEngine
 		{
 			if(animNameHash == Animator.StringToHash("Base Layer.druidCast")) 
 			{
-				float cT = ObjectsDataManager.I.GetActionTime(target.ObjectType, currentAction);
-				cT /= BoostsManager.I.WorkSpeedCoeff;
+				float castTime = ObjectsDataManager.I.GetActionTime(target.ObjectType, currentAction);
+				castTime /= BoostsManager.I.WorkSpeedCoeff;
 				
-				return castClip.length / cT;
+				return castClip.length / castTime;
 			}
 			
 			return base.GetAnimationSpeed(animNameHash);

@@ -287,7 +287,7 @@ namespace TimeManagerEngine
 
 			animator.speed = GetAnimationSpeed( animName );
 			if ( float.IsInfinity( animator.speed ) )
-				animator.speed = 1.75f;// @hardcode@ value
+				animator.speed = DefaultAnimatorSpeed;
 
 			animator.Play( animName );
 
