@@ -94,8 +94,7 @@ namespace DDay
 			DDBonfireFireGameMode bonfireScript = bonfire.AddComponent<DDBonfireFireGameMode>();
 			if (!isHouse)
 			{
-				int bonfiresKind = myObstacle.additionalInfo_2;
-				bonfireScript.myGroupNumber = bonfiresKind;
+				bonfireScript.myGroupNumber = myObstacle.additionalInfo_2;
 			}
 			bonfireScript.IsHouse = isHouse;
 			bonfireScript.Init();

@@ -37,12 +37,12 @@ using UnityEngine;
         
 		public void GoHumorist()
 		{
-			House[] hms = GameObject.FindObjectsOfType<House>();
-			foreach (var i in hms)
+			House[] houses = GameObject.FindObjectsOfType<House>();
+			foreach (var house in houses)
 			{
-				if (i.IsHumoristHouse)
+				if (house.IsHumoristHouse)
 				{
-					i.workers[0].gameObject.SetActive(true);
+					house.workers[0].gameObject.SetActive(true);
 					break;
 				}
 			}

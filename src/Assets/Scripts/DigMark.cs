@@ -48,10 +48,10 @@ namespace TimeManagerEngine
     private void ShowTreasure()
     {
       DigMark.isFound = true;
-      Obstacle component = Object.Instantiate<GameObject>(this.treasurePrefab, this.transform.position + new Vector3(30f, 50f, -50f), Quaternion.identity).GetComponent<Obstacle>();
-      component.transform.localScale *= 0.7f;
-      component.Init(ObjectType.Obst_Trouvaille);
-      component.ObjectPathPoint = this.ObjectPathPoint;
+      Obstacle treasure = Object.Instantiate<GameObject>(this.treasurePrefab, this.transform.position + new Vector3(30f, 50f, -50f), Quaternion.identity).GetComponent<Obstacle>();
+      treasure.transform.localScale *= 0.7f;
+      treasure.Init(ObjectType.Obst_Trouvaille);
+      treasure.ObjectPathPoint = this.ObjectPathPoint;
       this.GetComponent<MeshCollider>().enabled = false;
       this.spriteObject.SetSprite("treasure_dis");
     }
@@ -59,7 +59,7 @@ namespace TimeManagerEngine
     private void DestroyMark()
     {
       AudioManager.I.PlaySound(AudioClipId.DigMarkEmpty, 0f);
-      Object.Destroy((Object) this.gameObject);
+      Object.Destroy(this.gameObject);
     }
   }
 }

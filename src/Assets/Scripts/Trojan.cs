@@ -35,8 +35,8 @@ namespace TimeManagerEngine
 
     public void MoveHorse()
     {
-      MovableTrojan component = Object.Instantiate<GameObject>(this.movableTrojan, this.transform.position, Quaternion.identity).GetComponent<MovableTrojan>();
-      component.Move();
+      MovableTrojan movable = Object.Instantiate<GameObject>(this.movableTrojan, this.transform.position, Quaternion.identity).GetComponent<MovableTrojan>();
+      movable.Move();
       this.gameObject.SetActive(false);
     }
 

@@ -76,8 +76,7 @@ namespace TimeManagerEngine
 
 			if (boost.isWorking)
 			{        
-				float value = boost.remainingWorkTime / BoostsManager.BoostWorkTime[boostType];
-				workTimeProgressBar.Value = value;
+				workTimeProgressBar.Value = boost.remainingWorkTime / BoostsManager.BoostWorkTime[boostType];
 			}
 		}
 
