@@ -28,7 +28,7 @@ namespace DDay
 
         private int m_CurrentPassCount = 0;
 
-        private AudioSource m_GremlinAudio;
+        private AudioSource m_ClawAudio;
 
         private IEnumerator coroutine_RunToNextPoint;
         private bool isWaitingForFireman = false;
@@ -41,7 +41,7 @@ namespace DDay
 
         protected override void Start()
         {
-            m_GremlinAudio = GetComponent<AudioSource>();
+            m_ClawAudio = GetComponent<AudioSource>();
             HandleOnSoundsVolumeChanged();
             base.Start();
             pathPoints = new List<EnemyManager.EnemyPathPoint>(info.path.points);
@@ -59,7 +59,7 @@ namespace DDay
 
 		public void CopyStart()
 		{
-			m_GremlinAudio = GetComponent<AudioSource>();
+			m_ClawAudio = GetComponent<AudioSource>();
 			aCollider.gameObject.SetActive(true);
 			uiItem.gameObject.SetActive(true);
 			uiItem.gameObject.GetComponent<Collider>().enabled = true;
@@ -106,7 +106,7 @@ namespace DDay
 
         public void HandleOnSoundsVolumeChanged()
         {
-            m_GremlinAudio.volume = Player.I.SoundVolume / 100f;
+            m_ClawAudio.volume = Player.I.SoundVolume / 100f;
         }
 
         void HandleOnClick()

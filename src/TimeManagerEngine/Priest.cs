@@ -28,7 +28,7 @@ namespace TimeManagerEngine
 		private int							m_CurrentPassCount = 0;
 		
 
-		private AudioSource					m_GremlinAudio;
+		private AudioSource					m_PriestAudio;
 
 		private System.Collections.IEnumerator coroutine_RunToNextPoint;
 
@@ -40,7 +40,7 @@ namespace TimeManagerEngine
 			//! Disable collider
 			aCollider.gameObject.SetActive(false);
 
-			m_GremlinAudio = GetComponent<AudioSource>();
+			m_PriestAudio = GetComponent<AudioSource>();
 			HandleOnSoundsVolumeChanged();
 			m_ResourceIcon.gameObject.SetActive(false);
 
@@ -63,7 +63,7 @@ namespace TimeManagerEngine
 
 		public void CopyStart()
 		{
-				m_GremlinAudio = GetComponent<AudioSource>();
+				m_PriestAudio = GetComponent<AudioSource>();
 				uiItem.gameObject.SetActive(true);
 				uiItem.GetComponent<Collider>().enabled = true;
 
@@ -118,7 +118,7 @@ namespace TimeManagerEngine
 		
 		public void HandleOnSoundsVolumeChanged()
 		{
-			m_GremlinAudio.volume = Player.I.SoundVolume / 100f;
+			m_PriestAudio.volume = Player.I.SoundVolume / 100f;
 		}
 		
 		private void HandleOnClick()
