@@ -28,7 +28,7 @@ namespace TimeManagerEngine
 		private int							m_CurrentPassCount = 0;
 		
 
-		private AudioSource					m_GremlinAudio;
+		private AudioSource					m_PriestAudio;
 
 		private System.Collections.IEnumerator coroutine_RunToNextPoint;
 
@@ -40,7 +40,7 @@ namespace TimeManagerEngine
 			//! Disable collider
 			aCollider.gameObject.SetActive(false);
 
-			m_GremlinAudio = GetComponent<AudioSource>();
+			m_PriestAudio = GetComponent<AudioSource>();
 			HandleOnSoundsVolumeChanged();
 			m_ResourceIcon.gameObject.SetActive(false);
 
@@ -53,7 +53,7 @@ namespace TimeManagerEngine
 			pos.z = WorkersLayer.z;
 			SetPosition(pos);
 
-			temp();
+			StartRunToNextPoint();
 			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
@@ -63,7 +63,7 @@ namespace TimeManagerEngine
 
 		public void CopyStart()
 		{
-				m_GremlinAudio = GetComponent<AudioSource>();
+				m_PriestAudio = GetComponent<AudioSource>();
 				uiItem.gameObject.SetActive(true);
 				uiItem.GetComponent<Collider>().enabled = true;
 
@@ -87,7 +87,7 @@ namespace TimeManagerEngine
 				pos.z = WorkersLayer.z;
 				SetPosition(pos);
 
-				temp();
+				StartRunToNextPoint();
 				AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 				AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
 
@@ -118,7 +118,7 @@ namespace TimeManagerEngine
 		
 		public void HandleOnSoundsVolumeChanged()
 		{
-			m_GremlinAudio.volume = Player.I.SoundVolume / 100f;
+			m_PriestAudio.volume = Player.I.SoundVolume / 100f;
 		}
 		
 		private void HandleOnClick()
@@ -131,7 +131,7 @@ namespace TimeManagerEngine
 			base.OnPathPointChanged();
 		}
 
-		private void temp()
+		private void StartRunToNextPoint()
 		{
 			if (isWaitingForFireman)
 				return;
@@ -180,7 +180,7 @@ namespace TimeManagerEngine
 			ObjectPathPoint = prevPathPoint;
 
 			curPath = GetPathToPoint(nextPathPoint);
-			StartRunToObject(temp, curPath);
+			StartRunToObject(StartRunToNextPoint, curPath);
 		}
 
 		public void PrepareForFireman()
@@ -210,7 +210,7 @@ namespace TimeManagerEngine
 			isRunPaused = true;
 			PlayAnimation(ActionType.Act_None, kIdleAnimationName);
 
-			fireman.OnGremlinReached(this);
+			fireman.OnPriestReached(this);
 
             aCollider.enabled = false;
             uiItem.GetComponent<Collider>().enabled = false;

@@ -54,7 +54,7 @@ namespace TimeManagerEngine
 				startPosition.z = WorkersLayer.z;
 				SetPosition( startPosition );
 			}
-			temp();
+			StartRunToNextPoint();
 			
 			AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
 			AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
@@ -105,7 +105,7 @@ namespace TimeManagerEngine
 			}
 		}
 
-		private void temp()
+		private void StartRunToNextPoint()
 		{
 			if ( coroutine_RunToNextPoint != null )
 				StopCoroutine( coroutine_RunToNextPoint );
@@ -135,13 +135,13 @@ namespace TimeManagerEngine
 			if ( pathPoints[ curPathPointInd ].delay != 0 )
 			{
 				PlayAnimation( ActionType.Act_None, null );
-				yield return new WaitForSeconds( (float)pathPoints[ curPathPointInd ].delay );
+				yield return new WaitForSeconds( pathPoints[ curPathPointInd ].delay );
 			}
 
 			while ( isRunPaused )
 				yield return new WaitForFixedUpdate();
 
-			PathPoint nextTargetPoint = pathPoints[ curPathPointInd ].point;
+			PathPoint curPoint = pathPoints[ curPathPointInd ].point;
 			
 			if ( pathPoints[ curPathPointInd ].isOneShot )
 				pathPoints.RemoveAt( curPathPointInd );
@@ -167,13 +167,13 @@ namespace TimeManagerEngine
             }
             
 
-			PathPoint point = pathPoints[curPathPointInd].point;
-			ObjectPathPoint = nextTargetPoint;
+			PathPoint nextPoint = pathPoints[curPathPointInd].point;
+			ObjectPathPoint = curPoint;
 			
 			
 			
-			curPath = GetPathToPoint(point);
-			StartRunToObject( temp , curPath );
+			curPath = GetPathToPoint(nextPoint);
+			StartRunToObject( StartRunToNextPoint , curPath );
 		}
 		
 		public void RunToSpawnPoint()
