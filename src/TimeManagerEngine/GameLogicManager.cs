@@ -123,11 +123,7 @@ namespace TimeManagerEngine
                      (obj.IsAltar && (obj as Altar).isRestored))
                     defaultAction = ActionType.Act_Obj_SpeedUpProduction;
 
-                bool isActionInProgress;
-                {
-                    ActionType act = defaultAction;
-                    isActionInProgress = wqLocalSingletonBehaviour<ActionsQueueManager>.I.actionsQueue.Any(a => a.action == act && a.target == obj);
-                }
+                bool isActionInProgress = wqLocalSingletonBehaviour<ActionsQueueManager>.I.actionsQueue.Any(a => a.action == defaultAction && a.target == obj);
 
                 if (isActionInProgress)
                 {
@@ -152,8 +148,8 @@ namespace TimeManagerEngine
 
                         if (obj.IsEnemySnake || obj.IsEnemyWolf || obj.IsEnemyLion || obj.IsEnemyBird)
                         {
-                            bool noDSiroenoe = wqLocalSingletonBehaviour<ObjectsManager>.I.housesList.Where(a => a.IsFiremanHouse).ToList().Count > 0;
-                            if (noDSiroenoe) wqLocalSingletonBehaviour<ActionPanelsManager>.I.ShowPanel_NoWay(obj);
+                            bool hasFiremanHouse = wqLocalSingletonBehaviour<ObjectsManager>.I.housesList.Where(a => a.IsFiremanHouse).ToList().Count > 0;
+                            if (hasFiremanHouse) wqLocalSingletonBehaviour<ActionPanelsManager>.I.ShowPanel_NoWay(obj);
                             else wqLocalSingletonBehaviour<ActionPanelsManager>.I.ShowPanel_NoRaptorStation(obj);
                         }
                         else
@@ -236,7 +232,7 @@ namespace TimeManagerEngine
 
         public void SelectObject(BaseObject obj)
         {
-            SelectedObject = obj as BaseObject;
+            SelectedObject = obj;
         }
 
         public void ResetSelectedObject()
@@ -247,13 +243,13 @@ namespace TimeManagerEngine
         public void BeforeObjectDestroyed(BaseMapObject obj)
         {
             if (event_beforeObjectDestroyed != null)
-                event_beforeObjectDestroyed((BaseObject)obj);
+                event_beforeObjectDestroyed(obj);
         }
 
         public void AfterObjectCreated(BaseMapObject obj)
         {
             if (event_afterObjectCreated != null)
-                event_afterObjectCreated((BaseObject)obj);
+                event_afterObjectCreated(obj);
         }
 
         public void LevelStarted(int levelNumber)
@@ -514,7 +510,7 @@ namespace TimeManagerEngine
             {
                 if ((obj as BaseBuilding).level < (obj as BaseBuilding).maxLevel)
                 {
-                    if (wqLocalSingletonBehaviour<LevelDataManager>.I.IsBuildingPresent((ObjectType)(obj.ObjectType + 1)))
+                    if (wqLocalSingletonBehaviour<LevelDataManager>.I.IsBuildingPresent(obj.ObjectType + 1))
                         action = ActionType.Act_Obj_Upgrade;
                 }
 
