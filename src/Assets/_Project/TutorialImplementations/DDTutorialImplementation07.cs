@@ -13,7 +13,7 @@ namespace TimeManagerEngine
         private int returnedToHomeCount;
         private int resourcesPicked;
 
-        private Obstacle cashedPit;
+        private Obstacle cachedAccelerator;
         private Obstacle cashedRaptor;
 
         #endregion variables
@@ -30,7 +30,7 @@ namespace TimeManagerEngine
 
         private IEnumerator Start()
         {
-            StartCoroutine(FindPit());
+            StartCoroutine(FindAccelerator());
             StartCoroutine(FindHumanWarrior());
 
             cachedHouse = null;
@@ -48,10 +48,10 @@ namespace TimeManagerEngine
             cachedWorker = cachedHouse.workers[0] as Worker;
         }
 
-        private IEnumerator FindPit()
+        private IEnumerator FindAccelerator()
         {
-            cashedPit = null;
-            while (cashedPit == null)
+            cachedAccelerator = null;
+            while (cachedAccelerator == null)
             {
                 yield return null;
                 Obstacle[] obstacles = FindObjectsOfType<Obstacle>();
@@ -59,8 +59,8 @@ namespace TimeManagerEngine
                 {
                     if (ObjectType.Obst_Accelerator == obstacles[i].ObjectType)
                     {
-                        obstacles[i].tutorial7Action += OnPitRemoved;
-                        cashedPit = obstacles[i];
+                        obstacles[i].tutorial7Action += OnAcceleratorRemoved;
+                        cachedAccelerator = obstacles[i];
                         break;
                     }
                 }
@@ -88,14 +88,14 @@ namespace TimeManagerEngine
 
         private void OnDisable()
         {
-            if (cashedPit != null)
-                cashedPit.tutorial7Action = null;
+            if (cachedAccelerator != null)
+                cachedAccelerator.tutorial7Action = null;
 
             if (cashedRaptor != null)
                 cashedRaptor.tutorial7Action = null;
         }
 
-        private void OnPitRemoved()
+        private void OnAcceleratorRemoved()
         {
             Next();
         }
