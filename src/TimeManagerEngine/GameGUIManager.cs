@@ -142,7 +142,7 @@ namespace TimeManagerEngine
 		}
 		public void UIBlockerSetActive(bool val)
 		{
-			if ((bool)uiBlocker)
+			if (uiBlocker)
 			{
 				uiBlocker.gameObject.SetActive(val);
 			}

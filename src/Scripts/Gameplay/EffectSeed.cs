@@ -40,7 +40,7 @@ namespace TimeManagerEngine
 			
 			while(curr_distance < distance)
 			{
-				delta_pos	  = fly_direction * speed	* (float)AppTimer.Instance.guiDTime;
+				delta_pos	  = fly_direction * speed	* AppTimer.Instance.guiDTime;
 				curr_distance+= delta_pos.magnitude;
 				flying_pos    = GetCurveValue( from, middle_pnt, to, curr_distance/distance );
 			    transform.position = flying_pos;

@@ -91,7 +91,7 @@ namespace TimeManagerEngine
 						AudioManager.I.PlaySound (AudioClipId.sound_task_completed);
 					}
 					if (tasksTexts [i] && !isTaskFinished [i]) {
-						((Graphic)tasksTexts [i]).color = colorNotSolve;
+						tasksTexts [i].color = colorNotSolve;
 					}
 				} else if (tasksParent [i]) {
 					tasksParent [i].SetActive (false);
@@ -161,7 +161,7 @@ namespace TimeManagerEngine
 			//task with strikethrough text
 			if (tasksTexts [index]) {
 				tasksTexts [index].text = GetStrikethroughText(tasksTexts [index].text);
-				((Graphic)tasksTexts [index]).color = colorSolve;
+				tasksTexts [index].color = colorSolve;
 			}
 
 			//if no task animation is running any more - refresh tasks

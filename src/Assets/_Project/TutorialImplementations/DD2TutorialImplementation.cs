@@ -42,14 +42,14 @@ namespace TimeManagerEngine
     {
       this.StartCoroutine(this.FindHouseAndWorker());
       this.StartCoroutine(this.FindQuarry());
-      yield return (object) null;
+      yield return null;
     }
 
     private void Main() => this.m_TimerPanel = FindObjectOfType<TimerPanel>();
 
     private void OnDisable()
     {
-      if (!(bool) (UnityEngine.Object) this.m_TimerPanel)
+      if (!this.m_TimerPanel)
         return;
       this.m_TimerPanel.PauseTimer = false;
     }
@@ -64,10 +64,10 @@ namespace TimeManagerEngine
     {
       if (this.useCachedHouse)
       {
-        this.cachedHouse = (House) null;
-        while (this.cachedHouse == (UnityEngine.Object) null)
+        this.cachedHouse = null;
+        while (this.cachedHouse == null)
         {
-          yield return (object) null;
+          yield return null;
           House[] houseArray = FindObjectsOfType<House>();
           for (int index = 0; index < houseArray.Length; ++index)
           {
@@ -80,15 +80,15 @@ namespace TimeManagerEngine
         }
         this.cachedWorker = this.cachedHouse.workers[0] as Worker;
       }
-      yield return (object) null;
+      yield return null;
     }
 
     private IEnumerator FindQuarry()
     {
-      this.cachedQuarry = (ProductionBuilding) null;
-      while (this.cachedQuarry == (UnityEngine.Object) null)
+      this.cachedQuarry = null;
+      while (this.cachedQuarry == null)
       {
-        yield return (object) null;
+        yield return null;
         ProductionBuilding[] productionBuildingArray = FindObjectsOfType<ProductionBuilding>();
         for (int index = 0; index < productionBuildingArray.Length; ++index)
         {
@@ -96,7 +96,7 @@ namespace TimeManagerEngine
             this.cachedQuarry = productionBuildingArray[index];
         }
       }
-      yield return (object) null;
+      yield return null;
     }
 
     protected void HandleWorkerReturnedHome()
@@ -149,7 +149,7 @@ namespace TimeManagerEngine
     {
       if (this.curTutorialIndex != -1 && this.curTutorialIndex < this.tutorials.Count)
         this.tutorials[this.curTutorialIndex].SetActive(true);
-      if (!(bool) (UnityEngine.Object) this.m_TimerPanel)
+      if (!this.m_TimerPanel)
         return;
       this.m_TimerPanel.PauseTimer = true;
     }
@@ -158,16 +158,16 @@ namespace TimeManagerEngine
     {
       if (this.curTutorialIndex != -1 && this.curTutorialIndex < this.tutorials.Count)
         this.tutorials[this.curTutorialIndex].SetActive(false);
-      if (!(bool) (UnityEngine.Object) this.m_TimerPanel)
+      if (!this.m_TimerPanel)
         return;
       this.m_TimerPanel.PauseTimer = false;
     }
 
     protected void Next()
     {
-      if ((UnityEngine.Object) this.pinchCamera != (UnityEngine.Object) null && this.curTutorialIndex != -1)
+      if (this.pinchCamera != null && this.curTutorialIndex != -1)
       {
-        this.pinchCamera.FullZoomOut(0.27f, (TweenCallback) (() => this.NextStep()));
+        this.pinchCamera.FullZoomOut(0.27f, () => this.NextStep());
       }
       else
       {
@@ -184,7 +184,7 @@ namespace TimeManagerEngine
       {
         GameGUIManager.I.UIBlockerSetActive(true);
         this.tutorials[this.curTutorialIndex].SetActive(true);
-        if (!(bool) (UnityEngine.Object) this.m_TimerPanel)
+        if (!this.m_TimerPanel)
           return;
         this.m_TimerPanel.PauseTimer = true;
       }

@@ -85,7 +85,7 @@ namespace TimeManagerEngine
     private void OnPitClick(tk2dUIItem btn)
     {
       this.ObjButton_Clicked(btn);
-      if ((bool) (UnityEngine.Object) this._mineApdateHelper && this._mineApdateHelper.activeInHierarchy)
+      if (this._mineApdateHelper && this._mineApdateHelper.activeInHierarchy)
         this._mineApdateHelper.SetActive(false);
       if (!this.cachedWorkerEventAssociated)
       {
@@ -98,7 +98,7 @@ namespace TimeManagerEngine
     private void OnQuarryClick(tk2dUIItem btn)
     {
       this.ObjButton_Clicked(btn);
-      if ((bool) (UnityEngine.Object) this._mineApdateHelper && this._mineApdateHelper.activeInHierarchy)
+      if (this._mineApdateHelper && this._mineApdateHelper.activeInHierarchy)
         this._mineApdateHelper.SetActive(false);
       if (!this.cachedQuarryEventAssociated)
       {
@@ -171,9 +171,9 @@ namespace TimeManagerEngine
       ++this.resourcesPicked;
       if (this.resourcesPicked == 2)
         this.HideCurrent();
-      if ((bool) (UnityEngine.Object) this._gemHelper && this._gemHelper.activeInHierarchy)
+      if (this._gemHelper && this._gemHelper.activeInHierarchy)
         this._gemHelper.SetActive(false);
-      else if ((bool) (UnityEngine.Object) this._mineHelper && this._mineHelper.activeInHierarchy)
+      else if (this._mineHelper && this._mineHelper.activeInHierarchy)
         this._mineHelper.SetActive(false);
       if (this.cachedWorkerEventAssociated)
         return;

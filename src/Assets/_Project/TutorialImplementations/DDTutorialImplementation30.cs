@@ -38,7 +38,7 @@ namespace TimeManagerEngine
       }
       else
       {
-        Debug.LogError((object) "FINISH BLEAT");
+        Debug.LogError("FINISH BLEAT");
         this.gameObject.SetActive(false);
         this.Finish();
       }
