@@ -50,7 +50,7 @@ namespace TimeManagerEngine
 			textGive.text = LocalizationManager.GetLocalizedString(giveLabel);
 			textGive.Commit();
 			counter = 0;
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (give[i] > 0)
 				{
@@ -70,7 +70,7 @@ namespace TimeManagerEngine
 				giveGroup.SetActive(value: true);
 			}
 			resIndexes.Clear();
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (need[i] > 0)
 				{

@@ -19,7 +19,7 @@ namespace TimeManagerEngine
 			EffectResource effectRes;
 			Vector3		iconPos;
 
-			for(int i = 0; i < 9; i++)
+			for(int i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 				if( res[i]>0 )
 				{
 					effect    = EffectManager.I.CreateEffect( type );

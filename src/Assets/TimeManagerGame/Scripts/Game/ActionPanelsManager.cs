@@ -91,7 +91,7 @@ namespace TimeManagerEngine
 			HideAll ();
 			currObj = obj;
 			neededResources.Clear ();
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
                 if (Player.Instance.ResourcesHave [i] < resNeed [i])
                 {

@@ -590,7 +590,7 @@ namespace TimeManagerEngine
             }
 
             counter = 0;
-            for (i = 0; i < 9; i++)
+            for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
             {
                 if (resNeed[i] > 0)
                 {
