@@ -230,32 +230,32 @@ namespace TimeManagerEngine
 					Application.LoadLevel(Application.loadedLevel);
 					yield break;
 				}
-				if (!isRestart && Player.I.comicsShowed[1] == 0 && currLevel == 12)
+				if (!isRestart && Player.I.comicsShowed[1] == 0 && currLevel == Player.level_world1)
 				{
 					Player.I.NextScene = "Comics02";
 					Player.I.comicsShowed[1] = 1;
 				}
-				else if (!isRestart && Player.I.comicsShowed[2] == 0 && currLevel == 25)
+				else if (!isRestart && Player.I.comicsShowed[2] == 0 && currLevel == Player.level_world2)
 				{
 					Player.I.NextScene = "Comics03";
 					Player.I.comicsShowed[2] = 1;
 				}
-				else if (!isRestart && Player.I.comicsShowed[3] == 0 && currLevel == 38)
+				else if (!isRestart && Player.I.comicsShowed[3] == 0 && currLevel == Player.level_world3)
 				{
 					Player.I.NextScene = "Comics04";
 					Player.I.comicsShowed[3] = 1;
 				}
-				else if (!isRestart && Player.I.comicsShowed[4] == 0 && currLevel == 50)
+				else if (!isRestart && Player.I.comicsShowed[4] == 0 && currLevel == Player.level_world4)
 				{
 					Player.I.NextScene = "Comics05";
 					Player.I.comicsShowed[4] = 1;
 				}
-				else if (!isRestart && Player.I.comicsShowed[8] == 0 && currLevel == 60)
+				else if (!isRestart && Player.I.comicsShowed[8] == 0 && currLevel == Player.level_world5)
 				{
 					Player.I.NextScene = "Comics07";
 					Player.I.comicsShowed[8] = 1;
 				}
-				else if (currLevel > 50)
+				else if (currLevel > Player.level_world4)
 				{
 					Player.I.NextScene = "SecondaryMetaMap";
 				}
@@ -266,7 +266,7 @@ namespace TimeManagerEngine
 				Player.I.Save();
 				break;
 			case 1:
-				if (currLevel > 50)
+				if (currLevel > Player.level_world4)
 				{
 					Player.I.NextScene = "SecondaryMetaMap";
 				}

@@ -25,7 +25,7 @@ namespace TimeManagerEngine
 		public bool PauseTimer = false;
 
 		private void Start() {
-			Player.Instance.currStarsAmount = 3;
+			Player.Instance.currStarsAmount = Player.MAX_STARS;
 			levelNumberText.text = string.Format (LocalizationManager.GetLocalizedString ("game_txt_level"), Player.Instance.CurrentLevel);
 
 			if (Player.I.HigthComplexity) {

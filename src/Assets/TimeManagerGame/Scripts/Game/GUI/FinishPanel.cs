@@ -36,11 +36,11 @@ namespace TimeManagerEngine
 			if (buttonEye)
 			    buttonEye.SetActive(false);
 			
-			buttonGroupNormal.SetActive (Player.Instance.currStarsAmount < 3);
+			buttonGroupNormal.SetActive (Player.Instance.currStarsAmount < Player.MAX_STARS);
 		    buttonContinue.SetActive(Player.Instance.currStarsAmount >= 0);
             textTitle.SetActive(Player.Instance.currStarsAmount >= 0);
 		    textTitleLose.SetActive(Player.Instance.currStarsAmount < 0);
-            buttonGroupExpert.SetActive (Player.Instance.currStarsAmount >= 3);
+            buttonGroupExpert.SetActive (Player.Instance.currStarsAmount >= Player.MAX_STARS);
 
 			trophiesOffsetX = Mathf.Abs(trophies[0].transform.localPosition.x);
 

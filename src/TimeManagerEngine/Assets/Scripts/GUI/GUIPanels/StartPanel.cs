@@ -36,19 +36,19 @@ namespace TimeManagerEngine
 
             string levelPicture;
 
-            if (Player.I.CurrentLevel <= 12)
+            if (Player.I.CurrentLevel <= Player.level_world1)
             {
                 levelPicture = "sp_world01";
             }
-            else if (Player.I.CurrentLevel <= 25)
+            else if (Player.I.CurrentLevel <= Player.level_world2)
             {
                 levelPicture = "sp_world02";
             }
-            else if (Player.I.CurrentLevel <= 38)
+            else if (Player.I.CurrentLevel <= Player.level_world3)
             {
                 levelPicture = "sp_world03";
             }
-            else if (Player.I.CurrentLevel <= 50)
+            else if (Player.I.CurrentLevel <= Player.level_world4)
             {
                 levelPicture = "sp_world04";
             }
