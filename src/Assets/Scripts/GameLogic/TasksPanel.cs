@@ -24,7 +24,7 @@ namespace TimeManagerEngine
 		private float maxPosX = 220; // max X position
 		private int taskTotalAmount;
 		private int i; // index var
-		private char s = '̶';   // combining strikethrough char used in GetStrikethroughText
+		private char strikethroughChar = '̶';   // combining strikethrough char used in GetStrikethroughText
 
 		public Color colorSolve;
 		public Color colorNotSolve;
@@ -34,11 +34,11 @@ namespace TimeManagerEngine
 			string strikeText = ""; //this is the modified text
 
 			for (int i = 0; i < text.Length; i++){
-				strikeText += s; // insert the combining stroke before EVERY visible character
+				strikeText += strikethroughChar; // insert the combining stroke before EVERY visible character
 				strikeText += text [i]; // add the original character
 			}
 
-			strikeText += s; // So the entire text is strokethrough, even the last char
+			strikeText += strikethroughChar; // So the entire text is strokethrough, even the last char
 
 			return strikeText;
 		}
