@@ -401,85 +401,85 @@ namespace TimeManagerEngine
         /// </summary>
         private string AddLaybelText(BaseMapObject obj)
         {
-            string someLabel = "";
+            string progressLabel = "";
             if (obj.IsObst_Bridge02)
             {
-                int val1 = 1 - obj.additionalInfo_2;
-                someLabel = " (" + val1 + "/2)";
+                int doneCount = 1 - obj.additionalInfo_2;
+                progressLabel = " (" + doneCount + "/2)";
             }
 
             if (obj.IsObst_Bridge03)
             {
-                int val1 = 2 - obj.additionalInfo_2;
-                someLabel = " (" + val1 + "/3)";
+                int doneCount = 2 - obj.additionalInfo_2;
+                progressLabel = " (" + doneCount + "/3)";
             }
 
             if (obj.IsEnemySnake)
             {
-                int val1 = 0 - System.Math.Abs(obj.additionalInfo_1);
-                if (val1 < 0)
+                int doneCount = 0 - System.Math.Abs(obj.additionalInfo_1);
+                if (doneCount < 0)
                 {
-                    val1 = 0;
+                    doneCount = 0;
                 }
 
-                someLabel = " (" + val1 + "/1)";
+                progressLabel = " (" + doneCount + "/1)";
             }
 
             if (obj.IsEnemyBird)
             {
-                int val1 = 1 - System.Math.Abs(obj.additionalInfo_1);
-                someLabel = " (" + val1 + "/2)";
+                int doneCount = 1 - System.Math.Abs(obj.additionalInfo_1);
+                progressLabel = " (" + doneCount + "/2)";
             }
 
             if (obj.IsEnemyWolf)
             {
-                int val1 = 2 - System.Math.Abs(obj.additionalInfo_1);
-                someLabel = " (" + val1 + "/3)";
+                int doneCount = 2 - System.Math.Abs(obj.additionalInfo_1);
+                progressLabel = " (" + doneCount + "/3)";
             }
 
             if (obj.IsEnemyLion)
             {
-                int val1 = 3 - System.Math.Abs(obj.additionalInfo_1);
-                someLabel = " (" + val1 + "/4)";
+                int doneCount = 3 - System.Math.Abs(obj.additionalInfo_1);
+                progressLabel = " (" + doneCount + "/4)";
             }
 
             if (obj.IsPool)
             {
-                int val1 = 1 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/2)";
+                int doneCount = 1 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/2)";
             }
 
             if (obj.IsPaint)
             {
-                int val1 = 1 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/2)";
+                int doneCount = 1 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/2)";
             }
 
             if (obj.IsRepeater)
             {
-                int val1 = 2 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/3)";
+                int doneCount = 2 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/3)";
             }
 
             if (obj.IsEnemybase)
             {
-                int val1 = 3 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/3)";
+                int doneCount = 3 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/3)";
             }
 
             if (obj.IsObst_Castle)
             {
-                int val1 = 1 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/2)";
+                int doneCount = 1 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/2)";
             }
 
             if (obj.IsGate)
             {
-                int val1 = 3 - obj.additionalInfo_1;
-                someLabel = " (" + val1 + "/3)";
+                int doneCount = 3 - obj.additionalInfo_1;
+                progressLabel = " (" + doneCount + "/3)";
             }
 
-            return someLabel;
+            return progressLabel;
         }
 
         /// <summary>
@@ -602,9 +602,9 @@ namespace TimeManagerEngine
 
             currShowedPanel = panels[counter - 1];
 
-            var someLabel = AddLaybelText(obj);
+            var progressLabel = AddLaybelText(obj);
 
-            panels[counter - 1].Show(titleLabel, needlabel, giveLabel, resNeed, resGive, someLabel);
+            panels[counter - 1].Show(titleLabel, needlabel, giveLabel, resNeed, resGive, progressLabel);
         }
 
         /// <summary>
