@@ -34,7 +34,7 @@ namespace TimeManagerEngine
         this.cachedWorker.unitReturnedHome_event -= new System.Action(this.HandleWorkerReturnedHome);
     }
 
-    private void SetTimeScale0(float a)
+    private void SetTimeScale0(float timeScale)
     {
       AppTimer.I.event_GameTimeScaleChanged -= new Action<float>(this.SetTimeScale0);
       if (!this.isPausedByScript)

@@ -78,7 +78,7 @@ namespace TimeManagerEngine
                 cachedWorker.unitReturnedHome_event -= HandleWorkerReturnedHome;
         }
 
-        private void SetTimeScale0(float a)
+        private void SetTimeScale0(float timeScale)
         {
             wqGlobalSingletonBehaviour<AppTimer>.I.event_GameTimeScaleChanged -= SetTimeScale0;
             if (isPausedByScript == true)
