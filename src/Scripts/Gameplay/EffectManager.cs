@@ -62,7 +62,7 @@ namespace TimeManagerEngine
 
 		public EffectBase		CreateEffect(EffectType type, bool isAutoPlay = true)
 		{
-			effectObj = GameObject.Instantiate( prefabsList[(int)type] ) as GameObject;
+			effectObj = GameObject.Instantiate( prefabsList[(int)type] );
 			effect    = effectObj.GetComponent<EffectBase>();
 
 			effectsList.Add( effect );
@@ -75,7 +75,7 @@ namespace TimeManagerEngine
 
 		public EffectBase		CreateEffect(EffectType type, Transform parent, bool isAutoPlay = true)
 		{
-			effectObj = GameObject.Instantiate( prefabsList[(int)type] ) as GameObject;
+			effectObj = GameObject.Instantiate( prefabsList[(int)type] );
 			effect    = effectObj.GetComponent<EffectBase>();
 
 			if(parent!=null)
@@ -91,7 +91,7 @@ namespace TimeManagerEngine
 
 		public EffectBase		CreateEffect(EffectType type, Vector3 worldPos, Transform parent = null, bool isAutoPlay = true)
 		{
-			effectObj = GameObject.Instantiate( prefabsList[(int)type], worldPos, Quaternion.identity ) as GameObject;
+			effectObj = GameObject.Instantiate( prefabsList[(int)type], worldPos, Quaternion.identity );
 			effect    = effectObj.GetComponent<EffectBase>();
 
 			if(parent!=null)

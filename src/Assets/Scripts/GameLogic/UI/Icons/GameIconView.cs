@@ -16,7 +16,7 @@ namespace TimeManagerEngine
 		/// <param name="type">type of resource</param>
 		public void SetIcon (ResourceType type)
 		{
-			if ((int)type < 0 || (int)type >= (int)ResourceType.Res_MaxIndex) {
+			if (type < 0 || type >= ResourceType.Res_MaxIndex) {
 				iconSprite.GetComponent<Renderer>().enabled = false;
 				return;
 			}
