@@ -31,10 +31,10 @@ namespace TimeManagerEngine
       this.returnedToHomeCount = 0;
       this.pinchCamera = FindObjectOfType<PinchToZoomCamera2DTK>();
       this.tutorials = new List<GameObject>();
-      foreach (Transform transform in this.transform)
+      foreach (Transform child in this.transform)
       {
-        transform.gameObject.SetActive(false);
-        this.tutorials.Add(transform.gameObject);
+        child.gameObject.SetActive(false);
+        this.tutorials.Add(child.gameObject);
       }
     }
 
