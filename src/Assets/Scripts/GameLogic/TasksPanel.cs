@@ -24,7 +24,7 @@ namespace TimeManagerEngine
 		private float maxPosX = 220; // max X position
 		private int taskTotalAmount;
 		private int i; // index var
-		private char s = '̶';   // combining strikethrough char used in GetStrikethroughText
+		private char strikethroughChar = '̶';   // combining strikethrough char used in GetStrikethroughText
 
 		public Color colorSolve;
 		public Color colorNotSolve;
@@ -34,11 +34,11 @@ namespace TimeManagerEngine
 			string strikeText = ""; //this is the modified text
 
 			for (int i = 0; i < text.Length; i++){
-				strikeText += s; // insert the combining stroke before EVERY visible character
+				strikeText += strikethroughChar; // insert the combining stroke before EVERY visible character
 				strikeText += text [i]; // add the original character
 			}
 
-			strikeText += s; // So the entire text is strokethrough, even the last char
+			strikeText += strikethroughChar; // So the entire text is strokethrough, even the last char
 
 			return strikeText;
 		}
@@ -91,7 +91,7 @@ namespace TimeManagerEngine
 						AudioManager.I.PlaySound (AudioClipId.sound_task_completed);
 					}
 					if (tasksTexts [i] && !isTaskFinished [i]) {
-						((Graphic)tasksTexts [i]).color = colorNotSolve;
+						tasksTexts [i].color = colorNotSolve;
 					}
 				} else if (tasksParent [i]) {
 					tasksParent [i].SetActive (false);
@@ -161,7 +161,7 @@ namespace TimeManagerEngine
 			//task with strikethrough text
 			if (tasksTexts [index]) {
 				tasksTexts [index].text = GetStrikethroughText(tasksTexts [index].text);
-				((Graphic)tasksTexts [index]).color = colorSolve;
+				tasksTexts [index].color = colorSolve;
 			}
 
 			//if no task animation is running any more - refresh tasks
